@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.Collections;
+using UnityEngine;
+using Boo.Lang;
+
+[System.Serializable]
+public class WaveIndicator : MonoBehaviour {
+	public SpriteText m_label;
+	public UIButton m_titanIcon;
+	public UIButton m_researchIcon;
+	public WaveIndicator() {
+	}
+	/// <summary>
+	/// Fades in over about three seconds, fades out over another three, then deactivates the whole
+	/// hierarchy.
+	/// </summary>
+	public virtual IEnumerator AnnounceWave(string creepName, bool isBoss, bool isTrophyWave) {
+		var btn = (UIButton)GetComponent(typeof(UIButton));
+		float lerpT2 = 0;
+		var color = HUD.s_enabledColor;
+		// Icons that do not apply are hidden up front and never recoloured.
+		if (!isBoss) {
+			m_titanIcon.gameObject.active = false;
+		}
+		if (!isTrophyWave) {
+			m_researchIcon.gameObject.active = false;
+		}
+		m_label.Text = creepName;
+		while (lerpT2 < 3) {
+			lerpT2 += Time.deltaTime;
+			// Alpha takes the elapsed seconds directly, so it saturates at 1 after the first
+			// second and holds there.
+			btn.SetColor(new Color(color.r, color.g, color.b, lerpT2));
+			m_label.SetColor(new Color(color.r, color.g, color.b, lerpT2));
+			if (isBoss) {
+				m_titanIcon.SetColor(new Color(1, 1, 1, lerpT2));
+			}
+			if (isTrophyWave) {
+				m_researchIcon.SetColor(new Color(1, 1, 1, lerpT2));
+			}
+			yield return null;
+		}
+		lerpT2 = 0;
+		while (lerpT2 < 3) {
+			lerpT2 += Time.deltaTime;
+			// Alpha of 1 minus elapsed seconds drops to 0 after one second and goes negative for
+			// the rest of the phase.
+			btn.SetColor(new Color(color.r, color.g, color.b, 1 - lerpT2));
+			m_label.SetColor(new Color(color.r, color.g, color.b, 1 - lerpT2));
+			if (isBoss) {
+				m_titanIcon.SetColor(new Color(1, 1, 1, 1 - lerpT2));
+			}
+			if (isTrophyWave) {
+				m_researchIcon.SetColor(new Color(1, 1, 1, 1 - lerpT2));
+			}
+			yield return null;
+		}
+		// Deactivates every child as well, so the indicator must be reactivated before the next
+		// announcement.
+		gameObject.SetActiveRecursively(false);
+	}
+	public virtual void Main() {
+	}
+}

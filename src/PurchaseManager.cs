@@ -128,7 +128,7 @@ public class PurchaseManager : MonoBehaviour
 		{
 			UnityEngine.Debug.Log( "Warning: GetPurchasingSupported() called on a null PurchaseHandler!" );
 			// Without a handler, purchasing is reported as unsupported rather than unknown.
-			return PurchasingSupported.NotSupported;
+			return PurchasingSupported.False;
 		}
 		else
 		{

@@ -28,6 +28,7 @@ namespace UnityEngine
         public static void LogError(object message) { Console.Error.WriteLine(message); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
     }
 
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
@@ -36,6 +37,8 @@ namespace UnityEngine
     {
         public static int width = 800;
         public static int height = 480;
+        /// <summary>The density the device reports; 0 when it reports none.</summary>
+        public static float dpi = 160;
         public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
         public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft, autorotateToLandscapeRight;
     }

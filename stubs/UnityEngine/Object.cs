@@ -47,7 +47,17 @@ namespace UnityEngine
         }
     }
 
-    public class ScriptableObject : Object { }
+    public class ScriptableObject : Object
+    {
+        /// <summary>A new instance; its OnEnable runs as the engine would run it.</summary>
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var o = (ScriptableObject)Activator.CreateInstance(type, true);
+            MethodInfo m = Engine.FindMethod(type, "OnEnable");
+            if (m != null && m.GetParameters().Length == 0) m.Invoke(o, null);
+            return o;
+        }
+    }
 
     public sealed class GameObject : Object
     {
@@ -209,6 +219,7 @@ namespace UnityEngine
     {
         public bool useGUILayout = true;
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public Coroutine StartCoroutine(string methodName)
         {
             return StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName).Invoke(this, null));
@@ -300,6 +311,7 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : l.x / s.x, s.y == 0 ? 0 : l.y / s.y, s.z == 0 ? 0 : l.z / s.z);
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
         public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }

@@ -99,6 +99,7 @@ namespace UnityEngine
     public class Mesh : Object
     {
         public Vector3[] vertices;
+        public Vector3[] normals;
         public Vector2[] uv;
         public int[] triangles;
         public void RecalculateNormals() { }
@@ -115,7 +116,7 @@ namespace UnityEngine
         public void Emit(int count) { m_emitted += count; }
         public void ClearParticles() { m_emitted = 0; }
     }
-    public class ParticleAnimator : Component { public bool autodestruct; }
+    public class ParticleAnimator : Component { public bool autodestruct; public Color[] colorAnimation = new Color[5]; }
 
     public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
     public class AnimationClip : Object { public float length = 1; }
@@ -155,12 +156,15 @@ namespace UnityEngine
 
     public class AudioClip : Object { public float length = 1; }
 
+    public static class AudioListener { public static float volume = 1; public static bool pause; }
+
     /// <summary>Plays nothing; keeps whether it plays, which ends when the clip's length has passed unless it loops.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1;
         public float pitch = 1;
+        public float minDistance = 1;
         public bool loop;
         public bool mute;
         public bool playOnAwake = true;
@@ -169,6 +173,8 @@ namespace UnityEngine
         bool m_playing;
         float m_startTime;
         public void Play() { m_playing = true; m_startTime = Time.time; m_playCount++; }
+        /// <summary>The playback position in seconds.</summary>
+        public float time { get { return isPlaying ? (loop ? Mathf.Repeat(Time.time - m_startTime, clip.length) : Time.time - m_startTime) : 0; } }
         public void Stop() { m_playing = false; }
         public void Pause() { m_playing = false; }
         public void PlayOneShot(AudioClip clip) { m_lastOneShot = clip; m_playCount++; }

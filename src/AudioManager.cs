@@ -598,9 +598,24 @@ public class BackgroundAudioPlayer : MonoBehaviour
         m_audioSource.clip = clip;
     }
 
+	/// <summary>
+	/// Players that stream a music file by name instead of playing a clip override this.
+	/// </summary>
+	public virtual void Initialize(string fileName, float volumeLevel)
+	{
+	}
+
 	public virtual bool IsPlaying()
 	{
 		return m_audioSource.isPlaying;
+	}
+
+	public virtual void OnDestroy()
+	{
+	}
+
+	public virtual void OnApplicationPause(bool pause)
+	{
 	}
 	
 	public virtual void Play()

@@ -21,7 +21,7 @@ public class BackgroundButton : MonoBehaviour
 	{
 		if(null != m_thisButton.data)
 		{
-			(m_thisButton.data as System.Action)();
+			(m_thisButton.data as TutorialCallback)();
 			m_thisButton.data = null;
 		}
 		else

@@ -346,7 +346,7 @@ public class Creep : MonoBehaviour {
 
     // The holding flag is refreshed only here, so the bonus damage in ApplyDamage follows the
     // effect state as of the last slow update.
-    m_holdingEffectActive = (currentTime < m_slowEffectEndTimes[(int)SlowEffectType.Holding]);
+    m_holdingEffectActive = (currentTime < m_slowEffectEndTimes[(int)SlowEffectType.HoldingTower]);
     if (m_holdingTechBonusActive) {
       if (m_holdingEffectActive && null == m_holdingSpiralEffect) {
         ActivateHoldingSpiralEffect();
@@ -556,7 +556,7 @@ public class Creep : MonoBehaviour {
     float currentTime = Time.fixedTime;
 
     // don't try and apply stun anymore
-    if (slowType == ((int)SlowEffectType.Stun)) {
+    if (slowType == ((int)SlowEffectType.RocketStun)) {
       if (currentTime < m_nextStunTime) {
         return;
       }

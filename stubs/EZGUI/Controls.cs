@@ -164,6 +164,15 @@ namespace UnityEngine
             Engine.EndOfFrame();
             return done;
         }
+        /// <summary>A press and hold on the active object of that name: its scripts hear ButtonHeld.</summary>
+        public static bool Hold(string name)
+        {
+            GameObject go = GameObject.Find(name);
+            if (go == null) return false;
+            Engine.SendMessage(go, "ButtonHeld", null);
+            Engine.EndOfFrame();
+            return true;
+        }
         /// <summary>Types text into the active text field of that name and commits it.</summary>
         public static bool TypeText(string name, string text)
         {

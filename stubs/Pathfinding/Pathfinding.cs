@@ -1,5 +1,6 @@
 // Stands in for the A* Pathfinding Project (AstarPath, Seeker, Pathfinding.GridGraph, Node, NNInfo, Path,
-// MultiTargetPath, OnPathDelegate): a grid graph of square nodes, 4-connected, searched with A*; path
+// MultiTargetPath, OnPathDelegate): a grid graph of square nodes, 4-connected, scanned for obstacle
+// colliders and searched with A*; path
 // requests are answered on AstarPath's next Update, as the real library answers them asynchronously.
 // IsTowerLocationValid is the game's own addition to AstarPath.
 using System;
@@ -41,6 +42,8 @@ namespace Pathfinding
         public int width = 10, depth = 10;
         public float nodeSize = 1;
         public Vector3 center;
+        /// <summary>Layers whose colliders make the nodes they touch unwalkable when the graph is scanned.</summary>
+        public int collisionMask;
 
         public override void Scan()
         {
@@ -52,6 +55,8 @@ namespace Pathfinding
                         m_x = x, m_z = z, m_graph = this,
                         position = center + new Vector3((x + 0.5f) * nodeSize - width * nodeSize / 2, 0, (z + 0.5f) * nodeSize - depth * nodeSize / 2)
                     };
+            if (collisionMask != 0)
+                foreach (Node n in nodes) n.walkable = Physics.OverlapSphere(n.position, nodeSize * 0.4f, collisionMask).Length == 0;
         }
         public Node GetNode(int x, int z) { return x < 0 || z < 0 || x >= width || z >= depth ? null : nodes[z * width + x]; }
 

@@ -97,6 +97,7 @@ namespace UnityEngine
             Engine.s_holdAwake++;
             try { build(); }
             finally { Engine.s_holdAwake--; }
+            foreach (Component c in Engine.s_pendingAwake) Engine.FillSerialized(c, 0);
             if (Engine.s_holdAwake == 0) Engine.FlushAwake();
         }
 
@@ -116,6 +117,14 @@ namespace UnityEngine
         {
             int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
             for (int i = 0; i < frames; i++) Engine.Frame(FrameTime);
+        }
+
+        /// <summary>The active objects of the scene, in the order they were made.</summary>
+        public static List<GameObject> ActiveObjects()
+        {
+            var list = new List<GameObject>();
+            foreach (GameObject go in Engine.SceneObjects()) if (go.activeInHierarchy) list.Add(go);
+            return list;
         }
 
         /// <summary>An active object of the scene by name.</summary>
@@ -531,6 +540,30 @@ namespace UnityEngine
             }
             return own;
         }
+        /// <summary>What loading a scene does to the game's scripts: a serialized array or list field is
+        /// never null (an empty one), and a serialized field of a [Serializable] class holds an instance.</summary>
+        internal static void FillSerialized(object target, int depth)
+        {
+            if (depth > 7) return;
+            for (Type t = target.GetType(); t != null && t != typeof(object) && t.Assembly != s_stubs; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+                    Type ft = f.FieldType;
+                    object value = f.GetValue(target);
+                    if (value == null)
+                    {
+                        if (ft.IsArray && ft.GetArrayRank() == 1) value = Array.CreateInstance(ft.GetElementType(), 0);
+                        else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
+                        else if (ft.IsClass && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                                 && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null) value = Activator.CreateInstance(ft);
+                        else continue;
+                        f.SetValue(target, value);
+                    }
+                    if (!ft.IsArray && ft.IsClass && !(value is Object) && ft.IsDefined(typeof(SerializableAttribute), false) && !(value is string)) FillSerialized(value, depth + 1);
+                }
+        }
+
         static void CopyPlain(object from, object to, Dictionary<object, object> map, int depth)
         {
             for (Type t = from.GetType(); t != null && t != typeof(object); t = t.BaseType)

@@ -1,0 +1,469 @@
+// The host's part: builds the objects that the game's scenes would hold (blank art), registers them
+// by scene index for Application.LoadLevel. The tests build their scenes with this same builder.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Scenes
+{
+	public const int Level = 3;
+
+	// Layers the game's code names: path obstacles 10, the ground taps are cast against 13.
+	public const int ObstacleLayer = 10;
+	public const int GroundLayer = 13;
+	public const int SquareSize = 2;
+	public const int Columns = 10;
+	public const int Rows = 8;
+
+	/// <summary>The level scene of the last build: what tests and the console reach into.</summary>
+	public static LevelObjects Current;
+
+	public class LevelObjects
+	{
+		public GameControl GameControl;
+		public HUD Hud;
+		public SpawnPath GroundPath;
+		public SpawnPath FlightPath;
+		public Tower GunTower;
+		public Tower SkywatchTower;
+		public Creep GroundCreep;
+		public Creep FlyingCreep;
+	}
+
+	public static void RegisterAll()
+	{
+		Host.RegisterScene(Level, BuildLevel);
+	}
+
+	// ------------------------------------------------------------------ helpers
+
+	public static GameObject Make(string name, Transform parent, Vector3 localPosition)
+	{
+		var go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent;
+		go.transform.localPosition = localPosition;
+		return go;
+	}
+
+	public static GameObject Make(string name, Transform parent) { return Make(name, parent, Vector3.zero); }
+
+	static BoxCollider Box(GameObject go, Vector3 size)
+	{
+		var box = go.AddComponent<BoxCollider>();
+		box.size = size;
+		return box;
+	}
+
+	public static SpriteText Text(string name, Transform parent, string text)
+	{
+		var label = Make(name, parent).AddComponent<SpriteText>();
+		label.Text = text;
+		return label;
+	}
+
+	public static UIButton Button(string name, Transform parent, MonoBehaviour script, string method)
+	{
+		var go = Make(name, parent);
+		var button = go.AddComponent<UIButton>();
+		button.scriptWithMethodToInvoke = script;
+		button.methodToInvoke = method;
+		button.width = 64;
+		button.height = 64;
+		go.AddComponent<MeshRenderer>();
+		Box(go, Vector3.one);
+		return button;
+	}
+
+	static Transform Prefab(GameObject go)
+	{
+		Host.MakePrefab(go);
+		return go.transform;
+	}
+
+	// ------------------------------------------------------------------ level
+
+	/// <summary>
+	/// A 10 x 8 board of 2-unit squares centred on the origin: one dynamic ground path from the
+	/// west edge to the east edge, one flight path across it, three waves, a gun and a skywatch
+	/// tower (the gun upgrades once), the HUD with its controls, and the cameras.
+	/// </summary>
+	public static void BuildLevel()
+	{
+		var level = new LevelObjects();
+		Current = level;
+
+		// Persists across scenes in the game; here it only answers the resolution bucket.
+		Make("UIRouter", null).AddComponent<UIRouter>().enabled = false;
+
+		var mainCamera = Make("Main Camera", null, new Vector3(-1, 30, -1));
+		mainCamera.tag = "MainCamera";
+		mainCamera.transform.rotation = Quaternion.Euler(90, 0, 0);
+		mainCamera.AddComponent<Camera>().orthographicSize = 10;
+		var cameraControl = mainCamera.AddComponent<CameraControl>();
+		cameraControl.m_zoomCloseLimit = 5;
+		cameraControl.m_zoomFarLimit = 40;
+		var secondaryHolder = Make("Secondary Camera Holder", null);
+		var secondaryCamera = Make("Secondary Camera", secondaryHolder.transform);
+		secondaryCamera.AddComponent<Camera>().enabled = false;
+
+		var uiCamera = Make("UI Camera", null, new Vector3(2000, 0, 0)).AddComponent<Camera>();
+		uiCamera.orthographicSize = 5;
+
+		var ground = Make("Ground", null, new Vector3(-1, -0.5f, -1));
+		ground.layer = GroundLayer;
+		Box(ground, new Vector3(Columns * SquareSize, 1, Rows * SquareSize));
+
+		// Square (x, z) is centred at ((x - 5) * 2, 0, (z - 4) * 2); the grid manager sits half a
+		// square before the centre square, as GridManager lays the squares out from its corner.
+		var gridObject = Make("GridManager", null, new Vector3(-1, 0, -1));
+		gridObject.AddComponent<MeshFilter>();
+		gridObject.AddComponent<MeshRenderer>();
+		var gridManager = gridObject.AddComponent<GridManager>();
+		gridManager.m_collidersAreInclusive = false;
+
+		var astar = Make("A*", null).AddComponent<AstarPath>();
+		var graph = new Pathfinding.GridGraph { width = Columns, depth = Rows, nodeSize = SquareSize, center = new Vector3(-1, 0, -1), collisionMask = 1 << ObstacleLayer };
+		astar.astarData.graphs = new Pathfinding.NavGraph[] { graph };
+
+		// Two walls (path obstacles) make the route bend: squares (3, 0..5) and (6, 2..7).
+		for (int z = 0; z <= 5; z++) Obstacle(3, z);
+		for (int z = 2; z <= 7; z++) Obstacle(6, z);
+
+		var audioManager = Make("AudioManager", null).AddComponent<AudioManager>();
+		audioManager.m_backgroundMusic = new AudioClip[] { new AudioClip { name = "music", length = 60 } };
+		audioManager.m_throttledClips = new AudioClip[0];
+		audioManager.m_throttleDelays = new float[0];
+		audioManager.m_sharedClips = new AudioClip[0];
+		audioManager.m_numSharedInstances = new int[0];
+		audioManager.m_sharedClipMinDistances = new float[0];
+
+		Transform pathIndicator = PathIndicatorPrefab();
+		level.GroundPath = GroundPath(pathIndicator);
+		level.FlightPath = FlightPath(pathIndicator);
+
+		level.GroundCreep = CreepPrefab("Crawler", false, 12, 3);
+		level.FlyingCreep = CreepPrefab("Drone", true, 8, 4);
+
+		var spawnManager = Make("SpawnManager", null).AddComponent<SpawnManager>();
+		spawnManager.m_spawnPaths = new SpawnPath[] { level.GroundPath, level.FlightPath };
+		spawnManager.m_flightPathMeshRenderers = new MeshRenderer[] { level.FlightPath.GetComponent<MeshRenderer>() };
+		spawnManager.m_generalSettings = new GeneralSettings { m_initialDelaySeconds = 1, m_waveIntervalSeconds = 6 };
+		spawnManager.m_regularModeSettings = new RegularModeSettings
+		{
+			m_waveScaling = new WaveScalingNodeList[] { new WaveScalingNodeList { m_waveScalingNodes = new WaveScalingDifficultyNode[] { new WaveScalingDifficultyNode { m_waveIndex = 1, m_creepHpScale = 0.1f } } } },
+			m_baseHpScaling = new float[] { 1.0f },
+			m_spawnWaves = new SpawnWave[]
+			{
+				Wave(spawnManager.transform, "Wave1", level.GroundCreep, 3, level.GroundPath),
+				Wave(spawnManager.transform, "Wave2", level.FlyingCreep, 2, level.FlightPath),
+				Wave(spawnManager.transform, "Wave3", level.GroundCreep, 4, level.GroundPath),
+			},
+			m_spawnWaveDifferences = new SpawnWaveDiffList[0],
+		};
+
+		level.GunTower = TowerPrefab("Gun", TowerType.Gun, TowerAttackAltitude.Ground, 1, 30, 4, 6, 1.0f,
+			TowerPrefab("Gun", TowerType.Gun, TowerAttackAltitude.Ground, 2, 40, 8, 7, 0.8f, null));
+		level.SkywatchTower = TowerPrefab("Skywatch", TowerType.Skywatch, TowerAttackAltitude.Air, 1, 40, 6, 8, 1.0f, null);
+
+		var gameControlObject = Make("GameControl", null);
+		var gameControl = gameControlObject.AddComponent<GameControl>();
+		var pointBuildControl = gameControlObject.AddComponent<PointBuildControl>();
+		level.GameControl = gameControl;
+		gameControl.m_spawnManager = spawnManager;
+		gameControl.m_gridManager = gridManager;
+		gameControl.m_pointBuildControl = pointBuildControl;
+		gameControl.m_audioManager = audioManager;
+		gameControl.m_cameraControl = cameraControl;
+		gameControl.m_secondaryCamera = secondaryCamera.GetComponent<Camera>();
+		gameControl.m_gridSize = new GameControl.GridDimensions(Columns, Rows);
+		gameControl.m_gridSquareSize = SquareSize;
+		gameControl.m_startingResources = 100;
+		var indicator = Make("SelectionIndicator", null);
+		indicator.AddComponent<MeshRenderer>();
+		gameControl.m_selectionIndicator = indicator.transform;
+		gridManager.m_gameControl = gameControl;
+		cameraControl.m_gameControl = gameControl;
+
+		level.Hud = BuildHud(gameControl, uiCamera, new[] { level.GunTower, level.SkywatchTower });
+		gameControl.m_hud = level.Hud;
+	}
+
+	static void Obstacle(int x, int z)
+	{
+		var wall = Make("Wall " + x + "," + z, null, new Vector3((x - 5) * SquareSize, 0.5f, (z - 4) * SquareSize));
+		wall.layer = ObstacleLayer;
+		Box(wall, new Vector3(SquareSize * 0.9f, 1, SquareSize * 0.9f));
+	}
+
+	static Transform PathIndicatorPrefab()
+	{
+		var go = Make("PathIndicator", null);
+		var indicator = go.AddComponent<PathIndicator>();
+		indicator.m_childRenderer = Make("Arrow", go.transform).AddComponent<MeshRenderer>();
+		indicator.m_pathUnblockedColor = Color.green;
+		indicator.m_pathBlockedColor = Color.red;
+		return Prefab(go);
+	}
+
+	static SpawnPath GroundPath(Transform pathIndicator)
+	{
+		var go = Make("GroundPath", null);
+		var path = go.AddComponent<SpawnPath>();
+		path.m_pathingMode = SpawnPathingMode.DynamicPath;
+		path.m_dynamicPathSource = Make("Spawn", go.transform, new Vector3(-10, 0, 0)).transform;
+		var exit = Make("Exit", go.transform, new Vector3(8, 0, 0)).transform;
+		path.m_dynamicPathDestinations = new Transform[] { exit };
+		path.m_exitIndicators = new Transform[] { exit };
+		path.m_fixedPathWaypoints = new Transform[0];
+		path.m_pathIndicator = pathIndicator;
+		var portal = Make("Portal", go.transform, new Vector3(-10, 0, 0));
+		path.m_portalEmitter = Make("PortalGlow", portal.transform).AddComponent<ParticleEmitter>();
+		path.m_portalEmitter.emit = false;
+		return path;
+	}
+
+	static SpawnPath FlightPath(Transform pathIndicator)
+	{
+		var go = Make("FlightPath", null);
+		go.AddComponent<MeshRenderer>();
+		var path = go.AddComponent<SpawnPath>();
+		path.m_pathingMode = SpawnPathingMode.FixedPath;
+		path.m_isFlightPath = true;
+		path.m_fixedPathWaypoints = new Transform[]
+		{
+			Make("Fly0", go.transform, new Vector3(-10, 3, -6)).transform,
+			Make("Fly1", go.transform, new Vector3(-5, 3, -6)).transform,
+			Make("Fly2", go.transform, new Vector3(0, 3, -6)).transform,
+			Make("Fly3", go.transform, new Vector3(0, 3, 0)).transform,
+			Make("Fly4", go.transform, new Vector3(0, 3, 6)).transform,
+			Make("Fly5", go.transform, new Vector3(4, 3, 6)).transform,
+			Make("Fly6", go.transform, new Vector3(8, 3, 6)).transform,
+		};
+		path.m_dynamicPathDestinations = new Transform[0];
+		path.m_exitIndicators = new Transform[0];
+		path.m_pathIndicator = pathIndicator;
+		return path;
+	}
+
+	static SpawnWave Wave(Transform parent, string name, Creep creep, int count, SpawnPath path)
+	{
+		var go = Make(name, parent);
+		var wave = go.AddComponent<SpawnWave>();
+		wave.m_creepStatsOverride = new CreepStatsOverride();
+		var group = Make(name + "Group", go.transform).AddComponent<SpawnGroup>();
+		group.m_creepPrefab = creep;
+		group.m_numberOfCreeps = count;
+		group.m_timeBetweenSpawns = 1.5f;
+		group.m_spawnPath = path;
+		group.m_advancedGroupConfig = new AdvancedSpawnGroupConfig { m_creepPrefabs = new Creep[0], m_spawnDelays = new float[0] };
+		group.m_alternativeGroups = new SpawnGroup[0];
+		wave.m_spawnGroups = new SpawnGroup[] { group };
+		return wave;
+	}
+
+	static Creep CreepPrefab(string name, bool flying, float hitPoints, float speed)
+	{
+		var go = Make(name, null);
+		var creep = go.AddComponent<Creep>();
+		creep.m_displayName = name;
+		creep.m_isFlying = flying;
+		creep.m_maxHitPoints = hitPoints;
+		creep.m_movementSpeed = speed;
+		creep.m_resourceValue = 5;
+		creep.m_scoreValue = 100;
+		creep.m_techPoints = 2;
+		creep.m_useSmoothTurns = false;
+		var body = Make("Body", go.transform, new Vector3(0, 0.5f, 0));
+		creep.m_renderer = body.AddComponent<MeshRenderer>();
+		creep.m_bodyTransform = body.transform;
+		var colliderObject = Make("Collider", go.transform, new Vector3(0, 0.5f, 0));
+		Box(colliderObject, new Vector3(0.8f, 1, 0.8f));
+		creep.m_targetingCenter = Make("TargetingCenter", go.transform, new Vector3(0, 0.5f, 0)).transform;
+		creep.m_trophyAura = Make("TrophyAura", go.transform).transform;
+		var lifeBar = Make(name + "LifeBar", null);
+		lifeBar.AddComponent<LifeBar>().m_bar = Make("Bar", lifeBar.transform).transform;
+		creep.m_lifeBarPrefab = Prefab(lifeBar).gameObject;
+		return Prefab(go).GetComponent<Creep>();
+	}
+
+	static Tower TowerPrefab(string name, TowerType type, TowerAttackAltitude altitude, int level, int cost, float damage, float range, float cooldown, Tower upgrade)
+	{
+		var go = Make(name + "Tower" + level, null);
+		var tower = go.AddComponent<Tower>();
+		tower.m_towerName = name;
+		tower.m_towerType = type;
+		tower.m_towerAttackAltitude = altitude;
+		tower.m_towerLevel = level;
+		tower.m_resourceCost = cost;
+		tower.m_damage = damage;
+		tower.m_range = range;
+		tower.m_cooldown = cooldown;
+		tower.m_isGunTower = TowerType.Gun == type;
+		tower.m_isSkywatchTower = TowerType.Skywatch == type;
+		tower.m_upgradePrefab = upgrade;
+		tower.m_targetingEmitters = new ParticleEmitter[0];
+		Box(go, new Vector3(1.6f, 2, 1.6f)).center = new Vector3(0, 1, 0);
+		var towerBase = Make("base", go.transform);
+		towerBase.AddComponent<MeshRenderer>();
+		tower.m_horizontalPivot = Make("Turret", go.transform, new Vector3(0, 1.5f, 0)).transform;
+		tower.m_firingPoints = Make("FiringPoints", tower.m_horizontalPivot).transform;
+		Make("Muzzle", tower.m_firingPoints, new Vector3(0, 0, 0.5f));
+
+		var shot = Make(name + "Shot", null);
+		shot.AddComponent<MeshRenderer>();
+		shot.AddComponent<Projectile>().m_speed = 20;
+		tower.m_towerAttackPrefab = Prefab(shot);
+
+		var smoke = Make(name + "UpgradeSmoke", null);
+		smoke.AddComponent<ParticleEmitter>();
+		tower.m_upgradeSmokePrefab = Prefab(smoke);
+		tower.m_fastUpgradeSmokePrefab = tower.m_upgradeSmokePrefab;
+		return Prefab(go).GetComponent<Tower>();
+	}
+
+	// ------------------------------------------------------------------ HUD
+
+	static HUD BuildHud(GameControl gameControl, Camera uiCamera, Tower[] towers)
+	{
+		var hudObject = Make("HUD", uiCamera.transform, new Vector3(0, 0, 10));
+		hudObject.tag = "HUD";
+		var hud = hudObject.AddComponent<HUD>();
+		Transform root = hudObject.transform;
+		hud.m_gameControlCom = gameControl;
+		hud.m_uiCamera = uiCamera;
+		hud.m_resourceText = Text("ResourceText", root, "");
+		hud.m_lifeText = Text("LifeText", root, "");
+		hud.m_waveText = Text("WaveText", root, "");
+		hud.m_playButton = Button("PlayButton", root, hud, "PlayButton");
+		hud.m_pauseButton = Button("PauseButton", root, hud, "PauseButton");
+		hud.m_fastForwardButton = Button("FastForwardButton", root, hud, "FastForwardButton");
+		hud.m_flightPathButton = Button("FlightPathButton", root, hud, "FlightPathButton");
+		hud.m_commanderButton1 = Button("CommanderButton1", root, hud, "BombButton");
+		hud.m_commanderButton2 = Button("CommanderButton2", root, hud, "TimeFreezeButton");
+		hud.m_commanderButton3 = Button("CommanderButton3", root, hud, "EnergyBallButton");
+		hud.m_emphasisArrow = Make("EmphasisArrow", root).transform;
+		hud.m_tutorialBuildSquareHighlight = Make("BuildSquareHighlight", null).transform;
+
+		var waveIndicator = Make("WaveIndicator", root);
+		waveIndicator.AddComponent<UIButton>();
+		var indicator = waveIndicator.AddComponent<WaveIndicator>();
+		indicator.m_label = Text("WaveLabel", waveIndicator.transform, "");
+		indicator.m_titanIcon = Button("TitanIcon", waveIndicator.transform, null, "");
+		indicator.m_researchIcon = Button("ResearchIcon", waveIndicator.transform, null, "");
+		hud.m_waveIndicator = indicator;
+
+		var message = Make("TutorialMessage", root);
+		message.AddComponent<UIButton>();
+		message.AddComponent<EZScreenPlacement>().renderCamera = uiCamera;
+		var tutorialMessage = message.AddComponent<TutorialMessage>();
+		tutorialMessage.m_okButton = Button("OkButton", message.transform, hud, "");
+		tutorialMessage.m_message = Text("MessageText", message.transform, "");
+		tutorialMessage.m_message.maxWidth = 300;
+		hud.m_tutorialMessage = tutorialMessage;
+
+		hud.m_towerSelector = BuildSelector(hud, root, towers);
+		hud.m_towerSelectedDialog = BuildSelectedDialog(hud, root);
+		hud.m_tutorialTowerSelectorTweenPos = hud.m_towerSelector.transform.position;
+		return hud;
+	}
+
+	static TowerBuildSelector BuildSelector(HUD hud, Transform root, Tower[] towers)
+	{
+		var selectorObject = Make("TowerSelector", root);
+		selectorObject.AddComponent<MeshRenderer>();
+		Box(selectorObject, Vector3.one);
+		var selector = selectorObject.AddComponent<TowerBuildSelector>();
+		Transform s = selectorObject.transform;
+
+		var background = Button("SelectorBackground", s, null, "ClearMenus");
+		var backgroundScript = background.gameObject.AddComponent<BackgroundButton>();
+		backgroundScript.m_hud = hud;
+		background.scriptWithMethodToInvoke = backgroundScript;
+		selector.m_backgroundButton = background;
+		selector.m_backButton = Button("BackButton", s, selector, "BackButton");
+
+		var infoObject = Make("TowerInfoDialog", s);
+		var info = infoObject.AddComponent<TowerInfoDialog>();
+		info.m_towerName = Text("TowerInfoName", infoObject.transform, "");
+		info.m_towerName.gameObject.AddComponent<EZScreenPlacement>().renderCamera = hud.m_uiCamera;
+		info.m_towerInfo = Text("TowerInfoText", infoObject.transform, "");
+		info.m_towerInfo.gameObject.AddComponent<EZScreenPlacement>().renderCamera = hud.m_uiCamera;
+		selector.m_towerInfoDialog = info;
+
+		var categories = new List<TowerBuildSelectorCategory>();
+		foreach (TowerCategory category in Enum.GetValues(typeof(TowerCategory)))
+		{
+			var categoryObject = Make("Category" + category, s);
+			categoryObject.AddComponent<UIButton>();
+			var cat = categoryObject.AddComponent<TowerBuildSelectorCategory>();
+			cat.m_towerSelector = selector;
+			cat.m_hud = hud;
+			cat.m_available = true;
+			cat.m_category = category;
+			var buttons = new List<TowerButtonType>();
+			foreach (Tower tower in towers)
+			{
+				if (CategoryOf(tower.m_towerType) != category) continue;
+				buttons.Add(new TowerButtonType { m_type = tower.m_towerType, m_button = TowerButton(hud, s, tower, categoryObject.transform, background) });
+			}
+			cat.m_towerButtonTypes = buttons.ToArray();
+			categories.Add(cat);
+		}
+		selector.m_towerCategories = categories.ToArray();
+		for (int i = 0; i < selector.m_towerStatus.Length; i++) selector.m_towerStatus[i] = true;
+		return selector;
+	}
+
+	public static TowerCategory CategoryOf(TowerType type)
+	{
+		switch (type)
+		{
+			case TowerType.Gun: case TowerType.Skywatch: case TowerType.Reaping: return TowerCategory.Guns;
+			case TowerType.Flame: case TowerType.Mortar: case TowerType.Rocket: return TowerCategory.Artillery;
+			default: return TowerCategory.Utility;
+		}
+	}
+
+	static GameObject TowerButton(HUD hud, Transform parent, Tower tower, Transform category, UIButton background)
+	{
+		var go = Make("Build" + tower.m_towerName, parent);
+		var buildButton = go.AddComponent<TowerBuildButton>();
+		var button = go.AddComponent<UIButton>();
+		button.scriptWithMethodToInvoke = buildButton;
+		button.methodToInvoke = "ButtonClicked";
+		button.width = 64;
+		button.height = 64;
+		buildButton.m_tower = tower;
+		buildButton.m_button = button;
+		buildButton.m_hud = hud;
+		buildButton.m_costLabel = Text("Cost", go.transform, "");
+		buildButton.m_nameLabel = Text("Name", go.transform, "");
+		buildButton.m_geometry = Make("Geometry", go.transform).transform;
+		buildButton.m_halo = Button("Halo", go.transform, null, "");
+		buildButton.m_towerCategory = category;
+		buildButton.m_backgroundButton = background;
+		go.SetActive(false);
+		return go;
+	}
+
+	static TowerSelectedDialog BuildSelectedDialog(HUD hud, Transform root)
+	{
+		var background = Button("DialogBackground", root, null, "ClearMenus");
+		var backgroundScript = background.gameObject.AddComponent<BackgroundButton>();
+		backgroundScript.m_hud = hud;
+		background.scriptWithMethodToInvoke = backgroundScript;
+		background.gameObject.SetActive(false);
+
+		var go = Make("TowerSelectedDialog", root);
+		var dialog = go.AddComponent<TowerSelectedDialog>();
+		dialog.m_hud = hud;
+		dialog.m_backgroundButton = background;
+		dialog.m_towerNameLabel = Text("SelectedTowerName", go.transform, "");
+		dialog.m_upgradeButton = Button("UpgradeButton", go.transform, dialog, "UpgradeButton");
+		dialog.m_upgradeCostLabel = Text("UpgradeCost", dialog.m_upgradeButton.transform, "");
+		dialog.m_upgradeLabelHolder = dialog.m_upgradeButton.transform;
+		dialog.m_sellButton = Button("SellButton", go.transform, dialog, "SellButton");
+		dialog.m_saleValueLabel = Text("SaleValue", dialog.m_sellButton.transform, "");
+		return dialog;
+	}
+}

@@ -26,6 +26,8 @@ public static class Scenes
 		public SpawnPath FlightPath;
 		public Tower GunTower;
 		public Tower SkywatchTower;
+		public Tower CommTower;
+		public Tower HoldingTower;
 		public Creep GroundCreep;
 		public Creep FlyingCreep;
 	}
@@ -164,6 +166,13 @@ public static class Scenes
 		level.GunTower = TowerPrefab("Gun", TowerType.Gun, TowerAttackAltitude.Ground, 1, 30, 4, 6, 1.0f,
 			TowerPrefab("Gun", TowerType.Gun, TowerAttackAltitude.Ground, 2, 40, 8, 7, 0.8f, null));
 		level.SkywatchTower = TowerPrefab("Skywatch", TowerType.Skywatch, TowerAttackAltitude.Air, 1, 40, 6, 8, 1.0f, null);
+		level.CommTower = TowerPrefab("Comm", TowerType.Comm, TowerAttackAltitude.Ground, 1, 30, 0, 6, 1.0f, null);
+		level.CommTower.m_towerTargetingType = TowerTargetingType.Resource;
+		level.CommTower.m_resourceGainBonus = 0.5f;
+		level.HoldingTower = TowerPrefab("Holding", TowerType.Holding, TowerAttackAltitude.Ground, 1, 30, 1, 6, 1.0f, null);
+		level.HoldingTower.m_slowType = SlowEffectType.HoldingTower;
+		level.HoldingTower.m_slowFactor = 0.3f;
+		level.HoldingTower.m_slowDuration = 2;
 
 		var gameControlObject = Make("GameControl", null);
 		var gameControl = gameControlObject.AddComponent<GameControl>();
@@ -175,6 +184,7 @@ public static class Scenes
 		gameControl.m_audioManager = audioManager;
 		gameControl.m_cameraControl = cameraControl;
 		gameControl.m_secondaryCamera = secondaryCamera.GetComponent<Camera>();
+		gameControl.m_commanderAbilityPrefabs = AbilityPrefabs();
 		gameControl.m_gridSize = new GameControl.GridDimensions(Columns, Rows);
 		gameControl.m_gridSquareSize = SquareSize;
 		gameControl.m_startingResources = 100;
@@ -184,8 +194,57 @@ public static class Scenes
 		gridManager.m_gameControl = gameControl;
 		cameraControl.m_gameControl = gameControl;
 
-		level.Hud = BuildHud(gameControl, uiCamera, new[] { level.GunTower, level.SkywatchTower });
+		level.Hud = BuildHud(gameControl, uiCamera, new[] { level.GunTower, level.SkywatchTower, level.CommTower, level.HoldingTower });
 		gameControl.m_hud = level.Hud;
+	}
+
+	/// <summary>The commander abilities: bomb, energy ball, big freeze and mini freeze.</summary>
+	static CommanderAbilityPrefabs AbilityPrefabs()
+	{
+		var bombObject = Make("DroppedBomb", null);
+		var bomb = bombObject.AddComponent<DroppedBomb>();
+		bomb.m_innerHolder = Make("BombBody", bombObject.transform).transform;
+		bomb.m_innerHolder.gameObject.AddComponent<MeshRenderer>();
+		bombObject.AddComponent<AudioSource>().clip = new AudioClip { name = "explosion", length = 0.5f };
+		bomb.m_dropHeight = 10;
+		bomb.m_initialVelocity = 10;
+
+		var ballObject = Make("EnergyBall", null);
+		var ball = ballObject.AddComponent<EnergyBall>();
+		ball.m_outerHolder = Make("Outer", ballObject.transform).transform;
+		ball.m_innerHolder = Make("Inner", ball.m_outerHolder).transform;
+		var follower = ballObject.AddComponent<SpawnPathFollower>();
+		follower.m_movementSpeed = 8;
+		var trigger = ballObject.AddComponent<SphereCollider>();
+		trigger.isTrigger = true;
+		trigger.radius = 0.8f;
+		trigger.center = new Vector3(0, 0.5f, 0);
+
+		return new CommanderAbilityPrefabs
+		{
+			m_droppedBombPrefab = Prefab(bombObject),
+			m_energyBallPrefab = Prefab(ballObject),
+			m_timeFreezePrefab = FreezePrefab("TimeFreeze", false, 8, 30),
+			m_miniFreezePrefab = FreezePrefab("MiniFreeze", true, 5, 4),
+		};
+	}
+
+	static Transform FreezePrefab(string name, bool mini, float duration, float radius)
+	{
+		var go = Make(name, null);
+		var freeze = go.AddComponent<TimeFreeze>();
+		freeze.m_isMiniFreeze = mini;
+		freeze.m_freezeDuration = duration;
+		freeze.m_shockwaveRadius = radius;
+		freeze.m_dropHeight = 10;
+		freeze.m_laserVelocityIn = 40;
+		freeze.m_laserVelocityOut = 40;
+		freeze.m_beamDuration = 1;
+		var ring = Make(name + "Ring", go.transform);
+		ring.AddComponent<MeshRenderer>();
+		ring.transform.localScale = new Vector3(0, 1, 0);
+		freeze.m_shockwaveTransform = ring.transform;
+		return Prefab(go);
 	}
 
 	static void Obstacle(int x, int z)
@@ -300,6 +359,8 @@ public static class Scenes
 		tower.m_cooldown = cooldown;
 		tower.m_isGunTower = TowerType.Gun == type;
 		tower.m_isSkywatchTower = TowerType.Skywatch == type;
+		tower.m_isCommTower = TowerType.Comm == type;
+		tower.m_isHoldingTower = TowerType.Holding == type;
 		tower.m_upgradePrefab = upgrade;
 		tower.m_targetingEmitters = new ParticleEmitter[0];
 		Box(go, new Vector3(1.6f, 2, 1.6f)).center = new Vector3(0, 1, 0);
@@ -311,7 +372,8 @@ public static class Scenes
 
 		var shot = Make(name + "Shot", null);
 		shot.AddComponent<MeshRenderer>();
-		shot.AddComponent<Projectile>().m_speed = 20;
+		if (TowerType.Comm != type)
+			shot.AddComponent<Projectile>().m_speed = 20;
 		tower.m_towerAttackPrefab = Prefab(shot);
 
 		var smoke = Make(name + "UpgradeSmoke", null);

@@ -68,8 +68,10 @@ public class GameControl : MonoBehaviour
 	[HideInInspector] public int m_lives;
 	[HideInInspector] public float m_score;
 	[HideInInspector] public float m_techPointsEarned;
-	/// <summary>Tech points of a creep of a research (trophy) wave are multiplied by this.</summary>
-	public float m_trophyTechPointMultiplier = 5;
+	/// <summary>Granted when every creep of a research (trophy) wave is defeated.</summary>
+	public float m_trophyWaveBonusTechPoints = 50;
+	public int m_minorLifeBoostLives = 5;
+	public int m_majorLifeBoostLives = 10;
 	[HideInInspector] public GameState m_gameState = GameState.InitialBuilding;
 	[HideInInspector] public bool m_levelWon;
 
@@ -87,6 +89,8 @@ public class GameControl : MonoBehaviour
 	private int m_waveScalingOffset;
 	private List<SpawnWave> m_spawningWaves = new List<SpawnWave>();
 	private List<Creep> m_activeCreeps = new List<Creep>();
+	// Per research wave number: creeps in it, defeated, escaped.
+	private Dictionary<int, int[]> m_trophyWaveTallies = new Dictionary<int, int[]>();
 
 	// Tutorial
 	[HideInInspector] public bool m_tutorialBuildSquareActive;
@@ -158,9 +162,27 @@ public class GameControl : MonoBehaviour
 		ChooseTrophyWaves();
 		m_availableResources = m_startingResources;
 		m_lives = m_persistentData.GetPlayerStartingLife();
+		UseLifeBoosts();
 		m_timeFreezesLeft = m_persistentData.GetTimeFreezeCount();
 		m_mortarTechFoundryAllowed = GetTechLevel(TowerType.Mortar, 0) > 0;
 		m_mortarTechFoundryCostReduction = GetTechLevel(TowerType.Mortar, 0) * Tower.s_mortarTechCostReductionPerPoint;
+	}
+
+	/// <summary>
+	/// A boost chosen before the level adds its life and uses up one boost of that kind.
+	/// </summary>
+	public virtual void UseLifeBoosts()
+	{
+		if (m_persistentData.GetMinorLifeBoostUsed() && m_persistentData.GetMinorLifeBoostCount() > 0)
+		{
+			m_lives += m_minorLifeBoostLives;
+			m_persistentData.SetMinorLifeBoostCount(m_persistentData.GetMinorLifeBoostCount() - 1);
+		}
+		if (m_persistentData.GetMajorLifeBoostUsed() && m_persistentData.GetMajorLifeBoostCount() > 0)
+		{
+			m_lives += m_majorLifeBoostLives;
+			m_persistentData.SetMajorLifeBoostCount(m_persistentData.GetMajorLifeBoostCount() - 1);
+		}
 	}
 
 	/// <summary>
@@ -402,11 +424,16 @@ public class GameControl : MonoBehaviour
 			m_hud.AnnounceWave(wave, isTrophyWave);
 		foreach (SpawnPath spawnPath in m_spawnPaths)
 		{
-			if (wave.UsesSpawnPath(spawnPath))
+			if (wave.UsesSpawnPath(spawnPath) && null != spawnPath.GetPortal())
+			{
 				spawnPath.SetPortalEmitterEnabled(true);
+				m_audioManager.PlayPortalThudSound();
+			}
 		}
 		m_spawningWaves.Add(wave);
 		int waveNumber = m_currentWaveIndex + m_waveScalingOffset;
+		if (isTrophyWave)
+			m_trophyWaveTallies[waveNumber] = new int[] { wave.GetNumCreeps(), 0, 0 };
 		m_currentWaveIndex++;
 		wave.Spawn(this, waveNumber, isTrophyWave);
 	}
@@ -457,7 +484,10 @@ public class GameControl : MonoBehaviour
 	{
 		m_activeCreeps.Remove(creep);
 		m_score += creep.m_scoreValue;
-		m_techPointsEarned += creep.m_isTrophyCreep ? creep.m_techPoints * m_trophyTechPointMultiplier : creep.m_techPoints;
+		m_techPointsEarned += creep.m_techPoints;
+		int[] tally;
+		if (creep.m_isTrophyCreep && m_trophyWaveTallies.TryGetValue(creep.m_waveIndex, out tally) && ++tally[1] == tally[0])
+			m_techPointsEarned += m_trophyWaveBonusTechPoints;
 		InvokeCallbacks(m_creepDiedCallbacks);
 		CheckForVictory();
 	}
@@ -465,6 +495,9 @@ public class GameControl : MonoBehaviour
 	public virtual void OnCreepEscaped(Creep creep, float lifeLost)
 	{
 		m_activeCreeps.Remove(creep);
+		int[] tally;
+		if (creep.m_isTrophyCreep && m_trophyWaveTallies.TryGetValue(creep.m_waveIndex, out tally))
+			tally[2]++;
 		if (GameState.Ended == m_gameState)
 			return;
 		m_lives = Mathf.Max(0, m_lives - (int)lifeLost);
@@ -817,6 +850,7 @@ public class GameControl : MonoBehaviour
 		Transform bomb = (Transform)Instantiate(m_commanderAbilityPrefabs.m_droppedBombPrefab, targetPoint, Quaternion.identity);
 		DroppedBomb droppedBomb = (DroppedBomb)bomb.GetComponent(typeof(DroppedBomb));
 		droppedBomb.Initialize(targetPoint);
+		m_audioManager.PlayDroppedBombLaunchSound();
 		droppedBomb.StartCinematic(Camera.main, m_secondaryCamera);
 		StartCoroutine(Recharge(CommanderAbilityType.BombDrop));
 		m_hud.UpdateGameStateDependentControls();
@@ -826,8 +860,8 @@ public class GameControl : MonoBehaviour
 	{
 		m_hud.m_selectingMiniFreezeTarget = false;
 		m_miniFreezeStatus = AbilityState.Activated;
-		Transform freeze = (Transform)Instantiate(m_commanderAbilityPrefabs.m_miniFreezePrefab, targetPoint, Quaternion.identity);
-		((TimeFreeze)freeze.GetComponent(typeof(TimeFreeze))).Initialize(targetPoint);
+		LaunchFreeze(m_commanderAbilityPrefabs.m_miniFreezePrefab, targetPoint);
+		m_audioManager.PlayTimeFreezeSound();
 		m_hud.UpdateGameStateDependentControls();
 	}
 
@@ -843,13 +877,25 @@ public class GameControl : MonoBehaviour
 		m_timeFreezeStatus = AbilityState.Activated;
 		Vector3 center = null != Camera.main ? Camera.main.transform.position : Vector3.zero;
 		center.y = 0;
-		Transform freeze = (Transform)Instantiate(m_commanderAbilityPrefabs.m_timeFreezePrefab, center, Quaternion.identity);
-		((TimeFreeze)freeze.GetComponent(typeof(TimeFreeze))).Initialize(center);
+		LaunchFreeze(m_commanderAbilityPrefabs.m_timeFreezePrefab, center);
+		m_audioManager.PlayTimeFreezeSound();
 		m_hud.UpdateGameStateDependentControls();
 	}
 
 	/// <summary>
-	/// The energy ball follows the first ready dynamic ground path from its spawn point.
+	/// The freeze beam starts its drop height above the epicenter and comes down onto it.
+	/// </summary>
+	private void LaunchFreeze(Transform prefab, Vector3 epicenter)
+	{
+		Vector3 start = epicenter;
+		start.y += ((TimeFreeze)prefab.GetComponent(typeof(TimeFreeze))).m_dropHeight;
+		Transform freeze = (Transform)Instantiate(prefab, start, Quaternion.identity);
+		((TimeFreeze)freeze.GetComponent(typeof(TimeFreeze))).Initialize(epicenter);
+	}
+
+	/// <summary>
+	/// The energy ball rolls back along the first ready dynamic ground path, from its exit to its
+	/// portal, meeting the ground creeps on it.
 	/// </summary>
 	public virtual void CommanderEnergyBall()
 	{
@@ -863,12 +909,15 @@ public class GameControl : MonoBehaviour
 			return;
 		m_energyBallStatus = AbilityState.Activated;
 		m_abilityCinematicInProgress = true;
-		Transform ball = (Transform)Instantiate(m_commanderAbilityPrefabs.m_energyBallPrefab, path.m_waypoints[0], Quaternion.identity);
+		Transform ball = (Transform)Instantiate(m_commanderAbilityPrefabs.m_energyBallPrefab, path.m_waypoints[path.m_waypoints.Length - 1], Quaternion.identity);
 		EnergyBall energyBall = (EnergyBall)ball.GetComponent(typeof(EnergyBall));
 		energyBall.m_gameControl = this;
 		energyBall.Initialize();
 		SpawnPathFollower follower = (SpawnPathFollower)ball.GetComponent(typeof(SpawnPathFollower));
-		follower.Initialize(path, false, true);
+		follower.Initialize(path, true, true);
+		follower.SetOnTurnedDelegate(energyBall.OnPathTurned);
+		follower.SetOnFinishedDelegate(energyBall.OnPathFinished);
+		m_audioManager.PlayEnergyBallSound();
 		energyBall.StartCinematic(Camera.main, m_secondaryCamera);
 		StartCoroutine(Recharge(CommanderAbilityType.EnergyBall));
 		m_hud.UpdateGameStateDependentControls();
@@ -880,6 +929,7 @@ public class GameControl : MonoBehaviour
 			return;
 		m_resourceBonusStatus = AbilityState.Activated;
 		m_resourceBonusEndTime = Time.time + m_resourceBonusAbilityDuration;
+		m_audioManager.PlayResourceBonusSound();
 		StartCoroutine(Recharge(CommanderAbilityType.ResourceBonus));
 		m_hud.UpdateGameStateDependentControls();
 	}
@@ -905,7 +955,7 @@ public class GameControl : MonoBehaviour
 			case CommanderAbilityType.BombDrop: return m_bombStatus;
 			case CommanderAbilityType.EnergyBall: return m_energyBallStatus;
 			case CommanderAbilityType.MiniFreeze: return m_miniFreezeStatus;
-			case CommanderAbilityType.ResourceBonus: return Time.time < m_resourceBonusEndTime ? AbilityState.Activated : m_resourceBonusStatus;
+			case CommanderAbilityType.ResourceBonus: return (AbilityState.Activated == m_resourceBonusStatus && Time.time >= m_resourceBonusEndTime) ? AbilityState.Charging : m_resourceBonusStatus;
 			case CommanderAbilityType.TimeFreeze: return m_timeFreezeStatus;
 		}
 		return AbilityState.Charging;
@@ -974,9 +1024,8 @@ public class GameControl : MonoBehaviour
 
 	public virtual void OnCommanderTimeFreezeFinished()
 	{
-		m_timeFreezeStatus = m_timeFreezesLeft > 0 ? AbilityState.Ready : AbilityState.Charging;
-		if (null != m_hud)
-			m_hud.UpdateGameStateDependentControls();
+		m_timeFreezeStatus = AbilityState.Charging;
+		StartCoroutine(Recharge(CommanderAbilityType.TimeFreeze));
 	}
 
 	public virtual void OnCommanderMiniFreezeFinished()

@@ -47,6 +47,10 @@ public class HUD : MonoBehaviour
 	/// Per commander button (1 to 3): whether the tutorial lets it be used at all.
 	/// </summary>
 	[HideInInspector] public bool[] m_commanderAbilityStatus = new bool[] { true, true, true };
+	/// <summary>
+	/// The ability on each commander button: the first chosen one, the big freeze, the second one.
+	/// </summary>
+	[HideInInspector] public CommanderAbilityType[] m_commanderAbilities = new CommanderAbilityType[3];
 	[HideInInspector] public bool m_disablePlayButton;
 	[HideInInspector] public bool m_disablePauseButton;
 	[HideInInspector] public bool m_disableFastForwardButton;
@@ -72,6 +76,18 @@ public class HUD : MonoBehaviour
 	{
 		if (null == m_gameControlCom)
 			m_gameControlCom = GameControl.GetGameControlInstance();
+		PersistentData persistentData = PersistentData.GetInstance();
+		m_commanderAbilities[0] = (CommanderAbilityType)persistentData.GetCommanderAbilityOne();
+		m_commanderAbilities[1] = CommanderAbilityType.TimeFreeze;
+		m_commanderAbilities[2] = (CommanderAbilityType)persistentData.GetCommanderAbilityTwo();
+		UIButton[] commanderButtons = { m_commanderButton1, m_commanderButton2, m_commanderButton3 };
+		for (int i = 0; i < commanderButtons.Length; i++)
+		{
+			if (null == commanderButtons[i])
+				continue;
+			commanderButtons[i].scriptWithMethodToInvoke = this;
+			commanderButtons[i].methodToInvoke = GetAbilityButtonMethod(m_commanderAbilities[i]);
+		}
 		m_tutorialMessage.Init(this);
 		m_tutorialMessage.gameObject.SetActiveRecursively(false);
 		m_towerSelector.ShowHide(false);
@@ -180,10 +196,43 @@ public class HUD : MonoBehaviour
 		SetButtonState(m_pauseButton, !m_disablePauseButton && !ended, paused);
 		SetButtonState(m_fastForwardButton, !m_disableFastForwardButton && !ended, fast);
 		SetButtonState(m_flightPathButton, !m_disableFlightPathButton, m_flightPathVisible);
-		bool abilitiesAllowed = !ended && !gc.m_abilityCinematicInProgress;
-		SetButtonState(m_commanderButton1, abilitiesAllowed && m_commanderAbilityStatus[0] && AbilityState.Ready == gc.m_bombStatus, m_selectingBombTarget);
-		SetButtonState(m_commanderButton2, abilitiesAllowed && m_commanderAbilityStatus[1] && AbilityState.Ready == gc.m_timeFreezeStatus && gc.m_timeFreezesLeft > 0, false);
-		SetButtonState(m_commanderButton3, abilitiesAllowed && m_commanderAbilityStatus[2] && AbilityState.Ready == gc.m_energyBallStatus, false);
+		UIButton[] commanderButtons = { m_commanderButton1, m_commanderButton2, m_commanderButton3 };
+		for (int i = 0; i < commanderButtons.Length; i++)
+		{
+			CommanderAbilityType ability = m_commanderAbilities[i];
+			bool selecting = (CommanderAbilityType.BombDrop == ability && m_selectingBombTarget)
+				|| (CommanderAbilityType.MiniFreeze == ability && m_selectingMiniFreezeTarget);
+			SetButtonState(commanderButtons[i], IsAbilityAvailable(ability), selecting);
+		}
+	}
+
+	public static string GetAbilityButtonMethod(CommanderAbilityType ability)
+	{
+		switch (ability)
+		{
+			case CommanderAbilityType.BombDrop: return "BombButton";
+			case CommanderAbilityType.EnergyBall: return "EnergyBallButton";
+			case CommanderAbilityType.ResourceBonus: return "ResourceBonusButton";
+			case CommanderAbilityType.TimeFreeze: return "TimeFreezeButton";
+			case CommanderAbilityType.MiniFreeze: return "MiniFreezeButton";
+		}
+		return "";
+	}
+
+	/// <summary>
+	/// An ability can be used when a commander button carries it, the tutorial allows that button,
+	/// the ability is Ready, no cinematic runs and the level goes on; the big freeze also needs a
+	/// freeze left.
+	/// </summary>
+	public virtual bool IsAbilityAvailable(CommanderAbilityType ability)
+	{
+		GameControl gc = m_gameControlCom;
+		int slot = Array.IndexOf(m_commanderAbilities, ability);
+		if (CommanderAbilityType.None == ability || slot < 0 || !m_commanderAbilityStatus[slot])
+			return false;
+		if (GameState.Ended == gc.m_gameState || gc.m_abilityCinematicInProgress || AbilityState.Ready != gc.GetAbilityState(ability))
+			return false;
+		return CommanderAbilityType.TimeFreeze != ability || gc.m_timeFreezesLeft > 0;
 	}
 
 	private static void SetButtonState(UIButton button, bool enabled, bool activated)
@@ -201,7 +250,7 @@ public class HUD : MonoBehaviour
 	/// </summary>
 	public virtual void BombButton()
 	{
-		if (!m_commanderAbilityStatus[0] || AbilityState.Ready != m_gameControlCom.m_bombStatus)
+		if (!IsAbilityAvailable(CommanderAbilityType.BombDrop))
 			return;
 		m_selectingBombTarget = !m_selectingBombTarget;
 		m_selectingMiniFreezeTarget = false;
@@ -210,18 +259,36 @@ public class HUD : MonoBehaviour
 		UpdateGameStateDependentControls();
 	}
 
+	/// <summary>
+	/// Toggles mini freeze targeting; the next tap on the board freezes the creeps around it.
+	/// </summary>
+	public virtual void MiniFreezeButton()
+	{
+		if (!IsAbilityAvailable(CommanderAbilityType.MiniFreeze))
+			return;
+		m_selectingMiniFreezeTarget = !m_selectingMiniFreezeTarget;
+		m_selectingBombTarget = false;
+		if (m_selectingMiniFreezeTarget)
+			SetBuildMode(false);
+		UpdateGameStateDependentControls();
+	}
+
 	public virtual void TimeFreezeButton()
 	{
-		if (!m_commanderAbilityStatus[1])
-			return;
-		m_gameControlCom.CommanderTimeFreeze();
+		if (IsAbilityAvailable(CommanderAbilityType.TimeFreeze))
+			m_gameControlCom.CommanderTimeFreeze();
 	}
 
 	public virtual void EnergyBallButton()
 	{
-		if (!m_commanderAbilityStatus[2])
-			return;
-		m_gameControlCom.CommanderEnergyBall();
+		if (IsAbilityAvailable(CommanderAbilityType.EnergyBall))
+			m_gameControlCom.CommanderEnergyBall();
+	}
+
+	public virtual void ResourceBonusButton()
+	{
+		if (IsAbilityAvailable(CommanderAbilityType.ResourceBonus))
+			m_gameControlCom.CommanderResourceBonus();
 	}
 
 	// ---------------------------------------------------------------- Building

@@ -412,6 +412,7 @@ namespace UnityEngine
                 try
                 {
                     Each("FixedUpdate", true);
+                    Physics.SendTriggerMessages();
                     s_fixedPhase = true;
                     ResumeRoutines();
                 }

@@ -51,6 +51,37 @@ namespace UnityEngine
 
     public static class Physics
     {
+        static HashSet<KeyValuePair<Collider, Collider>> s_touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+        /// <summary>After each fixed step: a trigger collider that starts or stops overlapping another
+        /// (non-trigger) collider sends OnTriggerEnter or OnTriggerExit to the scripts of both objects.</summary>
+        internal static void SendTriggerMessages()
+        {
+            var all = new List<Collider>(Colliders(~0));
+            var now = new HashSet<KeyValuePair<Collider, Collider>>();
+            foreach (Collider t in all)
+            {
+                if (!t.isTrigger) continue;
+                Bounds tb = t.bounds;
+                foreach (Collider c in all)
+                {
+                    if (c.isTrigger || c.gameObject == t.gameObject || !tb.Intersects(c.bounds)) continue;
+                    var pair = new KeyValuePair<Collider, Collider>(t, c);
+                    now.Add(pair);
+                    if (s_touching.Contains(pair)) continue;
+                    Engine.SendMessage(t.gameObject, "OnTriggerEnter", c);
+                    if (!c.m_destroyed) Engine.SendMessage(c.gameObject, "OnTriggerEnter", t);
+                }
+            }
+            foreach (var pair in s_touching)
+            {
+                if (now.Contains(pair) || pair.Key.m_destroyed || pair.Value.m_destroyed) continue;
+                Engine.SendMessage(pair.Key.gameObject, "OnTriggerExit", pair.Value);
+                Engine.SendMessage(pair.Value.gameObject, "OnTriggerExit", pair.Key);
+            }
+            s_touching = now;
+        }
+
         public const int DefaultRaycastLayers = ~(1 << 2);
 
         static IEnumerable<Collider> Colliders(int layerMask)

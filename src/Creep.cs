@@ -468,6 +468,7 @@ public class Creep : MonoBehaviour {
     // The resistance array is indexed by tower type cast to int. It must have an entry for every
     // tower type that can deal damage.
     amount = amount * m_resistances[(int)towerType];
+    GameStats.RegisterDamage((int)(TowerType.DisruptionLightning == towerType ? TowerType.Disruption : towerType), towerLevel, dotEffectType, amount);
 
     // don't kill the creep just because you've been hurt
     // let it go on (alone, forever), until its hitpoints are less than or equal to 0

@@ -92,6 +92,15 @@ public class GameControl : MonoBehaviour
 	// Per research wave number: creeps in it, defeated, escaped.
 	private Dictionary<int, int[]> m_trophyWaveTallies = new Dictionary<int, int[]>();
 
+	// What the objectives are judged on
+	[HideInInspector] public int m_towersBuilt;
+	[HideInInspector] public int m_towersUpgraded;
+	[HideInInspector] public int m_towersSold;
+	[HideInInspector] public List<TowerType> m_towerTypesBuilt = new List<TowerType>();
+	[HideInInspector] public bool m_pathAltered;
+	[HideInInspector] public int m_abilitiesUsed;
+	[HideInInspector] public int m_bossesKilled;
+
 	// Tutorial
 	[HideInInspector] public bool m_tutorialBuildSquareActive;
 	[HideInInspector] public int m_tutorialBuildSquareX = -10;
@@ -154,6 +163,7 @@ public class GameControl : MonoBehaviour
 	{
 		s_instance = this;
 		m_persistentData = PersistentData.GetInstance();
+		GameStats.Initialize();
 		if (null == m_towerAttackAudioInstances)
 			m_towerAttackAudioInstances = new GameObject("TowerAttackAudioInstances");
 		m_spawnPaths = m_spawnManager.m_spawnPaths;
@@ -484,6 +494,8 @@ public class GameControl : MonoBehaviour
 	{
 		m_activeCreeps.Remove(creep);
 		m_score += creep.m_scoreValue;
+		if (creep.m_isBoss)
+			m_bossesKilled++;
 		m_techPointsEarned += creep.m_techPoints;
 		int[] tally;
 		if (creep.m_isTrophyCreep && m_trophyWaveTallies.TryGetValue(creep.m_waveIndex, out tally) && ++tally[1] == tally[0])
@@ -523,10 +535,123 @@ public class GameControl : MonoBehaviour
 		m_gameState = GameState.Ended;
 		m_levelWon = won;
 		Debug.Log(won ? "Level won" : "Level lost");
+		RecordResults(won);
+		GameStats.Report();
 		if (null != m_hud)
 		{
 			m_hud.SetBuildMode(false);
 			m_hud.UpdateGameStateDependentControls();
+		}
+	}
+
+	// ---------------------------------------------------------------- Results
+
+	/// <summary>
+	/// Day 0 to 4, or 5 for endless mode, as the difficulty menu keys its records.
+	/// </summary>
+	public virtual int GetRecordDayIndex()
+	{
+		return m_persistentData.GetEndlessMode() ? 5 : m_persistentData.GetDayIndex();
+	}
+
+	/// <summary>
+	/// Keeps the best score, life total (not in endless mode) and titan count for this map and day,
+	/// counts the win or loss, banks the tech points earned and judges the objectives.
+	/// </summary>
+	public virtual void RecordResults(bool won)
+	{
+		PersistentData pd = m_persistentData;
+		int levelId = PersistentData.LevelListIndexToLevelId(pd.GetMostRecentLevelIndex());
+		int day = GetRecordDayIndex();
+		int score = (int)m_score;
+		if (score > pd.GetHighScore(levelId, day))
+			pd.SetHighScore(levelId, day, score);
+		if (won && day < 5 && m_lives > pd.GetBestLifeTotal(levelId, day))
+			pd.SetBestLifeTotal(levelId, day, m_lives);
+		if (m_bossesKilled > pd.GetNumBossesKilled(levelId, day))
+			pd.SetNumBossesKilled(levelId, day, m_bossesKilled);
+		if (won)
+			pd.SetNumWins(levelId, day, pd.GetNumWins(levelId, day) + 1);
+		else
+			pd.SetNumLosses(levelId, day, pd.GetNumLosses(levelId, day) + 1);
+		pd.SetTechPoints(pd.GetTechPoints() + (int)m_techPointsEarned);
+		EvaluateObjectives(won);
+	}
+
+	private void CompleteObjective(int objectiveId, bool achieved)
+	{
+		if (achieved)
+			m_persistentData.SetObjectiveCompletion(objectiveId, true);
+	}
+
+	private bool OnlyTowerTypes(params TowerType[] allowed)
+	{
+		if (0 == m_towerTypesBuilt.Count)
+			return false;
+		foreach (TowerType type in m_towerTypesBuilt)
+		{
+			if (Array.IndexOf(allowed, type) < 0)
+				return false;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// The rules Objectives.cs states. The map-beaten rules need a win; the endless one counts the
+	/// waves reached; the day and tactical ones count maps over every level and keep progress.
+	/// </summary>
+	public virtual void EvaluateObjectives(bool won)
+	{
+		bool endless = m_persistentData.GetEndlessMode();
+		CompleteObjective(ObjectiveId.THE_ENDLESS_DAY, endless && m_currentWaveIndex >= 100);
+		if (won)
+		{
+			float cash = m_availableResources;
+			CompleteObjective(ObjectiveId.UNTOUCHABLE, m_lives >= 20);
+			CompleteObjective(ObjectiveId.CLOSE_CALL, 1 == m_lives);
+			CompleteObjective(ObjectiveId.CAPABLE_COMMANDER, !endless && m_score >= Objectives.CAPABLE_COMMANDER_SCORE);
+			CompleteObjective(ObjectiveId.STAR_PLAYER, !endless && m_score >= Objectives.STAR_PLAYER_SCORE);
+			CompleteObjective(ObjectiveId.HALL_OF_FAMER, !endless && m_score >= Objectives.HALL_OF_FAMER_SCORE);
+			CompleteObjective(ObjectiveId.SPARE_CHANGE, cash >= Objectives.SPARE_CHANGE_RESOURCES);
+			CompleteObjective(ObjectiveId.MADE_OF_MONEY, cash >= Objectives.MADE_OF_MONEY_RESOURCES);
+			CompleteObjective(ObjectiveId.RAINMAKER, cash >= Objectives.RAINMAKER_RESOURCES);
+			CompleteObjective(ObjectiveId.FOUR_FOR_FOUR, m_towersBuilt <= 4);
+			CompleteObjective(ObjectiveId.EIGHT_IS_ENOUGH, m_towersBuilt <= 8);
+			CompleteObjective(ObjectiveId.COMMANDERS_DOZEN, m_towersBuilt <= 12);
+			bool allAtLevelThree = m_towersBuilt > 0;
+			foreach (GridSquare square in m_grid)
+			{
+				if (null != square.m_tower && square.m_tower.GetLevel() < 3)
+					allAtLevelThree = false;
+			}
+			CompleteObjective(ObjectiveId.TO_THE_LIMIT, allAtLevelThree);
+			CompleteObjective(ObjectiveId.KEEP_IT_SIMPLE, 0 == m_towersUpgraded);
+			CompleteObjective(ObjectiveId.NO_RESALE, 0 == m_towersSold);
+			CompleteObjective(ObjectiveId.ROCKET_POWERED, OnlyTowerTypes(TowerType.Rocket));
+			CompleteObjective(ObjectiveId.RAMPANT_REAPING, OnlyTowerTypes(TowerType.Reaping));
+			CompleteObjective(ObjectiveId.FASTER_FORWARD, !m_towerTypesBuilt.Contains(TowerType.Disruption) && !m_towerTypesBuilt.Contains(TowerType.Holding));
+			CompleteObjective(ObjectiveId.THE_BASICS, OnlyTowerTypes(TowerType.Gun, TowerType.Skywatch));
+			CompleteObjective(ObjectiveId.HOLD_PLEASE, OnlyTowerTypes(TowerType.Holding));
+			CompleteObjective(ObjectiveId.HOSPITALITY, !m_pathAltered);
+			CompleteObjective(ObjectiveId.NOTHING_SPECIAL, 0 == m_abilitiesUsed);
+		}
+		int[] dayObjectives = { ObjectiveId.THE_FIRST_DAY, ObjectiveId.THE_SECOND_DAY, ObjectiveId.THE_THIRD_DAY, ObjectiveId.THE_FOURTH_DAY };
+		int[] tacticalObjectives = { ObjectiveId.TACTICAL_NOVICE, ObjectiveId.TACTICAL_ADEPT, ObjectiveId.TACTICAL_MASTER, ObjectiveId.TACTICAL_TITAN };
+		for (int day = 1; day <= 4; day++)
+		{
+			int mapsBeaten = 0;
+			int mapsWithAllTitans = 0;
+			for (int levelId = 0; levelId < PersistentData.GetNumLevels(); levelId++)
+			{
+				if (m_persistentData.GetNumWins(levelId, day) > 0)
+					mapsBeaten++;
+				if (m_persistentData.GetNumBossesKilled(levelId, day) >= 5)
+					mapsWithAllTitans++;
+			}
+			m_persistentData.SetObjectiveProgress(dayObjectives[day - 1], Mathf.Min(1.0f, mapsBeaten / 10.0f));
+			CompleteObjective(dayObjectives[day - 1], mapsBeaten >= 10);
+			m_persistentData.SetObjectiveProgress(tacticalObjectives[day - 1], Mathf.Min(1.0f, mapsWithAllTitans / 10.0f));
+			CompleteObjective(tacticalObjectives[day - 1], mapsWithAllTitans >= 10);
 		}
 	}
 
@@ -592,6 +717,10 @@ public class GameControl : MonoBehaviour
 	public virtual void TowerBuilt(Tower tower, Vector3 position)
 	{
 		GridSquare square = GetGridSquare(position.x, position.z);
+		m_towersBuilt++;
+		if (!m_towerTypesBuilt.Contains(tower.m_towerType))
+			m_towerTypesBuilt.Add(tower.m_towerType);
+		m_pathAltered |= null != square.GetMarker();
 		square.m_tower = tower;
 		if (null != square.m_pathfindingNode)
 			square.m_pathfindingNode.walkable = false;
@@ -640,6 +769,7 @@ public class GameControl : MonoBehaviour
 	{
 		if (m_selectedTower == tower)
 			SetSelectedTower(null);
+		m_towersSold++;
 		AddResources(salvageValue);
 		GridSquare square = GetGridSquare(position.x, position.z);
 		if (null != square && square.m_tower == tower)
@@ -655,6 +785,7 @@ public class GameControl : MonoBehaviour
 	{
 		if (m_selectedTower == oldTower)
 			SetSelectedTower(null);
+		m_towersUpgraded++;
 		GridSquare square = GetGridSquare(position.x, position.z);
 		if (null != square)
 			square.m_tower = newTower;
@@ -846,6 +977,7 @@ public class GameControl : MonoBehaviour
 		m_hud.m_selectingBombTarget = false;
 		InvokeCallbacks(m_bombDropCallbacks);
 		m_bombStatus = AbilityState.Activated;
+		m_abilitiesUsed++;
 		m_abilityCinematicInProgress = true;
 		Transform bomb = (Transform)Instantiate(m_commanderAbilityPrefabs.m_droppedBombPrefab, targetPoint, Quaternion.identity);
 		DroppedBomb droppedBomb = (DroppedBomb)bomb.GetComponent(typeof(DroppedBomb));
@@ -860,6 +992,7 @@ public class GameControl : MonoBehaviour
 	{
 		m_hud.m_selectingMiniFreezeTarget = false;
 		m_miniFreezeStatus = AbilityState.Activated;
+		m_abilitiesUsed++;
 		LaunchFreeze(m_commanderAbilityPrefabs.m_miniFreezePrefab, targetPoint);
 		m_audioManager.PlayTimeFreezeSound();
 		m_hud.UpdateGameStateDependentControls();
@@ -875,6 +1008,7 @@ public class GameControl : MonoBehaviour
 		m_timeFreezesLeft--;
 		m_persistentData.SetTimeFreezeCount(m_timeFreezesLeft);
 		m_timeFreezeStatus = AbilityState.Activated;
+		m_abilitiesUsed++;
 		Vector3 center = null != Camera.main ? Camera.main.transform.position : Vector3.zero;
 		center.y = 0;
 		LaunchFreeze(m_commanderAbilityPrefabs.m_timeFreezePrefab, center);
@@ -908,6 +1042,7 @@ public class GameControl : MonoBehaviour
 		if (null == path || AbilityState.Ready != m_energyBallStatus)
 			return;
 		m_energyBallStatus = AbilityState.Activated;
+		m_abilitiesUsed++;
 		m_abilityCinematicInProgress = true;
 		Transform ball = (Transform)Instantiate(m_commanderAbilityPrefabs.m_energyBallPrefab, path.m_waypoints[path.m_waypoints.Length - 1], Quaternion.identity);
 		EnergyBall energyBall = (EnergyBall)ball.GetComponent(typeof(EnergyBall));
@@ -928,6 +1063,7 @@ public class GameControl : MonoBehaviour
 		if (AbilityState.Ready != m_resourceBonusStatus)
 			return;
 		m_resourceBonusStatus = AbilityState.Activated;
+		m_abilitiesUsed++;
 		m_resourceBonusEndTime = Time.time + m_resourceBonusAbilityDuration;
 		m_audioManager.PlayResourceBonusSound();
 		StartCoroutine(Recharge(CommanderAbilityType.ResourceBonus));

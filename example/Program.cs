@@ -23,8 +23,11 @@ public static class Program
 			case "level":
 				Host.LoadScene(Scenes.Level);
 				break;
+			case "tutorial":
+				Host.LoadScene(args.Length > 1 && args[1] == "2" ? Scenes.Tutorial2 : Scenes.Tutorial1);
+				break;
 			default:
-				Console.Error.WriteLine("usage: level");
+				Console.Error.WriteLine("usage: level | tutorial 1 | tutorial 2");
 				return 2;
 		}
 		Host.Run(0.1f);

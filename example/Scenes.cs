@@ -7,6 +7,8 @@ using UnityEngine;
 public static class Scenes
 {
 	public const int Level = 3;
+	public const int Tutorial1 = 4;
+	public const int Tutorial2 = 5;
 
 	// Layers the game's code names: path obstacles 10, the ground taps are cast against 13.
 	public const int ObstacleLayer = 10;
@@ -28,13 +30,16 @@ public static class Scenes
 		public Tower SkywatchTower;
 		public Tower CommTower;
 		public Tower HoldingTower;
+		public Tower[] Towers;
 		public Creep GroundCreep;
 		public Creep FlyingCreep;
 	}
 
 	public static void RegisterAll()
 	{
-		Host.RegisterScene(Level, BuildLevel);
+		Host.RegisterScene(Level, () => BuildLevel(0));
+		Host.RegisterScene(Tutorial1, () => BuildLevel(1));
+		Host.RegisterScene(Tutorial2, () => BuildLevel(2));
 	}
 
 	// ------------------------------------------------------------------ helpers
@@ -85,11 +90,14 @@ public static class Scenes
 	// ------------------------------------------------------------------ level
 
 	/// <summary>
-	/// A 10 x 8 board of 2-unit squares centred on the origin: one dynamic ground path from the
-	/// west edge to the east edge, one flight path across it, three waves, a gun and a skywatch
-	/// tower (the gun upgrades once), the HUD with its controls, and the cameras.
+	/// A 10 x 8 board of 2-unit squares centred on the origin, with a dynamic ground path from the
+	/// west edge, a flight path across it, waves, the towers of every type, the HUD with its
+	/// controls, the cameras and the commander abilities. Map 0 is the example level: two walls bend
+	/// the route, three waves. Map 1 is the first tutorial's open board with five waves; map 2 the
+	/// second tutorial's board with a near exit down a short corridor and a far one, five waves with
+	/// a titan and a research wave.
 	/// </summary>
-	public static void BuildLevel()
+	public static void BuildLevel(int map)
 	{
 		var level = new LevelObjects();
 		Current = level;
@@ -127,9 +135,17 @@ public static class Scenes
 		var graph = new Pathfinding.GridGraph { width = Columns, depth = Rows, nodeSize = SquareSize, center = new Vector3(-1, 0, -1), collisionMask = 1 << ObstacleLayer };
 		astar.astarData.graphs = new Pathfinding.NavGraph[] { graph };
 
-		// Two walls (path obstacles) make the route bend: squares (3, 0..5) and (6, 2..7).
-		for (int z = 0; z <= 5; z++) Obstacle(3, z);
-		for (int z = 2; z <= 7; z++) Obstacle(6, z);
+		if (0 == map)
+		{
+			// Two walls (path obstacles) make the route bend: squares (3, 0..5) and (6, 2..7).
+			for (int z = 0; z <= 5; z++) Obstacle(3, z);
+			for (int z = 2; z <= 7; z++) Obstacle(6, z);
+		}
+		else if (2 == map)
+		{
+			// The corridor (3, 0..2) leads down to the near exit at (3, 0).
+			for (int z = 0; z <= 2; z++) { Obstacle(2, z); Obstacle(4, z); }
+		}
 
 		var audioManager = Make("AudioManager", null).AddComponent<AudioManager>();
 		audioManager.m_backgroundMusic = new AudioClip[] { new AudioClip { name = "music", length = 60 } };
@@ -140,11 +156,17 @@ public static class Scenes
 		audioManager.m_sharedClipMinDistances = new float[0];
 
 		Transform pathIndicator = PathIndicatorPrefab();
-		level.GroundPath = GroundPath(pathIndicator);
+		int spawnRow = 1 == map ? 5 : 4;
+		var exits = new List<Vector3> { SquareCentre(9, spawnRow) };
+		if (2 == map) exits.Insert(0, SquareCentre(3, 0));
+		level.GroundPath = GroundPath(pathIndicator, SquareCentre(0, spawnRow), exits.ToArray());
 		level.FlightPath = FlightPath(pathIndicator);
 
 		level.GroundCreep = CreepPrefab("Crawler", false, 12, 3);
 		level.FlyingCreep = CreepPrefab("Drone", true, 8, 4);
+		Creep scout = CreepPrefab("Scout", false, 3, 3);
+		Creep titan = CreepPrefab("Titan", false, 30, 2);
+		titan.m_isBoss = true;
 
 		var spawnManager = Make("SpawnManager", null).AddComponent<SpawnManager>();
 		spawnManager.m_spawnPaths = new SpawnPath[] { level.GroundPath, level.FlightPath };
@@ -154,25 +176,54 @@ public static class Scenes
 		{
 			m_waveScaling = new WaveScalingNodeList[] { new WaveScalingNodeList { m_waveScalingNodes = new WaveScalingDifficultyNode[] { new WaveScalingDifficultyNode { m_waveIndex = 1, m_creepHpScale = 0.1f } } } },
 			m_baseHpScaling = new float[] { 1.0f },
-			m_spawnWaves = new SpawnWave[]
+			m_spawnWaves = 0 == map ? new SpawnWave[]
 			{
 				Wave(spawnManager.transform, "Wave1", level.GroundCreep, 3, level.GroundPath),
 				Wave(spawnManager.transform, "Wave2", level.FlyingCreep, 2, level.FlightPath),
 				Wave(spawnManager.transform, "Wave3", level.GroundCreep, 4, level.GroundPath),
+			} : 1 == map ? new SpawnWave[]
+			{
+				Wave(spawnManager.transform, "Wave1", scout, 1, level.GroundPath),
+				Wave(spawnManager.transform, "Wave2", scout, 1, level.GroundPath),
+				Wave(spawnManager.transform, "Wave3", scout, 12, level.GroundPath),
+				Wave(spawnManager.transform, "Wave4", level.FlyingCreep, 1, level.FlightPath),
+				Wave(spawnManager.transform, "Wave5", scout, 3, level.GroundPath),
+			} : new SpawnWave[]
+			{
+				Wave(spawnManager.transform, "Wave1", scout, 2, level.GroundPath),
+				Wave(spawnManager.transform, "Wave2", scout, 3, level.GroundPath),
+				Wave(spawnManager.transform, "Wave3", scout, 3, level.GroundPath),
+				Wave(spawnManager.transform, "Wave4", titan, 1, level.GroundPath),
+				Wave(spawnManager.transform, "Wave5", scout, 3, level.GroundPath),
 			},
 			m_spawnWaveDifferences = new SpawnWaveDiffList[0],
 		};
 
 		level.GunTower = TowerPrefab("Gun", TowerType.Gun, TowerAttackAltitude.Ground, 1, 30, 4, 6, 1.0f,
 			TowerPrefab("Gun", TowerType.Gun, TowerAttackAltitude.Ground, 2, 40, 8, 7, 0.8f, null));
-		level.SkywatchTower = TowerPrefab("Skywatch", TowerType.Skywatch, TowerAttackAltitude.Air, 1, 40, 6, 8, 1.0f, null);
+		level.SkywatchTower = TowerPrefab("Skywatch", TowerType.Skywatch, TowerAttackAltitude.Air, 1, 40, 6, 8, 1.0f,
+			TowerPrefab("Skywatch", TowerType.Skywatch, TowerAttackAltitude.Air, 2, 50, 10, 9, 0.8f, null));
 		level.CommTower = TowerPrefab("Comm", TowerType.Comm, TowerAttackAltitude.Ground, 1, 30, 0, 6, 1.0f, null);
 		level.CommTower.m_towerTargetingType = TowerTargetingType.Resource;
 		level.CommTower.m_resourceGainBonus = 0.5f;
-		level.HoldingTower = TowerPrefab("Holding", TowerType.Holding, TowerAttackAltitude.Ground, 1, 30, 1, 6, 1.0f, null);
+		level.HoldingTower = TowerPrefab("Holding", TowerType.Holding, TowerAttackAltitude.Ground, 1, 30, 2, 6, 1.0f, null);
 		level.HoldingTower.m_slowType = SlowEffectType.HoldingTower;
 		level.HoldingTower.m_slowFactor = 0.3f;
 		level.HoldingTower.m_slowDuration = 2;
+		Tower disruption = TowerPrefab("Disruption", TowerType.Disruption, TowerAttackAltitude.Both, 1, 30, 1, 5, 1.0f, null);
+		disruption.m_slowType = SlowEffectType.DisruptionTower;
+		disruption.m_slowFactor = 0.5f;
+		disruption.m_slowDuration = 1.5f;
+		Tower flame = TowerPrefab("Flame", TowerType.Flame, TowerAttackAltitude.Ground, 1, 30, 1, 5, 1.0f, null);
+		flame.m_damageOverTimeType = DamageOverTimeEffectType.FlameTower;
+		flame.m_damageOverTimeTicks = 3;
+		flame.m_damageOverTimeTickInterval = 0.5f;
+		flame.m_damageOverTimeTickDamage = 2;
+		Tower mortar = TowerPrefab("Mortar", TowerType.Mortar, TowerAttackAltitude.Ground, 1, 30, 4, 7, 1.5f, null);
+		mortar.m_splashRadius = 2;
+		Tower reaping = TowerPrefab("Reaping", TowerType.Reaping, TowerAttackAltitude.Ground, 1, 30, 4, 6, 1.0f, null);
+		Tower rocket = TowerPrefab("Rocket", TowerType.Rocket, TowerAttackAltitude.Both, 1, 40, 10, 9, 2.0f, null);
+		level.Towers = new[] { level.GunTower, level.SkywatchTower, reaping, flame, mortar, rocket, level.CommTower, disruption, level.HoldingTower };
 
 		var gameControlObject = Make("GameControl", null);
 		var gameControl = gameControlObject.AddComponent<GameControl>();
@@ -187,15 +238,22 @@ public static class Scenes
 		gameControl.m_commanderAbilityPrefabs = AbilityPrefabs();
 		gameControl.m_gridSize = new GameControl.GridDimensions(Columns, Rows);
 		gameControl.m_gridSquareSize = SquareSize;
-		gameControl.m_startingResources = 100;
+		gameControl.m_startingResources = 0 == map ? 100 : 400;
 		var indicator = Make("SelectionIndicator", null);
 		indicator.AddComponent<MeshRenderer>();
 		gameControl.m_selectionIndicator = indicator.transform;
 		gridManager.m_gameControl = gameControl;
 		cameraControl.m_gameControl = gameControl;
 
-		level.Hud = BuildHud(gameControl, uiCamera, new[] { level.GunTower, level.SkywatchTower, level.CommTower, level.HoldingTower });
+		level.Hud = BuildHud(gameControl, uiCamera, level.Towers);
 		gameControl.m_hud = level.Hud;
+		if (1 == map) Make("Tutorial", null).AddComponent<TutorialHandler1>();
+		if (2 == map) Make("Tutorial", null).AddComponent<TutorialHandler2>();
+	}
+
+	public static Vector3 SquareCentre(int x, int z)
+	{
+		return new Vector3((x - 5) * SquareSize, 0, (z - 4) * SquareSize);
 	}
 
 	/// <summary>The commander abilities: bomb, energy ball, big freeze and mini freeze.</summary>
@@ -264,18 +322,19 @@ public static class Scenes
 		return Prefab(go);
 	}
 
-	static SpawnPath GroundPath(Transform pathIndicator)
+	static SpawnPath GroundPath(Transform pathIndicator, Vector3 spawn, Vector3[] exits)
 	{
 		var go = Make("GroundPath", null);
 		var path = go.AddComponent<SpawnPath>();
 		path.m_pathingMode = SpawnPathingMode.DynamicPath;
-		path.m_dynamicPathSource = Make("Spawn", go.transform, new Vector3(-10, 0, 0)).transform;
-		var exit = Make("Exit", go.transform, new Vector3(8, 0, 0)).transform;
-		path.m_dynamicPathDestinations = new Transform[] { exit };
-		path.m_exitIndicators = new Transform[] { exit };
+		path.m_dynamicPathSource = Make("Spawn", go.transform, spawn).transform;
+		var exitTransforms = new Transform[exits.Length];
+		for (int i = 0; i < exits.Length; i++) exitTransforms[i] = Make("Exit" + i, go.transform, exits[i]).transform;
+		path.m_dynamicPathDestinations = exitTransforms;
+		path.m_exitIndicators = exitTransforms;
 		path.m_fixedPathWaypoints = new Transform[0];
 		path.m_pathIndicator = pathIndicator;
-		var portal = Make("Portal", go.transform, new Vector3(-10, 0, 0));
+		var portal = Make("Portal", go.transform, spawn);
 		path.m_portalEmitter = Make("PortalGlow", portal.transform).AddComponent<ParticleEmitter>();
 		path.m_portalEmitter.emit = false;
 		return path;
@@ -361,12 +420,25 @@ public static class Scenes
 		tower.m_isSkywatchTower = TowerType.Skywatch == type;
 		tower.m_isCommTower = TowerType.Comm == type;
 		tower.m_isHoldingTower = TowerType.Holding == type;
+		tower.m_isDisruptionTower = TowerType.Disruption == type;
+		tower.m_isFlameTower = TowerType.Flame == type;
+		tower.m_isMortarTower = TowerType.Mortar == type;
+		tower.m_isReapingTower = TowerType.Reaping == type;
+		tower.m_isRocketTower = TowerType.Rocket == type;
+		if (tower.m_isReapingTower)
+		{
+			var circle = Make("ReapingCircle", go.transform);
+			circle.AddComponent<MeshRenderer>();
+			tower.m_reapingCircle = circle.AddComponent<ReapingCircle>();
+		}
 		tower.m_upgradePrefab = upgrade;
 		tower.m_targetingEmitters = new ParticleEmitter[0];
 		Box(go, new Vector3(1.6f, 2, 1.6f)).center = new Vector3(0, 1, 0);
 		var towerBase = Make("base", go.transform);
 		towerBase.AddComponent<MeshRenderer>();
 		tower.m_horizontalPivot = Make("Turret", go.transform, new Vector3(0, 1.5f, 0)).transform;
+		if (TowerType.Comm == type)
+			tower.m_horizontalPivot.gameObject.AddComponent<RotateSlowly>();
 		tower.m_firingPoints = Make("FiringPoints", tower.m_horizontalPivot).transform;
 		Make("Muzzle", tower.m_firingPoints, new Vector3(0, 0, 0.5f));
 

@@ -783,13 +783,14 @@ public class GameControl : MonoBehaviour
 
 	public virtual void TowerUpgraded(Tower oldTower, Tower newTower, Vector3 position)
 	{
-		if (m_selectedTower == oldTower)
-			SetSelectedTower(null);
 		m_towersUpgraded++;
 		GridSquare square = GetGridSquare(position.x, position.z);
 		if (null != square)
 			square.m_tower = newTower;
+		// The listeners hear of the upgrade while the old tower is still the selected one.
 		InvokeCallbacks(m_towerUpgradeCompletedCallbacks);
+		if (m_selectedTower == oldTower)
+			SetSelectedTower(null);
 	}
 
 	public virtual Tower GetSelectedTower()

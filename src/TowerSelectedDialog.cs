@@ -43,6 +43,14 @@ public class TowerSelectedDialog : MonoBehaviour
 		RefreshButtons();
 	}
 
+	/// <summary>
+	/// The buttons follow the resources and the tutorial's flags while the dialog is up.
+	/// </summary>
+	public virtual void Update()
+	{
+		RefreshButtons();
+	}
+
 	public virtual void RefreshButtons()
 	{
 		if (null == m_tower)
@@ -62,7 +70,8 @@ public class TowerSelectedDialog : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Charges the upgrade and starts it; the tower leaves the selection while it sinks.
+	/// Charges the upgrade and starts it; the tower leaves the selection once the upgrade is under
+	/// way.
 	/// </summary>
 	public virtual void UpgradeButton()
 	{
@@ -73,7 +82,6 @@ public class TowerSelectedDialog : MonoBehaviour
 		GameControl gc = m_hud.m_gameControlCom;
 		if (cost > gc.m_availableResources)
 			return;
-		gc.SetSelectedTower(null);
 		gc.AddResources(-cost);
 		tower.StartCoroutine(tower.BeginUpgrade());
 	}

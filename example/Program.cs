@@ -3,6 +3,7 @@
 //   tap X Z      a touch on the ground at world X, Z
 //   press NAME   tap the UI button whose GameObject has that name
 //   hold NAME    press and hold on the object of that name
+//   type NAME TEXT  type into the text field of that name and confirm it
 //   gui LABEL    click an immediate-mode GUI button
 //   wait SECONDS let the game run
 //   show         print the texts of the active UI
@@ -23,14 +24,17 @@ public static class Program
 			case "level":
 				Host.LoadScene(Scenes.Level);
 				break;
+			case "menu":
+				Host.LoadScene(Scenes.Boot);
+				break;
 			case "tutorial":
 				Host.LoadScene(args.Length > 1 && args[1] == "2" ? Scenes.Tutorial2 : Scenes.Tutorial1);
 				break;
 			default:
-				Console.Error.WriteLine("usage: level | tutorial 1 | tutorial 2");
+				Console.Error.WriteLine("usage: menu | level | tutorial 1 | tutorial 2");
 				return 2;
 		}
-		Host.Run(0.1f);
+		Host.Run(0.3f);
 		Console.WriteLine(Describe());
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -61,6 +65,9 @@ public static class Program
 				return pressed ? "pressed " + argument : "no enabled button " + argument;
 			case "hold":
 				return Host.Hold(argument) ? "held " + argument : "nothing named " + argument;
+			case "type":
+				string[] field = argument.Split(new[] { ' ' }, 2);
+				return Host.TypeText(field[0], field.Length > 1 ? field[1] : "") ? "typed into " + field[0] : "no text field " + field[0];
 			case "gui":
 				return Host.ClickGui(argument) ? "clicked " + argument : "no GUI button " + argument;
 			case "wait":
@@ -88,7 +95,7 @@ public static class Program
 				lines.Add("[" + go.name + "]" + (control.controlIsEnabled ? "" : " (disabled)"));
 		}
 		lines.AddRange(GUI.lastDrawn);
-		if (Scenes.Current != null && Scenes.Current.GameControl)
+		if (Scenes.Current != null && Scenes.Current.GameControl && Application.loadedLevel != Scenes.Menu)
 		{
 			GameControl gc = Scenes.Current.GameControl;
 			lines.Add("state: " + gc.m_gameState + ", score " + gc.m_score + ", creeps " + gc.GetNumActiveCreeps() + ", time scale " + Time.timeScale);

@@ -6,6 +6,9 @@ using UnityEngine;
 
 public static class Scenes
 {
+	public const int Boot = 0;
+	/// <summary>The main menu's index for a 480-pixel-high screen, as UIRouter picks it.</summary>
+	public const int Menu = 22;
 	public const int Level = 3;
 	public const int Tutorial1 = 4;
 	public const int Tutorial2 = 5;
@@ -35,8 +38,13 @@ public static class Scenes
 		public Creep FlyingCreep;
 	}
 
+	/// <summary>The main menu scene of the last build.</summary>
+	public static MainMenu CurrentMenu;
+
 	public static void RegisterAll()
 	{
+		Host.RegisterScene(Boot, BuildBoot);
+		Host.RegisterScene(Menu, BuildMenu);
 		Host.RegisterScene(Level, () => BuildLevel(0));
 		Host.RegisterScene(Tutorial1, () => BuildLevel(1));
 		Host.RegisterScene(Tutorial2, () => BuildLevel(2));
@@ -87,6 +95,163 @@ public static class Scenes
 		return go.transform;
 	}
 
+	static AudioManager AudioManagerObject()
+	{
+		var audioManager = Make("AudioManager", null).AddComponent<AudioManager>();
+		audioManager.m_backgroundMusic = new AudioClip[] { new AudioClip { name = "music", length = 60 } };
+		audioManager.m_throttledClips = new AudioClip[0];
+		audioManager.m_throttleDelays = new float[0];
+		audioManager.m_sharedClips = new AudioClip[0];
+		audioManager.m_numSharedInstances = new int[0];
+		audioManager.m_sharedClipMinDistances = new float[0];
+		return audioManager;
+	}
+
+	// ------------------------------------------------------------------ boot and main menu
+
+	/// <summary>The first scene: the router that sets the orientation and loads the main menu.</summary>
+	public static void BuildBoot()
+	{
+		Make("UIRouter", null).AddComponent<UIRouter>();
+	}
+
+	/// <summary>
+	/// The main menu: the title screen (play, objectives, options with music and sound toggles), the
+	/// level list with the example level and the two tutorial levels, the difficulty select with its
+	/// six days and the difficulty fields, the ability select and the objectives list.
+	/// </summary>
+	public static void BuildMenu()
+	{
+		var camera = Make("Menu Camera", null, new Vector3(0, 0, -10));
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>().orthographicSize = 5;
+		Transform root = Make("Menus", null).transform;
+		var menu = Make("MainMenu", root).AddComponent<MainMenu>();
+		CurrentMenu = menu;
+		menu.m_audioManager = AudioManagerObject();
+		menu.m_bottomDecoration = Make("BottomDecoration", root);
+
+		var title = Make("TitleScreen", root);
+		menu.m_titleScreen = title;
+		Button("PlayButton", title.transform, menu, "PlayButton");
+		Button("ObjectivesButton", title.transform, menu, "ObjectivesButton");
+		Button("OptionsButton", title.transform, menu, "OptionsButton");
+
+		var optionsObject = Make("OptionsBox", root);
+		var options = optionsObject.AddComponent<OptionsBox>();
+		options.m_musicToggleButton = Toggle("MusicToggle", optionsObject.transform, menu, "MusicToggle");
+		options.m_soundToggleButton = Toggle("SoundToggle", optionsObject.transform, menu, "SoundToggle");
+		menu.m_optionsBox = options;
+
+		var levelsObject = Make("LevelList", root);
+		var levels = levelsObject.AddComponent<LevelList>();
+		levels.m_mainMenu = menu;
+		levels.m_levels = new[]
+		{
+			new LevelListItem { m_name = "Example Level", m_sceneIndex = Level, m_button = Button("Level0Button", levelsObject.transform, null, "") },
+			new LevelListItem { m_name = "Tutorial: The Basics", m_sceneIndex = Tutorial1, m_button = Button("Level1Button", levelsObject.transform, null, "") },
+			new LevelListItem { m_name = "Tutorial: Advanced", m_sceneIndex = Tutorial2, m_button = Button("Level2Button", levelsObject.transform, null, "") },
+		};
+		levels.m_backButton = Button("LevelsBackButton", levelsObject.transform, levels, "BackButton");
+		menu.m_levelList = levels;
+
+		var difficultyObject = Make("DifficultySelect", root);
+		var difficulty = difficultyObject.AddComponent<DifficultySelectMenu>();
+		Transform d = difficultyObject.transform;
+		difficulty.m_mainMenu = menu;
+		difficulty.m_levelsList = levels;
+		difficulty.m_levelLabel = Text("LevelName", d, "");
+		difficulty.m_difficultyLabel = Text("DayName", d, "");
+		difficulty.m_statsText = Text("DayStats", d, "");
+		string[] days = { "SelectPrologue", "SelectDayOne", "SelectDayTwo", "SelectDayThree", "SelectDayFour", "SelectEndless" };
+		difficulty.m_difficultyButtons = new DifficultyButton[days.Length];
+		for (int i = 0; i < days.Length; i++)
+		{
+			UIButton dayButton = Button("Day" + i + "Button", d, difficulty, days[i]);
+			difficulty.m_difficultyButtons[i] = new DifficultyButton { m_button = dayButton, m_text = Text("Day" + i + "Text", dayButton.transform, "") };
+		}
+		difficulty.m_playButton = Button("DifficultyPlayButton", d, difficulty, "PlayButton");
+		Button("DifficultyBackButton", d, difficulty, "BackToLevelsMenu");
+		DifficultyTextField("WaveOffsetField", d, DifficultyValues.WaveOffset);
+		DifficultyTextField("WaveScalingField", d, DifficultyValues.WaveScaling);
+		DifficultyTextField("PlayerLifeField", d, DifficultyValues.PlayerLife);
+		levels.m_difficultySelectMenu = difficulty;
+		menu.m_difficultySelectMenu = difficulty;
+
+		var abilityObject = Make("AbilitySelect", root);
+		var ability = abilityObject.AddComponent<AbilitySelectMenu>();
+		Transform a = abilityObject.transform;
+		ability.m_difficultySelectMenu = difficulty;
+		ability.m_levelsList = levels;
+		ability.m_bombButton = Button("BombButton", a, ability, "BombButton");
+		ability.m_bombInnerButton = Button("BombInner", ability.m_bombButton.transform, null, "");
+		ability.m_energyBallButton = Button("EnergyBallButton", a, ability, "EnergyBallButton");
+		ability.m_energyBallInnerButton = Button("EnergyBallInner", ability.m_energyBallButton.transform, null, "");
+		ability.m_energyBallLockIcon = Button("EnergyBallLock", ability.m_energyBallButton.transform, null, "");
+		ability.m_resourceBonusButton = Button("ResourceBonusButton", a, ability, "ResourceBonusButton");
+		ability.m_resourceBonusInnerButton = Button("ResourceBonusInner", ability.m_resourceBonusButton.transform, null, "");
+		ability.m_resourceBonusLockIcon = Button("ResourceBonusLock", ability.m_resourceBonusButton.transform, null, "");
+		ability.m_miniFreezeButton = Button("MiniFreezeButton", a, ability, "MiniFreezeButton");
+		ability.m_miniFreezeInnerButton = Button("MiniFreezeInner", ability.m_miniFreezeButton.transform, null, "");
+		ability.m_miniFreezeLockIcon = Button("MiniFreezeLock", ability.m_miniFreezeButton.transform, null, "");
+		ability.m_minorLifeBoostButton = Button("MinorBoostButton", a, ability, "MinorBoostButton");
+		ability.m_minorLifeBoostInnerButton = Button("MinorBoostInner", ability.m_minorLifeBoostButton.transform, null, "");
+		ability.m_minorLifeBoostQuantityLabel = Text("MinorBoostQuantity", a, "");
+		ability.m_minorLifeBoostLabel = Text("MinorBoostLabel", a, "Minor Life Boost");
+		ability.m_majorLifeBoostButton = Button("MajorBoostButton", a, ability, "MajorBoostButton");
+		ability.m_majorLifeBoostInnerButton = Button("MajorBoostInner", ability.m_majorLifeBoostButton.transform, null, "");
+		ability.m_majorLifeBoostQuantityLabel = Text("MajorBoostQuantity", a, "");
+		ability.m_majorLifeBoostLabel = Text("MajorBoostLabel", a, "Major Life Boost");
+		ability.m_selectBoostLabel = Text("SelectBoostLabel", a, "Select a life boost");
+		ability.m_selectAbilitiesLabel = Text("SelectAbilitiesLabel", a, "Select two abilities");
+		ability.m_playButton = Button("AbilityPlayButton", a, ability, "PlayButton");
+		ability.m_backButton = Button("AbilityBackButton", a, ability, "BackToDifficultySelect");
+		difficulty.m_abilitySelectMenu = ability;
+		menu.m_abilitySelectMenu = ability;
+
+		var objectivesObject = Make("ObjectivesMenu", root);
+		var objectives = objectivesObject.AddComponent<ObjectivesMenu>();
+		Transform o = objectivesObject.transform;
+		objectives.m_mainMenu = menu;
+		objectives.m_label = Text("ObjectivesLabel", o, "Objectives");
+		objectives.m_scrollUpButton = Button("ScrollUpButton", o, objectives, "ScrollUpButton");
+		objectives.m_scrollDownButton = Button("ScrollDownButton", o, objectives, "ScrollDownButton");
+		objectives.m_objectivesList = Make("ObjectivesList", o).AddComponent<UIScrollList>();
+		objectives.m_backButton = Button("ObjectivesBackButton", o, objectives, "BackToMainMenu");
+		objectives.m_gameCenterButton = Button("GameCenterButton", o, objectives, "GameCenterButton");
+		objectives.m_objectiveListItemPrefab = ObjectiveItemPrefab();
+		menu.m_objectivesMenu = objectives;
+	}
+
+	static UIStateToggleBtn Toggle(string name, Transform parent, MonoBehaviour script, string method)
+	{
+		var toggle = Make(name, parent).AddComponent<UIStateToggleBtn>();
+		toggle.scriptWithMethodToInvoke = script;
+		toggle.methodToInvoke = method;
+		return toggle;
+	}
+
+	static void DifficultyTextField(string name, Transform parent, DifficultyValues value)
+	{
+		var go = Make(name, parent);
+		go.AddComponent<UITextField>();
+		go.AddComponent<DifficultyField>().m_valueToAdjust = value;
+	}
+
+	static GameObject ObjectiveItemPrefab()
+	{
+		var go = Make("ObjectiveItem", null);
+		go.AddComponent<UIListItem>().height = 1;
+		var item = go.AddComponent<ObjectiveListItem>();
+		item.m_titleLabel = Text("Title", go.transform, "");
+		item.m_descriptionLabel = Text("Description", go.transform, "");
+		item.m_descriptionLabel.maxWidth = 400;
+		item.m_progressLabel = Text("Progress", go.transform, "");
+		item.m_completeIcon = Button("Complete", go.transform, null, "");
+		item.m_incompleteIcon = Button("Incomplete", go.transform, null, "");
+		return Prefab(go).gameObject;
+	}
+
 	// ------------------------------------------------------------------ level
 
 	/// <summary>
@@ -102,8 +267,10 @@ public static class Scenes
 		var level = new LevelObjects();
 		Current = level;
 
-		// Persists across scenes in the game; here it only answers the resolution bucket.
-		Make("UIRouter", null).AddComponent<UIRouter>().enabled = false;
+		// The router persists from the boot scene; a level started on its own gets one that only
+		// answers the resolution bucket.
+		if (null == UIRouter.GetInstance())
+			Make("UIRouter", null).AddComponent<UIRouter>().enabled = false;
 
 		var mainCamera = Make("Main Camera", null, new Vector3(-1, 30, -1));
 		mainCamera.tag = "MainCamera";
@@ -147,13 +314,7 @@ public static class Scenes
 			for (int z = 0; z <= 2; z++) { Obstacle(2, z); Obstacle(4, z); }
 		}
 
-		var audioManager = Make("AudioManager", null).AddComponent<AudioManager>();
-		audioManager.m_backgroundMusic = new AudioClip[] { new AudioClip { name = "music", length = 60 } };
-		audioManager.m_throttledClips = new AudioClip[0];
-		audioManager.m_throttleDelays = new float[0];
-		audioManager.m_sharedClips = new AudioClip[0];
-		audioManager.m_numSharedInstances = new int[0];
-		audioManager.m_sharedClipMinDistances = new float[0];
+		AudioManager audioManager = AudioManagerObject();
 
 		Transform pathIndicator = PathIndicatorPrefab();
 		int spawnRow = 1 == map ? 5 : 4;
@@ -475,6 +636,7 @@ public static class Scenes
 		hud.m_commanderButton1 = Button("CommanderButton1", root, hud, "BombButton");
 		hud.m_commanderButton2 = Button("CommanderButton2", root, hud, "TimeFreezeButton");
 		hud.m_commanderButton3 = Button("CommanderButton3", root, hud, "EnergyBallButton");
+		Button("MainMenuButton", root, hud, "MainMenuButton");
 		hud.m_emphasisArrow = Make("EmphasisArrow", root).transform;
 		hud.m_tutorialBuildSquareHighlight = Make("BuildSquareHighlight", null).transform;
 

@@ -120,8 +120,8 @@ public class AbilitySelectMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Toggles the minor boost. Picking it replaces a selected major boost in m_boostState, but the
-    /// major flag in PersistentData is not cleared here.
+    /// Toggles the minor boost. Picking it replaces a selected major boost, in m_boostState and in
+    /// PersistentData.
     /// </summary>
     public void MinorBoostButton()
     {
@@ -134,14 +134,15 @@ public class AbilitySelectMenu : MonoBehaviour
         {
             m_boostState = BoostState.Minor;
             PersistentData.GetInstance().SetMinorLifeBoostUsed(true);
+            PersistentData.GetInstance().SetMajorLifeBoostUsed(false);
         }
 
         UpdateSelectedAbilities();
     }
 
     /// <summary>
-    /// Toggles the major boost. Picking it replaces a selected minor boost locally, but the minor
-    /// flag in PersistentData is left as it was.
+    /// Toggles the major boost. Picking it replaces a selected minor boost, locally and in
+    /// PersistentData.
     /// </summary>
     public void MajorBoostButton()
     {
@@ -154,6 +155,7 @@ public class AbilitySelectMenu : MonoBehaviour
         {
             m_boostState = BoostState.Major;
             PersistentData.GetInstance().SetMajorLifeBoostUsed(true);
+            PersistentData.GetInstance().SetMinorLifeBoostUsed(false);
         }
 
         UpdateSelectedAbilities();

@@ -425,7 +425,7 @@ public class AudioManager : MonoBehaviour
 	{
 		m_gameControl = GameControl.GetGameControlInstance();
 		m_persistentData = PersistentData.GetInstance();
-		m_isKindleFire = m_gameControl.IsKindleFire();
+		m_isKindleFire = GameControl.IsKindleFire();
 		
 		AudioListener.volume = m_defaultVolumeLevel;
 		

@@ -139,7 +139,7 @@ public class DroppedBomb : MonoBehaviour
 		this.m_gameControl.m_bombStatus = AbilityState.Charging;
 		if (this.m_gameControl.m_audioManager.IsSoundEnabled())
 		{
-			if (this.m_gameControl.IsKindleFire())
+			if (GameControl.IsKindleFire())
 			{
 				this.m_gameControl.m_audioManager.PlayDroppedBombImpactSound();
 			}

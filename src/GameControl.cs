@@ -351,9 +351,13 @@ public class GameControl : MonoBehaviour
 		return m_hud;
 	}
 
-	public virtual bool IsKindleFire()
+	/// <summary>
+	/// Asks the device for its model name through the Android bridge.
+	/// </summary>
+	public static bool IsKindleFire()
 	{
-		return AndroidDistributionChannel.AmazonAppStore == BuildSettings.ANDROID_DISTRIBUTION_CHANNEL;
+		string model = new AndroidJavaClass("android.os.Build").GetStatic<string>("MODEL");
+		return null != model && model.StartsWith("Kindle Fire");
 	}
 
 	public virtual int GetTechLevel(TowerType towerType, int upgradeTier)

@@ -243,6 +243,15 @@ public class HUD : MonoBehaviour
 		button.SetColor(!enabled ? s_disabledColor : activated ? s_activatedColor : s_enabledColor);
 	}
 
+	/// <summary>
+	/// Leaves the level for the main menu, which reopens on the section the level list left for it.
+	/// </summary>
+	public virtual void MainMenuButton()
+	{
+		Time.timeScale = 1.0f;
+		Application.LoadLevel(UIRouter.GetInstance().GetMainMenuIndex());
+	}
+
 	// ---------------------------------------------------------------- Commander abilities
 
 	/// <summary>

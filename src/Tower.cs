@@ -1711,7 +1711,7 @@ public class Tower : MonoBehaviour
 		if (!m_gameControl.m_audioManager.IsSoundEnabled())
 			return;
 		
-		if (m_gameControl.IsKindleFire())
+		if (GameControl.IsKindleFire())
 		{
 			m_gameControl.m_audioManager.PlayBuildSound();
 		}

@@ -27,11 +27,14 @@ public static class Program
 			case "menu":
 				Host.LoadScene(Scenes.Boot);
 				break;
+			case "shop":
+				Host.LoadScene(Scenes.Shop);
+				break;
 			case "tutorial":
 				Host.LoadScene(args.Length > 1 && args[1] == "2" ? Scenes.Tutorial2 : Scenes.Tutorial1);
 				break;
 			default:
-				Console.Error.WriteLine("usage: menu | level | tutorial 1 | tutorial 2");
+				Console.Error.WriteLine("usage: menu | level | tutorial 1 | tutorial 2 | shop");
 				return 2;
 		}
 		Host.Run(0.3f);
@@ -69,7 +72,9 @@ public static class Program
 				string[] field = argument.Split(new[] { ' ' }, 2);
 				return Host.TypeText(field[0], field.Length > 1 ? field[1] : "") ? "typed into " + field[0] : "no text field " + field[0];
 			case "gui":
-				return Host.ClickGui(argument) ? "clicked " + argument : "no GUI button " + argument;
+				bool clicked = Host.ClickGui(argument);
+				Host.Step(Host.FrameTime);
+				return clicked ? "clicked " + argument : "no enabled GUI button " + argument;
 			case "wait":
 				Host.Run(float.Parse(argument, CultureInfo.InvariantCulture));
 				return "waited " + argument;

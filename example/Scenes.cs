@@ -12,6 +12,7 @@ public static class Scenes
 	public const int Level = 3;
 	public const int Tutorial1 = 4;
 	public const int Tutorial2 = 5;
+	public const int Shop = 6;
 
 	// Layers the game's code names: path obstacles 10, the ground taps are cast against 13.
 	public const int ObstacleLayer = 10;
@@ -48,6 +49,7 @@ public static class Scenes
 		Host.RegisterScene(Level, () => BuildLevel(0));
 		Host.RegisterScene(Tutorial1, () => BuildLevel(1));
 		Host.RegisterScene(Tutorial2, () => BuildLevel(2));
+		Host.RegisterScene(Shop, BuildShop);
 	}
 
 	// ------------------------------------------------------------------ helpers
@@ -98,21 +100,70 @@ public static class Scenes
 	static AudioManager AudioManagerObject()
 	{
 		var audioManager = Make("AudioManager", null).AddComponent<AudioManager>();
-		audioManager.m_backgroundMusic = new AudioClip[] { new AudioClip { name = "music", length = 60 } };
-		audioManager.m_throttledClips = new AudioClip[0];
-		audioManager.m_throttleDelays = new float[0];
-		audioManager.m_sharedClips = new AudioClip[0];
-		audioManager.m_numSharedInstances = new int[0];
-		audioManager.m_sharedClipMinDistances = new float[0];
+		audioManager.m_backgroundMusic = new AudioClip[] { Clip("music", 60) };
+		string[] weapons = { "DisruptionWave", "MachineGun", "Mortar", "ReapingBolt", "Rocket", "SkywatchLaser" };
+		audioManager.m_throttledClips = Array.ConvertAll(weapons, name => Clip(name, 0.5f));
+		audioManager.m_throttleDelays = Array.ConvertAll(weapons, name => 0.2f);
+		audioManager.m_sharedClips = new AudioClip[] { Clip("Flamethrower", 1), Clip("HoldingTowerBeam", 1) };
+		audioManager.m_numSharedInstances = new int[] { 2, 2 };
+		audioManager.m_sharedClipMinDistances = new float[] { 5, 5 };
+		audioManager.m_droppedBombLaunchSound = Clip("DroppedBombLaunch", 1);
+		audioManager.m_resourceBonusSound = Clip("ActivationSound", 1);
+		audioManager.m_energyBallSound = Clip("EnergyBall", 1);
+		audioManager.m_timeFreezeSound = Clip("TimeFreeze", 1);
+		audioManager.m_portalThudSound = Clip("PortalDropThud", 1);
+		audioManager.m_buildSound = Clip("SteamRelease", 1);
+		audioManager.m_droppedBombImpactSound = Clip("DroppedBombImpact", 1);
+		audioManager.m_kindleFireBackgroundTracks = new[] { "Music.ogg" };
+		audioManager.m_kindleFireSoundClipNames = new[] { "MachineGun.ogg", "Flamethrower.ogg", "SteamRelease.ogg" };
 		return audioManager;
+	}
+
+	static AudioClip Clip(string name, float length)
+	{
+		return new AudioClip { name = name, length = length };
 	}
 
 	// ------------------------------------------------------------------ boot and main menu
 
-	/// <summary>The first scene: the router that sets the orientation and loads the main menu.</summary>
+	/// <summary>The first scene: the router that sets the orientation and loads the main menu, and the
+	/// services that live for the whole run.</summary>
 	public static void BuildBoot()
 	{
 		Make("UIRouter", null).AddComponent<UIRouter>();
+		Services();
+	}
+
+	/// <summary>
+	/// The persistent services: the in-app purchase store front, ads, analytics, alerts, social and
+	/// scores (each keeps one instance across scenes), and the products the store lists.
+	/// </summary>
+	static void Services()
+	{
+		string[] prices = { "$0.99", "$0.99", "$4.99", "$9.99", "$19.99" };
+		for (int i = 0; i < TechShopIAPManager.PRODUCT_ID_LIST.Length; i++)
+			GoogleIAB.catalogue[TechShopIAPManager.PRODUCT_ID_LIST[i]] = prices[i];
+		var store = Make("PurchaseManager", null).AddComponent<TechShopIAPManager>();
+		store.m_amazonManagerPrefab = Prefab(Make("AmazonIAPManager", null));
+		Make("AnalyticsManager", null).AddComponent<AnalyticsManager>().m_androidApiKey = "example-key";
+		Make("AdManager", null).AddComponent<AdManager>();
+		Make("EtcManager", null).AddComponent<EtcManager>().m_androidEtcManager = Prefab(Make("EtceteraAndroidManager", null));
+		Make("SocialManager", null).AddComponent<SocialManager>();
+		Make("ScoreManager", null).AddComponent<ScoreManager>();
+	}
+
+	/// <summary>The tech shop: the shop manager (tagged "ShopManager") with its immediate-mode GUI.</summary>
+	public static void BuildShop()
+	{
+		if (null == PurchaseManager.GetInstance())
+			Services();
+		var camera = Make("Shop Camera", null, new Vector3(0, 0, -10));
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		var shopObject = Make("TechShop", null);
+		shopObject.tag = "ShopManager";
+		var shop = shopObject.AddComponent<TechShopManager>();
+		shop.m_shopGui = shopObject.AddComponent<ShopTestGUI>();
 	}
 
 	/// <summary>
@@ -136,6 +187,10 @@ public static class Scenes
 		Button("PlayButton", title.transform, menu, "PlayButton");
 		Button("ObjectivesButton", title.transform, menu, "ObjectivesButton");
 		Button("OptionsButton", title.transform, menu, "OptionsButton");
+		Button("StoreButton", title.transform, menu, "StoreButton");
+		menu.m_techShopSceneIndex = Shop;
+		Make("Ads", root).AddComponent<AdDisplayer>();
+		Make("ReviewRequester", root).AddComponent<ReviewRequester>();
 
 		var optionsObject = Make("OptionsBox", root);
 		var options = optionsObject.AddComponent<OptionsBox>();

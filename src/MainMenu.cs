@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The main menu scene: the title screen with its play, objectives and options buttons, and the
-/// screens it leads to. It opens on the section PersistentData says, so leaving a level comes back
+/// The main menu scene: the title screen with its play, objectives, options and store buttons, and
+/// the screens it leads to. It opens on the section PersistentData says, so leaving a level comes back
 /// to the difficulty select.
 /// </summary>
 [Serializable]
@@ -17,6 +17,7 @@ public class MainMenu : MonoBehaviour
 	public ObjectivesMenu m_objectivesMenu;
 	public OptionsBox m_optionsBox;
 	public AudioManager m_audioManager;
+	public int m_techShopSceneIndex;
 	[HideInInspector] public MainMenuSection m_activeSection = MainMenuSection.Title;
 
 	public virtual void Start()
@@ -85,6 +86,12 @@ public class MainMenu : MonoBehaviour
 	{
 		HideTitle();
 		m_objectivesMenu.DisplayObjectivesMenu();
+	}
+
+	public virtual void StoreButton()
+	{
+		m_activeSection = MainMenuSection.Store;
+		Application.LoadLevel(m_techShopSceneIndex);
 	}
 
 	public virtual void OptionsButton()

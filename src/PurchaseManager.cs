@@ -212,6 +212,43 @@ public class PurchaseManager : MonoBehaviour
 	public virtual void OnRestoreTransactionsComplete()
 	{
 	}
+	/// <summary>
+	/// Asks the store for every product of the shop items.
+	/// </summary>
+	public virtual void RequestProductList()
+	{
+		IAPShopItem[] shopItems = GetShopItems();
+		if ( null == shopItems )
+		{
+			return;
+		}
+		string[] productIds = new string[ shopItems.Length ];
+		for ( int i = 0; i < shopItems.Length; i++ )
+		{
+			productIds[ i ] = shopItems[ i ].m_productId;
+		}
+		RequestProductList( productIds );
+	}
+	/// <summary>
+	/// The hooks below do nothing here; a store front that sells ad removal or tech points, keeps
+	/// analytics or shows alerts overrides them.
+	/// </summary>
+	public virtual void LogPurchase( string itemType )
+	{
+	}
+	public virtual TechShopManager GetTechShopManager()
+	{
+		return null;
+	}
+	public virtual void ShowAlert( string title, string message, string buttonText )
+	{
+	}
+	public virtual void RemoveAds()
+	{
+	}
+	public virtual void AddPurchasedTechPoints( int numPoints )
+	{
+	}
 	public static PurchaseManager GetInstance()
 	{
 		return s_singletonInstance;

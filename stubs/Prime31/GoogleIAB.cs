@@ -1,5 +1,5 @@
 // Stands in for the Prime31 Google Play billing plugin (GoogleIAB, GoogleIABManager, GooglePurchase,
-// GoogleSkuInfo). No store is reached: billing is reported supported, the inventory lists the requested
+// GoogleSkuInfo). No store is reached: billing is reported supported (unless a test says otherwise), the inventory lists the requested
 // products that the catalogue holds, with their prices, and nothing owned; a purchase fails. Only a
 // test's own call (SetTestPurchases) makes purchases go through or items owned.
 using System;
@@ -32,6 +32,7 @@ public static class GoogleIABManager
     public static event Action<string> consumePurchaseFailedEvent;
 
     internal static void BillingSupported() { billingSupportedEvent?.Invoke(); }
+    internal static void BillingNotSupported(string error) { billingNotSupportedEvent?.Invoke(error); }
     internal static void InventorySucceeded(List<GooglePurchase> p, List<GoogleSkuInfo> s) { queryInventorySucceededEvent?.Invoke(p, s); }
     internal static void PurchaseSucceeded(GooglePurchase p) { purchaseSucceededEvent?.Invoke(p); }
     internal static void PurchaseFailed(string error) { purchaseFailedEvent?.Invoke(error); }
@@ -47,7 +48,7 @@ public static class GoogleIAB
     static bool s_purchasesSucceed;
     public static bool isBound { get; private set; }
 
-    static GoogleIAB() { UnityEngine.Host.ResetHooks += () => { catalogue.Clear(); s_owned.Clear(); s_purchasesSucceed = false; isBound = false; }; }
+    static GoogleIAB() { UnityEngine.Host.ResetHooks += () => { catalogue.Clear(); s_owned.Clear(); s_purchasesSucceed = false; isBound = false; s_billingSupported = true; }; }
 
     /// <summary>For tests only: lets purchases succeed, or marks products as already owned.</summary>
     public static void SetTestPurchases(bool purchasesSucceed, params string[] owned)
@@ -57,7 +58,17 @@ public static class GoogleIAB
         s_owned.AddRange(owned);
     }
 
-    public static void init(string publicKey) { isBound = true; GoogleIABManager.BillingSupported(); }
+    static bool s_billingSupported = true;
+
+    /// <summary>For tests only: the device reports that it cannot bill.</summary>
+    public static void SetTestBillingSupported(bool supported) { s_billingSupported = supported; }
+
+    public static void init(string publicKey)
+    {
+        isBound = true;
+        if (s_billingSupported) GoogleIABManager.BillingSupported();
+        else GoogleIABManager.BillingNotSupported("Billing is not available on this device");
+    }
     public static void unbindService() { isBound = false; }
 
     public static void queryInventory(string[] skus)

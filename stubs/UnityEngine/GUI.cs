@@ -10,12 +10,12 @@ namespace UnityEngine
         static string s_click;
         static bool s_clicked;
         static List<string> s_drawn = new List<string>();
-        /// <summary>The labels and button texts of the last pass (buttons as "[text]").</summary>
+        /// <summary>The labels and button texts of the last pass (buttons as "[text]", disabled ones marked).</summary>
         public static List<string> lastDrawn = new List<string>();
 
         public static bool Button(Rect position, string text)
         {
-            s_drawn.Add("[" + text + "]");
+            s_drawn.Add("[" + text + "]" + (enabled ? "" : " (disabled)"));
             if (s_click != null && enabled && !s_clicked && text == s_click) { s_clicked = true; return true; }
             return false;
         }

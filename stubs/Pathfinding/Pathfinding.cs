@@ -1,8 +1,7 @@
 // Stands in for the A* Pathfinding Project (AstarPath, Seeker, Pathfinding.GridGraph, Node, NNInfo, Path,
 // MultiTargetPath, OnPathDelegate): a grid graph of square nodes, 4-connected, scanned for obstacle
-// colliders and searched with A*; path
-// requests are answered on AstarPath's next Update, as the real library answers them asynchronously.
-// IsTowerLocationValid is the game's own addition to AstarPath.
+// colliders and searched with A*; path requests are answered on AstarPath's next Update, as the real
+// library answers them asynchronously. IsTowerLocationValid is the game's own addition to AstarPath.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,7 @@
 // Stands in for the Prime31 Google Play billing plugin (GoogleIAB, GoogleIABManager, GooglePurchase,
-// GoogleSkuInfo). No store is reached: billing is reported supported (unless a test says otherwise), the inventory lists the requested
-// products that the catalogue holds, with their prices, and nothing owned; a purchase fails. Only a
-// test's own call (SetTestPurchases) makes purchases go through or items owned.
+// GoogleSkuInfo). No store is reached: billing is reported supported (unless a test says otherwise), the
+// inventory lists the requested products that the catalogue holds, with their prices, and nothing owned;
+// a purchase fails. Only a test's own call (SetTestPurchases) makes purchases go through or items owned.
 using System;
 using System.Collections.Generic;
 

@@ -130,7 +130,8 @@ namespace UnityEngine
         /// <summary>An active object of the scene by name.</summary>
         public static GameObject Find(string name) { return GameObject.Find(name); }
 
-        /// <summary>Clears the whole engine: objects, scenes, time, pending work and errors.</summary>
+        /// <summary>Clears the whole engine: objects, scenes, time, pending work and errors; Random starts
+        /// from a fixed seed, so a run repeats.</summary>
         public static void Reset()
         {
             foreach (GameObject go in Engine.s_objects.ToArray()) if (!go.m_destroyed && go.transform.parent == null) Engine.DestroyNow(go);
@@ -138,6 +139,7 @@ namespace UnityEngine
             Engine.s_pendingAwake.Clear(); Engine.s_scenes.Clear(); Engine.s_pendingLevel = -1;
             Time.s_time = Time.s_fixedTime = Time.s_deltaTime = 0; Time.timeScale = 1; Time.fixedDeltaTime = 0.02f;
             Time.frameCount = 0; Time.realtimeSinceStartup = 0;
+            Random.seed = 1;
             Errors.Clear();
             ResetHooks?.Invoke();
         }

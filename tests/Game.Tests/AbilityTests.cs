@@ -8,13 +8,7 @@ public class AbilityTests
 	/// <summary>Starts the level with the given abilities chosen, presses play and waits for creeps on the board.</summary>
 	static Scenes.LevelObjects StartWithCreeps(CommanderAbilityType one, CommanderAbilityType two)
 	{
-		Host.Reset();
-		Save.Fresh();
-		PersistentData.GetInstance().SetCommanderAbilityOne((int)one);
-		PersistentData.GetInstance().SetCommanderAbilityTwo((int)two);
-		Scenes.RegisterAll();
-		Host.LoadScene(Scenes.Level);
-		Host.Run(0.2f);
+		Level.Start(before: data => { data.SetCommanderAbilityOne((int)one); data.SetCommanderAbilityTwo((int)two); });
 		Scenes.Current.GameControl.m_abilityRechargeSeconds = 3;
 		Host.Press("PlayButton");
 		Host.Run(3.2f);
@@ -124,16 +118,14 @@ public class AbilityTests
 	[Fact]
 	public void ALifeBoostChosenBeforeTheLevelAddsLifeAndIsUsedUp()
 	{
-		Host.Reset();
-		Save.Fresh();
+		Level.Start(before: saved =>
+		{
+			saved.SetMajorLifeBoostCount(2);
+			saved.SetMajorLifeBoostUsed(true);
+			saved.SetMinorLifeBoostCount(0);
+			saved.SetMinorLifeBoostUsed(true);
+		}, seconds: 0.1f);
 		PersistentData data = PersistentData.GetInstance();
-		data.SetMajorLifeBoostCount(2);
-		data.SetMajorLifeBoostUsed(true);
-		data.SetMinorLifeBoostCount(0);
-		data.SetMinorLifeBoostUsed(true);
-		Scenes.RegisterAll();
-		Host.LoadScene(Scenes.Level);
-		Host.Run(0.1f);
 		Assert.Equal(30, Scenes.Current.GameControl.m_lives);
 		Assert.Equal(1, data.GetMajorLifeBoostCount());
 		Assert.Equal(0, data.GetMinorLifeBoostCount());

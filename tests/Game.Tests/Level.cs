@@ -1,15 +1,19 @@
+using System;
 using UnityEngine;
 
-/// <summary>Starts the example's level scene on a fresh save, as the start does.</summary>
+/// <summary>Starts the example's scenes on a fresh save and plays its board, as the start does.</summary>
 static class Level
 {
-	public static Scenes.LevelObjects Start()
+	/// <summary>Starts one of the example's scenes (the level by default) on a fresh save, as the start
+	/// does: before sets up the saved data first, and the game then runs for the given seconds.</summary>
+	public static Scenes.LevelObjects Start(int scene = Scenes.Level, Action<PersistentData> before = null, float seconds = 0.2f)
 	{
 		Host.Reset();
 		Save.Fresh();
+		if (before != null) before(PersistentData.GetInstance());
 		Scenes.RegisterAll();
-		Host.LoadScene(Scenes.Level);
-		Host.Run(0.2f);
+		Host.LoadScene(scene);
+		Host.Run(seconds);
 		return Scenes.Current;
 	}
 

@@ -109,14 +109,8 @@ public class LevelTests
 	[Fact]
 	public void EscapedCreepsCostLivesUntilTheLevelIsLost()
 	{
-		Host.Reset();
-		Save.Fresh();
-		PersistentData.GetInstance().SetPlayerStartingLife(3);
-		Scenes.RegisterAll();
-		Host.LoadScene(Scenes.Level);
-		GameControl gc = Scenes.Current.GameControl;
+		GameControl gc = Level.Start(before: data => data.SetPlayerStartingLife(3), seconds: 0.1f).GameControl;
 		int livesLost = 0;
-		Host.Run(0.1f);
 		gc.AddLifeLostCallback(() => livesLost++);
 		Host.Press("PlayButton");
 		Host.Run(20);

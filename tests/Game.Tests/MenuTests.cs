@@ -6,11 +6,7 @@ public class MenuTests
 {
 	static void StartMenu()
 	{
-		Host.Reset();
-		Save.Fresh();
-		Scenes.RegisterAll();
-		Host.LoadScene(Scenes.Boot);
-		Host.Run(0.3f);
+		Level.Start(Scenes.Boot, seconds: 0.3f);
 		Assert.Equal(Scenes.Menu, Application.loadedLevel);
 	}
 
@@ -127,18 +123,16 @@ public class MenuRuleTests
 	[Fact]
 	public void DaysUnlockWhenThePreviousDayIsWonAndStatsFollowTheDay()
 	{
-		Host.Reset();
-		Save.Fresh();
-		PersistentData data = PersistentData.GetInstance();
 		int levelId = PersistentData.LevelListIndexToLevelId(0);
-		data.SetNumWins(levelId, 2, 1);
-		data.SetHighScore(levelId, 3, 1234);
-		data.SetNumBossesKilled(levelId, 3, 4);
-		data.SetBestLifeTotal(levelId, 3, 17);
-		data.SetHighScore(levelId, 5, 999);
-		Scenes.RegisterAll();
-		Host.LoadScene(Scenes.Boot);
-		Host.Run(0.3f);
+		Level.Start(Scenes.Boot, saved =>
+		{
+			saved.SetNumWins(levelId, 2, 1);
+			saved.SetHighScore(levelId, 3, 1234);
+			saved.SetNumBossesKilled(levelId, 3, 4);
+			saved.SetBestLifeTotal(levelId, 3, 17);
+			saved.SetHighScore(levelId, 5, 999);
+		}, 0.3f);
+		PersistentData data = PersistentData.GetInstance();
 		Host.Press("PlayButton");
 		Host.Press("Level0Button");
 		// With nothing chosen before, the day after the last one won is picked.
@@ -160,14 +154,12 @@ public class MenuRuleTests
 	[Fact]
 	public void LockedAbilitiesAreDisabledAndTwoChosenAbilitiesFillTheSlots()
 	{
-		Host.Reset();
-		Save.Fresh();
+		Level.Start(Scenes.Boot, saved =>
+		{
+			saved.SetCommanderAbilityOne((int)CommanderAbilityType.EnergyBall);
+			saved.SetCommanderMiniFreezeUnlocked(true);
+		}, 0.3f);
 		PersistentData data = PersistentData.GetInstance();
-		data.SetCommanderAbilityOne((int)CommanderAbilityType.EnergyBall);
-		data.SetCommanderMiniFreezeUnlocked(true);
-		Scenes.RegisterAll();
-		Host.LoadScene(Scenes.Boot);
-		Host.Run(0.3f);
 		Host.Press("PlayButton");
 		Host.Press("Level0Button");
 		Host.Press("DifficultyPlayButton");

@@ -41,15 +41,8 @@ public class ResultsTests
 	[Fact]
 	public void ALostEndlessLevelCountsTheLossButKeepsNoBestLife()
 	{
-		Host.Reset();
-		Save.Fresh();
+		Level.Start(before: saved => { saved.SetPlayerStartingLife(2); saved.SetEndlessMode(true); saved.SetDayIndex(4); }, seconds: 0.1f);
 		PersistentData data = PersistentData.GetInstance();
-		data.SetPlayerStartingLife(2);
-		data.SetEndlessMode(true);
-		data.SetDayIndex(4);
-		Scenes.RegisterAll();
-		Host.LoadScene(Scenes.Level);
-		Host.Run(0.1f);
 		Host.Press("PlayButton");
 		Host.Run(20);
 		Assert.Equal(GameState.Ended, Scenes.Current.GameControl.m_gameState);

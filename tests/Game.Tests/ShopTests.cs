@@ -6,12 +6,7 @@ public class ShopTests
 {
 	static TechShopManager StartShop(int techPoints = 0)
 	{
-		Host.Reset();
-		Save.Fresh();
-		PersistentData.GetInstance().SetTechPoints(techPoints);
-		Scenes.RegisterAll();
-		Host.LoadScene(Scenes.Shop);
-		Host.Run(0.2f);
+		Level.Start(Scenes.Shop, data => data.SetTechPoints(techPoints));
 		return (TechShopManager)GameObject.FindWithTag("ShopManager").GetComponent(typeof(TechShopManager));
 	}
 
@@ -103,12 +98,7 @@ public class ShopTests
 	public void PurchaseHandlerBranches()
 	{
 		// Unsupported billing: the store is not opened and the player is told.
-		Host.Reset();
-		Save.Fresh();
-		GoogleIAB.SetTestBillingSupported(false);
-		Scenes.RegisterAll();
-		Host.LoadScene(Scenes.Shop);
-		Host.Run(0.2f);
+		Level.Start(Scenes.Shop, data => GoogleIAB.SetTestBillingSupported(false));
 		var shop = (TechShopManager)GameObject.FindWithTag("ShopManager").GetComponent(typeof(TechShopManager));
 		shop.StartCoroutine(shop.OpenIAPShop());
 		Host.Run(0.5f);
@@ -155,12 +145,7 @@ public class ShopTests
 	[Fact]
 	public void OnAKindleFireMusicStreamsThroughTheMediaPlayer()
 	{
-		Host.Reset();
-		Save.Fresh();
-		new AndroidJavaClass("android.os.Build").SetStatic("MODEL", "Kindle Fire");
-		Scenes.RegisterAll();
-		Host.LoadScene(Scenes.Menu);
-		Host.Run(0.2f);
+		Level.Start(Scenes.Menu, data => new AndroidJavaClass("android.os.Build").SetStatic("MODEL", "Kindle Fire"));
 		Assert.True(GameControl.IsKindleFire());
 		var player = GameObject.FindWithTag("BackgroundAudio").GetComponent<AndroidMediaBackgroundAudioPlayer>();
 		Assert.NotNull(player);

@@ -7,15 +7,6 @@ public class TutorialTests
 	static HUD Hud { get { return Scenes.Current.Hud; } }
 	static string Message { get { return Hud.m_tutorialMessage.m_message.Text; } }
 
-	static void Start(int scene)
-	{
-		Host.Reset();
-		Save.Fresh();
-		Scenes.RegisterAll();
-		Host.LoadScene(scene);
-		Host.Run(0.2f);
-	}
-
 	/// <summary>Lets the game run until the message starts with the text, as a player waits for it.</summary>
 	static void WaitForMessage(string start, float maxSeconds = 60)
 	{
@@ -41,7 +32,7 @@ public class TutorialTests
 	[Fact]
 	public void TheFirstTutorialRunsFromBuildingToItsLastMessage()
 	{
-		Start(Scenes.Tutorial1);
+		Level.Start(Scenes.Tutorial1);
 		WaitForMessage("Welcome, Commander.");
 		Ok("We have picked");
 		Ok("The invaders will always march");
@@ -109,7 +100,7 @@ public class TutorialTests
 	[Fact]
 	public void TheSecondTutorialRunsFromTheCommTowerToItsLastMessage()
 	{
-		Start(Scenes.Tutorial2);
+		Level.Start(Scenes.Tutorial2);
 		WaitForMessage("Welcome, Commander.");
 		Ok("This battle zone has multiple exits.");
 		Ok("Place a Comm tower here.");

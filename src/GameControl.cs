@@ -112,7 +112,6 @@ public class GameControl : MonoBehaviour
 	private List<Tower> m_commTowers = new List<Tower>();
 	private List<Tower> m_skywatchTowers = new List<Tower>();
 	private List<Tower> m_holdingTowers = new List<Tower>();
-	private List<Tower> m_staticBatchedTowers = new List<Tower>();
 	public float m_baseUpgradeDurationPerLevel = 4.0f;
 	[HideInInspector] public bool m_mortarTechFoundryAllowed;
 	[HideInInspector] public float m_mortarTechFoundryCostReduction;
@@ -271,7 +270,6 @@ public class GameControl : MonoBehaviour
 			m_hud = (HUD)GameObject.FindWithTag("HUD").GetComponent(typeof(HUD));
 		m_audioManager.Init();
 		CreateGrid();
-		m_gridManager.m_gameControl = this;
 		m_gridManager.Init();
 		LinkGridToPathfinding();
 		foreach (SpawnPath spawnPath in m_spawnPaths)
@@ -964,15 +962,15 @@ public class GameControl : MonoBehaviour
 		return count;
 	}
 
+	/// <summary>
+	/// Static batching only merges a still tower's meshes for drawing; the game keeps nothing for it.
+	/// </summary>
 	public virtual void StaticBatchTower(Tower tower)
 	{
-		if (!m_staticBatchedTowers.Contains(tower))
-			m_staticBatchedTowers.Add(tower);
 	}
 
 	public virtual void RemoveStaticBatchedTower(Tower tower)
 	{
-		m_staticBatchedTowers.Remove(tower);
 	}
 
 	// ---------------------------------------------------------------- Commander abilities

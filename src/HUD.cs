@@ -42,7 +42,6 @@ public class HUD : MonoBehaviour
 	[HideInInspector] public bool m_selectingBombTarget;
 	[HideInInspector] public bool m_selectingMiniFreezeTarget;
 	[HideInInspector] public bool m_flightPathVisible = true;
-	[HideInInspector] public bool m_emphasisArrowPointsDown;
 	/// <summary>
 	/// Per commander button (1 to 3): whether the tutorial lets it be used at all.
 	/// </summary>
@@ -392,7 +391,6 @@ public class HUD : MonoBehaviour
 		m_emphasisArrow.gameObject.SetActiveRecursively(true);
 		m_emphasisArrow.position = new Vector3(position.x, position.y, m_emphasisArrow.position.z);
 		m_emphasisArrow.localEulerAngles = new Vector3(0, 0, pointDown ? 0 : 180);
-		m_emphasisArrowPointsDown = pointDown;
 	}
 
 	public virtual void HideEmphasisArrow()

@@ -27,11 +27,6 @@ public class TowerSelectedDialog : MonoBehaviour
 
 	private Tower m_tower;
 
-	public virtual Tower GetTower()
-	{
-		return m_tower;
-	}
-
 	public virtual void Show(Tower tower)
 	{
 		m_tower = tower;

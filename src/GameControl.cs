@@ -845,8 +845,8 @@ public class GameControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The nearest active comm tower whose range covers the position; with requireResourceBonus only
-	/// one that adds resources counts.
+	/// The nearest registered comm tower whose range covers the position; with requireResourceBonus
+	/// only one that adds resources counts.
 	/// </summary>
 	public virtual Tower GetNearbyCommTower(Vector3 position, bool requireResourceBonus, Tower exclude)
 	{
@@ -854,7 +854,7 @@ public class GameControl : MonoBehaviour
 		float bestDistance = float.MaxValue;
 		foreach (Tower commTower in m_commTowers)
 		{
-			if (null == commTower || commTower == exclude || !commTower.m_isTowerActive)
+			if (null == commTower || commTower == exclude)
 				continue;
 			if (requireResourceBonus && commTower.m_resourceGainBonus <= 0)
 				continue;

@@ -103,6 +103,7 @@ public class HUD : MonoBehaviour
 	public virtual void Update()
 	{
 		UpdateTexts();
+		UpdateGameStateDependentControls();
 	}
 
 	public virtual void UpdateTexts()
@@ -122,6 +123,7 @@ public class HUD : MonoBehaviour
 	{
 		if (null == m_waveIndicator)
 			return;
+		m_waveIndicator.StopAllCoroutines();
 		m_waveIndicator.gameObject.SetActiveRecursively(true);
 		m_waveIndicator.StartCoroutine(m_waveIndicator.AnnounceWave(wave.GetCreepDisplayName(), wave.ContainsBoss(), isTrophyWave));
 	}

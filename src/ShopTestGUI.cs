@@ -287,6 +287,7 @@ public class ShopTestGUI : TechShopGUI
 			// All points cleared
 			
 			m_shopManager.TestingOnlyResetEverything();
+			UpdateUpgradeButtonStr();
 		}
 		
 		if (!BETA_TEST_MODE)

@@ -62,6 +62,8 @@ public class TowerSelectedDialog : MonoBehaviour
 	{
 		m_tower = null;
 		gameObject.SetActiveRecursively(false);
+		if (null != m_backgroundButton)
+			m_backgroundButton.gameObject.SetActiveRecursively(false);
 	}
 
 	/// <summary>

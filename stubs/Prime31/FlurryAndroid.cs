@@ -25,7 +25,7 @@ public static class FlurryAndroid
     public static void logEvent(string eventName, Dictionary<string, string> parameters, bool isTimed)
     {
         loggedEvents.Add(eventName);
-        loggedParameters.Add(parameters);
+        loggedParameters.Add(null == parameters ? null : new Dictionary<string, string>(parameters));
     }
     public static void endTimedEvent(string eventName) { endedTimedEvents.Add(eventName); }
 }

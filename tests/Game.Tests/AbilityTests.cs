@@ -179,4 +179,17 @@ public class AbilityRuleTests
 		Assert.Equal(1, gc.GetNumHoldingTowersTargetingCreep(creep.transform));
 		Assert.Equal(gc.GetBaseUpgradeDuration(comm, false), gc.GetUpgradeDuration(holdingA, true));
 	}
+
+	[Fact]
+	public void ACommTowerGivesItsDamageBonusToTowersBuiltBeforeAndAfterIt()
+	{
+		GameControl gc = Level.Start(before: data => data.SetTowerTechLevel((int)TowerType.Comm, 2, 1)).GameControl;
+		Level.Build(2, 1, "CategoryGuns", "Gun");
+		Level.Build(1, 1, "CategoryUtility", "Comm");
+		Level.Build(1, 2, "CategoryGuns", "Gun");
+		Host.Run(0.2f);
+		Tower before = gc.m_grid[2, 1].m_tower, after = gc.m_grid[1, 2].m_tower;
+		Assert.True(after.m_bonusDamagePercentFromCommTower > 0);
+		Assert.Equal(after.m_bonusDamagePercentFromCommTower, before.m_bonusDamagePercentFromCommTower);
+	}
 }

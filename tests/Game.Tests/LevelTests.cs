@@ -76,8 +76,12 @@ public class LevelTests
 
 		Level.Tap(1, 1);
 		Assert.Same(upgraded, gc.GetSelectedTower());
+		Assert.True(Host.Hold("TowerSelectedDialog"));
+		Assert.True(Host.Press("DialogBackground"));
 		Assert.True(Host.Press("SellButton"));
 		Host.Run(0.1f);
+		// The dialog's background went with the dialog.
+		Assert.False(Host.Press("DialogBackground"));
 		// Sold for half of the 30 + 40 invested.
 		Assert.Equal(65, gc.m_availableResources);
 		Assert.Null(gc.GetGridSquare(-8, -6).m_tower);
@@ -104,6 +108,22 @@ public class LevelTests
 		Assert.True(gc.m_levelWon);
 		Assert.Equal("Victory", level.Hud.m_waveText.Text);
 		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void EachWaveIsAnnouncedWithItsOwnCreepName()
+	{
+		var level = Level.Start();
+		Host.Press("PlayButton");
+		var label = level.Hud.m_waveIndicator.m_label;
+		foreach (string name in new[] { "Crawler", "Drone", "Crawler" })
+		{
+			int wave = level.GameControl.m_currentWaveIndex;
+			while (level.GameControl.m_currentWaveIndex == wave) Host.Step(Host.FrameTime);
+			Host.Run(1);
+			Assert.True(label.gameObject.activeInHierarchy);
+			Assert.Equal(name, label.Text);
+		}
 	}
 
 	[Fact]

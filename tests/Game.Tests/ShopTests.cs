@@ -20,13 +20,30 @@ public class ShopTests
 		Assert.True(Host.ClickGui("Next Tower"));
 		Host.Run(0.1f);
 		Assert.True(Host.ClickGui("Upgrade Tower (1000 points)"));
+		Assert.True(Host.ClickGui("Previous Tower"));
+		Assert.True(Host.ClickGui("Upgrade Tower (1000 points)"));
 		Save.NextRun();
 		Assert.Equal(1, PersistentData.GetInstance().GetTowerTechLevel((int)TowerType.Disruption, 0));
-		Assert.Equal(9000, PersistentData.GetInstance().GetTechPoints());
+		Assert.Equal(8000, PersistentData.GetInstance().GetTechPoints());
 		Assert.Contains("TechShop", FlurryAndroid.loggedEvents);
+		// Each event keeps the values it was logged with.
+		var upgrades = FlurryAndroid.loggedParameters.Where(p => p != null && p.ContainsKey("TowerType")).Select(p => p["TowerType"]);
+		Assert.Equal(new[] { "Disruption", "Comm" }, upgrades);
 		Assert.Equal("TowerUpgrade", FlurryAndroid.loggedParameters.Last()["ItemType"]);
 		Assert.True(Host.ClickGui("Exit Tech Shop"));
 		Assert.Equal(Scenes.Boot, Application.loadedLevel);
+	}
+
+	[Fact]
+	public void TheUpgradeButtonFollowsAReset()
+	{
+		StartShop(5000);
+		for (int i = 0; i < 5; i++) Assert.True(Host.ClickGui("Upgrade Tower (1000 points)"));
+		Assert.False(Host.ClickGui("Upgrade Tower (1000 points)"));
+		Assert.True(Host.ClickGui("Reset Everything"));
+		Assert.True(Host.ClickGui("Add 10000 Free Points"));
+		Assert.True(Host.ClickGui("Upgrade Tower (1000 points)"));
+		Assert.Equal(9000, PersistentData.GetInstance().GetTechPoints());
 	}
 
 	[Fact]

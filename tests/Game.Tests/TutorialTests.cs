@@ -34,6 +34,9 @@ public class TutorialTests
 	{
 		Level.Start(Scenes.Tutorial1);
 		WaitForMessage("Welcome, Commander.");
+		// The controls the tutorial locks are disabled from its start.
+		Assert.False(Host.Press("PauseButton"));
+		Assert.False(Hud.m_flightPathButton.controlIsEnabled);
 		Ok("We have picked");
 		Ok("The invaders will always march");
 		Assert.True(Host.Press("PlayButton"));

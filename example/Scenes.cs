@@ -14,9 +14,11 @@ public static class Scenes
 	public const int Tutorial2 = 5;
 	public const int Shop = 6;
 
-	// Layers the game's code names: path obstacles 10, the ground taps are cast against 13.
+	// Layers the game's code names: path obstacles 10, the ground taps are cast against 13, the
+	// grid colliders that mark squares no tower is built on 18.
 	public const int ObstacleLayer = 10;
 	public const int GroundLayer = 13;
+	public const int GridColliderLayer = 18;
 	public const int SquareSize = 2;
 	public const int Columns = 10;
 	public const int Rows = 8;
@@ -313,9 +315,10 @@ public static class Scenes
 	/// A 10 x 8 board of 2-unit squares centred on the origin, with a dynamic ground path from the
 	/// west edge, a flight path across it, waves, the towers of every type, the HUD with its
 	/// controls, the cameras and the commander abilities. Map 0 is the example level: two walls bend
-	/// the route, three waves. Map 1 is the first tutorial's open board with five waves; map 2 the
-	/// second tutorial's board with a near exit down a short corridor and a far one, five waves with
-	/// a titan and a research wave.
+	/// the route, three waves, creeps tougher from day to day. Map 1 is the first tutorial's open
+	/// board with the five waves it walks through and one more; map 2 the second tutorial's board
+	/// with a near exit down a short corridor and a far one, five waves with a titan and a research
+	/// wave, and one more.
 	/// </summary>
 	public static void BuildLevel(int map)
 	{
@@ -375,6 +378,10 @@ public static class Scenes
 		int spawnRow = 1 == map ? 5 : 4;
 		var exits = new List<Vector3> { SquareCentre(9, spawnRow) };
 		if (2 == map) exits.Insert(0, SquareCentre(3, 0));
+		// The spawn and exit squares take no tower.
+		Obstacle(0, spawnRow, GridColliderLayer);
+		Obstacle(9, spawnRow, GridColliderLayer);
+		if (2 == map) Obstacle(3, 0, GridColliderLayer);
 		level.GroundPath = GroundPath(pathIndicator, SquareCentre(0, spawnRow), exits.ToArray());
 		level.FlightPath = FlightPath(pathIndicator);
 
@@ -384,14 +391,16 @@ public static class Scenes
 		Creep titan = CreepPrefab("Titan", false, 30, 2);
 		titan.m_isBoss = true;
 
+		// The example level's creeps are tougher from day to day (prologue, days 1 to 4).
+		float[] dayHpScaling = 0 == map ? new float[] { 1.0f, 1.3f, 1.6f, 2.0f, 2.5f } : new float[] { 1.0f };
 		var spawnManager = Make("SpawnManager", null).AddComponent<SpawnManager>();
 		spawnManager.m_spawnPaths = new SpawnPath[] { level.GroundPath, level.FlightPath };
 		spawnManager.m_flightPathMeshRenderers = new MeshRenderer[] { level.FlightPath.GetComponent<MeshRenderer>() };
 		spawnManager.m_generalSettings = new GeneralSettings { m_initialDelaySeconds = 1, m_waveIntervalSeconds = 6 };
 		spawnManager.m_regularModeSettings = new RegularModeSettings
 		{
-			m_waveScaling = new WaveScalingNodeList[] { new WaveScalingNodeList { m_waveScalingNodes = new WaveScalingDifficultyNode[] { new WaveScalingDifficultyNode { m_waveIndex = 1, m_creepHpScale = 0.1f } } } },
-			m_baseHpScaling = new float[] { 1.0f },
+			m_waveScaling = Array.ConvertAll(dayHpScaling, scale => new WaveScalingNodeList { m_waveScalingNodes = new WaveScalingDifficultyNode[] { new WaveScalingDifficultyNode { m_waveIndex = 1, m_creepHpScale = 0.1f * scale } } }),
+			m_baseHpScaling = dayHpScaling,
 			m_spawnWaves = 0 == map ? new SpawnWave[]
 			{
 				Wave(spawnManager.transform, "Wave1", level.GroundCreep, 3, level.GroundPath),
@@ -404,6 +413,7 @@ public static class Scenes
 				Wave(spawnManager.transform, "Wave3", scout, 12, level.GroundPath),
 				Wave(spawnManager.transform, "Wave4", level.FlyingCreep, 1, level.FlightPath),
 				Wave(spawnManager.transform, "Wave5", scout, 3, level.GroundPath),
+				Wave(spawnManager.transform, "Wave6", scout, 4, level.GroundPath),
 			} : new SpawnWave[]
 			{
 				Wave(spawnManager.transform, "Wave1", scout, 2, level.GroundPath),
@@ -411,6 +421,7 @@ public static class Scenes
 				Wave(spawnManager.transform, "Wave3", scout, 3, level.GroundPath),
 				Wave(spawnManager.transform, "Wave4", titan, 1, level.GroundPath),
 				Wave(spawnManager.transform, "Wave5", scout, 3, level.GroundPath),
+				Wave(spawnManager.transform, "Wave6", scout, 4, level.GroundPath),
 			},
 			m_spawnWaveDifferences = new SpawnWaveDiffList[0],
 		};
@@ -455,6 +466,8 @@ public static class Scenes
 		gameControl.m_gridSize = new GameControl.GridDimensions(Columns, Rows);
 		gameControl.m_gridSquareSize = SquareSize;
 		gameControl.m_startingResources = 0 == map ? 100 : 400;
+		// The second tutorial announces one research wave, the fifth.
+		if (2 == map) gameControl.m_numTrophyWaves = 1;
 		var indicator = Make("SelectionIndicator", null);
 		indicator.AddComponent<MeshRenderer>();
 		gameControl.m_selectionIndicator = indicator.transform;
@@ -521,10 +534,10 @@ public static class Scenes
 		return Prefab(go);
 	}
 
-	static void Obstacle(int x, int z)
+	static void Obstacle(int x, int z, int layer = ObstacleLayer)
 	{
 		var wall = Make("Wall " + x + "," + z, null, new Vector3((x - 5) * SquareSize, 0.5f, (z - 4) * SquareSize));
-		wall.layer = ObstacleLayer;
+		wall.layer = layer;
 		Box(wall, new Vector3(SquareSize * 0.9f, 1, SquareSize * 0.9f));
 	}
 

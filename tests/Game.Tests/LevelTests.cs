@@ -58,6 +58,19 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void TheSpawnAndExitSquaresTakeNoTower()
+	{
+		var level = Level.Start();
+		foreach (int x in new[] { 0, 9 })
+		{
+			Level.Tap(x, 4);
+			Assert.False(level.Hud.m_buildMode);
+			Assert.False(Host.Press("CategoryGuns"));
+		}
+		Assert.Equal(100, level.GameControl.m_availableResources);
+	}
+
+	[Fact]
 	public void ATowerIsUpgradedAndThenSold()
 	{
 		var level = Level.Start();

@@ -39,6 +39,26 @@ public class ResultsTests
 	}
 
 	[Fact]
+	public void TheSameTowersHoldOffFewerCreepsOnALaterDay()
+	{
+		var lives = new int[2];
+		var scores = new float[2];
+		for (int i = 0; i < 2; i++)
+		{
+			GameControl gc = Level.Start(before: data => data.SetDayIndex(4 * i)).GameControl;
+			Level.Build(4, 7, "CategoryGuns", "Gun");
+			Level.Build(2, 6, "CategoryGuns", "Gun");
+			Host.Press("PlayButton");
+			Host.Run(60);
+			Assert.Equal(GameState.Ended, gc.m_gameState);
+			lives[i] = gc.m_lives;
+			scores[i] = gc.m_score;
+		}
+		Assert.True(lives[1] < lives[0]);
+		Assert.True(scores[1] < scores[0]);
+	}
+
+	[Fact]
 	public void ALostEndlessLevelCountsTheLossButKeepsNoBestLife()
 	{
 		Level.Start(before: saved => { saved.SetPlayerStartingLife(2); saved.SetEndlessMode(true); saved.SetDayIndex(4); }, seconds: 0.1f);

@@ -17,16 +17,30 @@ public class TutorialTests
 		Assert.True(Hud.m_tutorialMessage.gameObject.activeInHierarchy);
 	}
 
+	/// <summary>Reads the message for a moment first, as a player does.</summary>
 	static void Ok(string next)
 	{
+		Host.Run(1.5f);
 		Assert.True(Host.Press("OkButton"), "no OK button under: " + Message);
 		WaitForMessage(next, 1);
 	}
 
 	static void Build(int x, int z, string category, string tower, string next)
 	{
+		Host.Run(1.5f);
 		Assert.True(Level.Build(x, z, category, tower), "could not build " + tower);
 		WaitForMessage(next, 2);
+	}
+
+	/// <summary>The level goes on after the tutorial's last message and ends with its last wave.</summary>
+	static void HandsOverWhileTheLevelRuns()
+	{
+		GameControl gc = Scenes.Current.GameControl;
+		Assert.Equal(GameState.Spawning, gc.m_gameState);
+		Assert.True(gc.m_currentWaveIndex < gc.m_spawnWaves.Length);
+		Host.Run(60);
+		Assert.Equal(GameState.Ended, gc.m_gameState);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
@@ -97,7 +111,7 @@ public class TutorialTests
 		Assert.False(Hud.m_tutorialMessage.gameObject.activeInHierarchy);
 		Assert.Equal(1000, Scenes.Current.GameControl.m_tutorialWaveLimit);
 		Assert.False(Scenes.Current.GameControl.m_tutorialBuildSquareActive);
-		Assert.Empty(Host.Errors);
+		HandsOverWhileTheLevelRuns();
 	}
 
 	[Fact]
@@ -143,6 +157,7 @@ public class TutorialTests
 		Assert.True(Host.Press("OkButton"));
 		Assert.False(Hud.m_tutorialMessage.gameObject.activeInHierarchy);
 		Assert.Equal(1000, Scenes.Current.GameControl.m_tutorialWaveLimit);
-		Assert.Empty(Host.Errors);
+		Assert.Equal(new[] { 4 }, Scenes.Current.GameControl.m_trophyWaveIndices);
+		HandsOverWhileTheLevelRuns();
 	}
 }

@@ -441,11 +441,14 @@ public static class Scenes
 		disruption.m_slowType = SlowEffectType.DisruptionTower;
 		disruption.m_slowFactor = 0.5f;
 		disruption.m_slowDuration = 1.5f;
+		disruption.m_towerTargetingType = TowerTargetingType.RadiusEffect;
+		disruption.m_secondaryTowerPrefab = TowerPrefab("DisruptionLightning", TowerType.DisruptionLightning, TowerAttackAltitude.Both, 1, 0, 1, 5, 1.0f, null);
 		Tower flame = TowerPrefab("Flame", TowerType.Flame, TowerAttackAltitude.Ground, 1, 30, 1, 5, 1.0f, null);
 		flame.m_damageOverTimeType = DamageOverTimeEffectType.FlameTower;
 		flame.m_damageOverTimeTicks = 3;
 		flame.m_damageOverTimeTickInterval = 0.5f;
 		flame.m_damageOverTimeTickDamage = 2;
+		Make("Flames", flame.transform).AddComponent<ParticleAnimator>();
 		Tower mortar = TowerPrefab("Mortar", TowerType.Mortar, TowerAttackAltitude.Ground, 1, 30, 4, 7, 1.5f, null);
 		mortar.m_splashRadius = 2;
 		Tower reaping = TowerPrefab("Reaping", TowerType.Reaping, TowerAttackAltitude.Ground, 1, 30, 4, 6, 1.0f, null);
@@ -630,6 +633,12 @@ public static class Scenes
 		var lifeBar = Make(name + "LifeBar", null);
 		lifeBar.AddComponent<LifeBar>().m_bar = Make("Bar", lifeBar.transform).transform;
 		creep.m_lifeBarPrefab = Prefab(lifeBar).gameObject;
+		// The spiral a creep shows while held by a holding tower with tier-three tech.
+		var spiralObject = Make(name + "HoldingSpiral", null);
+		var spiral = spiralObject.AddComponent<SpiralEffect>();
+		spiral.m_innerTransform = Make("Inner", spiralObject.transform).transform;
+		spiral.m_trailRenderer = Make("Trail", spiral.m_innerTransform, new Vector3(1, 0, 0)).AddComponent<TrailRenderer>();
+		creep.m_holdingSpiralEffectPrefab = Prefab(spiralObject);
 		return Prefab(go).GetComponent<Creep>();
 	}
 
@@ -669,19 +678,69 @@ public static class Scenes
 		if (TowerType.Comm == type)
 			tower.m_horizontalPivot.gameObject.AddComponent<RotateSlowly>();
 		tower.m_firingPoints = Make("FiringPoints", tower.m_horizontalPivot).transform;
+		if (TowerType.Gun == type)
+		{
+			// The laser sight that gun tier-two tech shows on a titan.
+			var sight = Make("LaserSight", tower.m_horizontalPivot);
+			sight.AddComponent<MeshRenderer>();
+			tower.m_gunLaserSight = sight.AddComponent<GunLaserSight>();
+			sight.SetActive(false);
+		}
 		Make("Muzzle", tower.m_firingPoints, new Vector3(0, 0, 0.5f));
 
-		var shot = Make(name + "Shot", null);
-		shot.AddComponent<MeshRenderer>();
-		if (TowerType.Comm != type)
-			shot.AddComponent<Projectile>().m_speed = 20;
-		tower.m_towerAttackPrefab = Prefab(shot);
+		tower.m_towerAttackPrefab = AttackPrefab(name + "Shot", type, 1);
+		tower.m_towerAttackPrefabTwo = AttackPrefab(name + "ShotTwo", type, 2);
+		tower.m_towerAttackPrefabThree = AttackPrefab(name + "ShotThree", type, 3);
 
 		var smoke = Make(name + "UpgradeSmoke", null);
 		smoke.AddComponent<ParticleEmitter>();
 		tower.m_upgradeSmokePrefab = Prefab(smoke);
 		tower.m_fastUpgradeSmokePrefab = tower.m_upgradeSmokePrefab;
 		return Prefab(go).GetComponent<Tower>();
+	}
+
+	/// <summary>
+	/// A tower's attack (tiers 2 and 3 are what its tech swaps in) with the weapon class its type's
+	/// code drives: bullets, pulse lasers, mortar shells and reaping bolts (the chaotic bolt at tier
+	/// 2) fly as projectiles; rockets and the disruption tower's lightning as missiles; the
+	/// disruption tower sends shockwaves, the flame tower a line of fire, and the holding tower
+	/// holds with a beam, or at once with its tier-two attack. The comm tower's has none.
+	/// </summary>
+	static Transform AttackPrefab(string name, TowerType type, int tier)
+	{
+		var shot = Make(name, null);
+		shot.AddComponent<MeshRenderer>();
+		switch (type)
+		{
+			case TowerType.Comm:
+				break;
+			case TowerType.Rocket:
+			case TowerType.DisruptionLightning:
+				shot.AddComponent<Missile>().m_speed = 20;
+				break;
+			case TowerType.Disruption:
+				shot.AddComponent<Shockwave>();
+				break;
+			case TowerType.Flame:
+				shot.AddComponent<LineEffect>().m_sphereCastRadius = 0.8f;
+				break;
+			case TowerType.Holding:
+				if (2 == tier)
+					shot.AddComponent<InstantDamage>();
+				else
+				{
+					shot.AddComponent<LineRenderer>();
+					shot.AddComponent<Beam>().m_continuousDamage = true;
+				}
+				break;
+			default:
+				var projectile = shot.AddComponent<Projectile>();
+				projectile.m_speed = 20;
+				if (TowerType.Reaping == type && 2 == tier)
+					projectile.m_towerAttackType = TowerAttackType.ChaoticReapingBolt;
+				break;
+		}
+		return Prefab(shot);
 	}
 
 	// ------------------------------------------------------------------ HUD

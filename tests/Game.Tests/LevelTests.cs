@@ -259,3 +259,40 @@ public class LevelRuleTests
 		}
 	}
 }
+
+public class TowerWeaponTests
+{
+	/// <summary>The damage the level's towers of that name dealt so far, as the damage report gives it.</summary>
+	static float DamageBy(string towerName)
+	{
+		var output = new System.IO.StringWriter();
+		var console = System.Console.Out;
+		System.Console.SetOut(output);
+		try { GameStats.Report(); } finally { System.Console.SetOut(console); }
+		string line = output.ToString().Split('\n').First(l => l.Contains(": " + towerName + " Tower.  Total: "));
+		return float.Parse(line.Split("Total: ")[1].Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>Each tower type fires its own weapon, without tech and with a point in each tech tier.</summary>
+	[Theory]
+	[InlineData(TowerType.Gun)]
+	[InlineData(TowerType.Skywatch)]
+	[InlineData(TowerType.Reaping)]
+	[InlineData(TowerType.Flame)]
+	[InlineData(TowerType.Mortar)]
+	[InlineData(TowerType.Rocket)]
+	[InlineData(TowerType.Disruption)]
+	[InlineData(TowerType.Holding)]
+	public void ATowerDealsDamageWithItsWeaponWithOrWithoutBoughtTech(TowerType type)
+	{
+		foreach (int points in new[] { 0, 1 })
+		{
+			var level = Level.Start(before: data => { for (int tier = 0; tier < 3; tier++) data.SetTowerTechLevel((int)type, tier, points); });
+			Assert.True(Level.Build(4, 7, "Category" + Scenes.CategoryOf(type), type.ToString()));
+			Host.Press("PlayButton");
+			Host.Run(25);
+			Assert.True(DamageBy(type.ToString()) > 0, type + " with " + points + " tech points dealt no damage");
+			Assert.Empty(Host.Errors);
+		}
+	}
+}

@@ -5,10 +5,14 @@
 //   hold NAME    press and hold on the object of that name
 //   type NAME TEXT  type into the text field of that name and confirm it
 //   gui LABEL    click an immediate-mode GUI button
+//   drag DX DY   a one-finger drag by that many screen pixels
+//   pinch DELTA  a two-finger pinch (positive spreads the fingers)
 //   wait SECONDS let the game run
-//   show         print the texts of the active UI
+//   show         print what the device shows and plays: the active UI, the camera, banner, alerts,
+//                music, sounds and analytics
 //   quit
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -75,6 +79,15 @@ public static class Program
 				bool clicked = Host.ClickGui(argument);
 				Host.Step(Host.FrameTime);
 				return clicked ? "clicked " + argument : "no enabled GUI button " + argument;
+			case "drag":
+				string[] delta = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				FingerGestures.RaiseDragMove(ScreenCentre(), new Vector2(float.Parse(delta[0], CultureInfo.InvariantCulture), float.Parse(delta[1], CultureInfo.InvariantCulture)));
+				Host.Step(Host.FrameTime);
+				return "dragged " + argument;
+			case "pinch":
+				FingerGestures.RaisePinchMove(ScreenCentre() - new Vector2(50, 0), ScreenCentre() + new Vector2(50, 0), float.Parse(argument, CultureInfo.InvariantCulture));
+				Host.Step(Host.FrameTime);
+				return "pinched " + argument;
 			case "wait":
 				Host.Run(float.Parse(argument, CultureInfo.InvariantCulture));
 				return "waited " + argument;
@@ -87,24 +100,67 @@ public static class Program
 		}
 	}
 
-	/// <summary>The texts of the active UI (labels, enabled buttons) and the immediate-mode GUI.</summary>
+	static Vector2 ScreenCentre()
+	{
+		return new Vector2(Screen.width / 2f, Screen.height / 2f);
+	}
+
+	/// <summary>How far each of the device's records had been shown.</summary>
+	static readonly Dictionary<string, int> s_shown = new Dictionary<string, int>();
+
+	static Program() { Host.ResetHooks += s_shown.Clear; }
+
+	/// <summary>The entries of a record that came since the last show.</summary>
+	static List<T> Since<T>(string record, List<T> entries)
+	{
+		int from;
+		if (!s_shown.TryGetValue(record, out from) || from > entries.Count) from = 0;
+		s_shown[record] = entries.Count;
+		return entries.Skip(from).ToList();
+	}
+
+	/// <summary>
+	/// What the device shows and plays: the texts and controls of the active UI (toggles with their
+	/// state, text fields with their content), the immediate-mode GUI, the camera, the level's state,
+	/// the ad banner, and since the last show the alerts, review prompts, sounds and analytics events;
+	/// the music and the analytics session.
+	/// </summary>
 	public static string Describe()
 	{
-		var lines = new System.Collections.Generic.List<string>();
+		var lines = new List<string>();
 		foreach (GameObject go in Host.ActiveObjects())
 		{
 			var label = go.GetComponent<SpriteText>();
 			if (label != null && label.Text.Length > 0) lines.Add(go.name + ": " + label.Text.Replace("\n", " "));
 			var control = go.GetComponent<AutoSpriteControlBase>();
-			if (control != null && !string.IsNullOrEmpty(control.methodToInvoke))
-				lines.Add("[" + go.name + "]" + (control.controlIsEnabled ? "" : " (disabled)"));
+			if (control == null) continue;
+			string state = control is UIStateToggleBtn ? " " + ((UIStateToggleBtn)control).StateName : control is UITextField ? " \"" + control.Text + "\"" : "";
+			lines.Add("[" + go.name + "]" + state + (control.controlIsEnabled ? "" : " (disabled)"));
 		}
 		lines.AddRange(GUI.lastDrawn);
+		if (Camera.main != null)
+		{
+			Transform camera = Camera.main.transform;
+			lines.Add(string.Format(CultureInfo.InvariantCulture, "camera: position ({0:0.##}, {1:0.##}, {2:0.##}), pitch {3:0.#}", camera.position.x, camera.position.y, camera.position.z, camera.eulerAngles.x + 0f));
+		}
 		if (Scenes.Current != null && Scenes.Current.GameControl && Application.loadedLevel != Scenes.Menu)
 		{
 			GameControl gc = Scenes.Current.GameControl;
 			lines.Add("state: " + gc.m_gameState + ", score " + gc.m_score + ", creeps " + gc.GetNumActiveCreeps() + ", time scale " + Time.timeScale);
+			lines.Add("flight path: " + (Scenes.Current.Hud.m_flightPathVisible ? "shown" : "hidden"));
 		}
+		lines.Add("ad banner: " + (AdMobAndroid.bannerShowing ? "shown" : "none"));
+		foreach (string alert in Since("alerts", EtceteraAndroid.alerts)) lines.Add("alert: " + alert);
+		foreach (string prompt in Since("reviews", EtceteraAndroid.reviewPrompts)) lines.Add("review prompt: " + prompt);
+		GameObject music = GameObject.FindWithTag("BackgroundAudio");
+		if (music != null) lines.Add("music: " + (music.GetComponent<BackgroundAudioPlayer>().IsPlaying() ? "playing" : "off"));
+		var sounds = Since("sounds", AudioSource.played).Where(p => p.Value != null && p.Key.GetComponent<BackgroundAudioPlayer>() == null).Select(p => p.Value.name);
+		if (sounds.Any()) lines.Add("sounds: " + string.Join(", ", sounds));
+		lines.Add("analytics session: " + (FlurryAndroid.sessionActive ? "open" : "closed"));
+		List<Dictionary<string, string>> parameters = Since("parameters", FlurryAndroid.loggedParameters);
+		List<string> events = Since("events", FlurryAndroid.loggedEvents);
+		for (int i = 0; i < events.Count; i++)
+			lines.Add("analytics event: " + events[i] + (parameters[i] == null ? "" : " " + string.Join(", ", parameters[i].Select(p => p.Key + "=" + p.Value))));
 		return string.Join(Environment.NewLine, lines);
 	}
 }

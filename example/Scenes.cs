@@ -337,6 +337,8 @@ public static class Scenes
 		var cameraControl = mainCamera.AddComponent<CameraControl>();
 		cameraControl.m_zoomCloseLimit = 5;
 		cameraControl.m_zoomFarLimit = 40;
+		// The view centre stays over the board.
+		cameraControl.m_horizontalLimit = new Rect(-11, -9, Columns * SquareSize, Rows * SquareSize);
 		var secondaryHolder = Make("Secondary Camera Holder", null);
 		var secondaryCamera = Make("Secondary Camera", secondaryHolder.transform);
 		secondaryCamera.AddComponent<Camera>().enabled = false;

@@ -172,12 +172,15 @@ namespace UnityEngine
         public AudioClip m_lastOneShot;
         bool m_playing;
         float m_startTime;
-        public void Play() { m_playing = true; m_startTime = Time.time; m_playCount++; }
+        /// <summary>Each source that started playing, with its clip, in order: what the device's speaker played.</summary>
+        public static readonly List<KeyValuePair<AudioSource, AudioClip>> played = new List<KeyValuePair<AudioSource, AudioClip>>();
+        static AudioSource() { Host.ResetHooks += () => played.Clear(); }
+        public void Play() { m_playing = true; m_startTime = Time.time; m_playCount++; played.Add(new KeyValuePair<AudioSource, AudioClip>(this, clip)); }
         /// <summary>The playback position in seconds.</summary>
         public float time { get { return isPlaying ? (loop ? Mathf.Repeat(Time.time - m_startTime, clip.length) : Time.time - m_startTime) : 0; } }
         public void Stop() { m_playing = false; }
         public void Pause() { m_playing = false; }
-        public void PlayOneShot(AudioClip clip) { m_lastOneShot = clip; m_playCount++; }
+        public void PlayOneShot(AudioClip clip) { m_lastOneShot = clip; m_playCount++; played.Add(new KeyValuePair<AudioSource, AudioClip>(this, clip)); }
         public void PlayOneShot(AudioClip clip, float volumeScale) { PlayOneShot(clip); }
         public bool isPlaying
         {

@@ -20,11 +20,7 @@ public class EffectsTests
         Assert.Equal("Gun Tower", GameStats.RemoveHighestDamageNode(nodes).m_towerName);
         Assert.Equal(1, nodes.length);
 
-        var output = new System.IO.StringWriter();
-        var console = System.Console.Out;
-        System.Console.SetOut(output);
-        try { GameStats.Report(); } finally { System.Console.SetOut(console); }
-        string[] lines = output.ToString().Split('\n');
+        string[] lines = Level.Output(GameStats.Report).Split('\n');
         Assert.StartsWith("#0: Flame Tower.  Total: 70", lines[0]);
         Assert.StartsWith("#1: Gun Tower.  Total: 50 | Level1: 0 | Level2: 50", lines[1]);
     }

@@ -17,6 +17,16 @@ static class Level
 		return Scenes.Current;
 	}
 
+	/// <summary>What the game logs to the console while the action runs.</summary>
+	public static string Output(Action action)
+	{
+		var output = new System.IO.StringWriter();
+		var console = Console.Out;
+		Console.SetOut(output);
+		try { action(); } finally { Console.SetOut(console); }
+		return output.ToString();
+	}
+
 	/// <summary>The world centre of square (x, z) of the example's board.</summary>
 	public static Vector3 Square(int x, int z)
 	{

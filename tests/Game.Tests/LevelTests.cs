@@ -265,11 +265,7 @@ public class TowerWeaponTests
 	/// <summary>The damage the level's towers of that name dealt so far, as the damage report gives it.</summary>
 	static float DamageBy(string towerName)
 	{
-		var output = new System.IO.StringWriter();
-		var console = System.Console.Out;
-		System.Console.SetOut(output);
-		try { GameStats.Report(); } finally { System.Console.SetOut(console); }
-		string line = output.ToString().Split('\n').First(l => l.Contains(": " + towerName + " Tower.  Total: "));
+		string line = Level.Output(GameStats.Report).Split('\n').First(l => l.Contains(": " + towerName + " Tower.  Total: "));
 		return float.Parse(line.Split("Total: ")[1].Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
 	}
 

@@ -15,10 +15,7 @@ public class ResultsTests
 		Level.Build(2, 6, "CategoryGuns", "Gun");
 		Host.Run(0.2f);
 		Host.Press("PlayButton");
-		var output = new System.IO.StringWriter();
-		var console = Console.Out;
-		Console.SetOut(output);
-		try { Host.Run(60); } finally { Console.SetOut(console); }
+		string output = Level.Output(() => Host.Run(60));
 		GameControl gc = level.GameControl;
 		Assert.True(gc.m_levelWon);
 
@@ -34,8 +31,8 @@ public class ResultsTests
 		Assert.True(data.GetObjectiveCompletion(ObjectiveId.FOUR_FOR_FOUR));
 		Assert.False(data.GetObjectiveCompletion(ObjectiveId.HOSPITALITY));
 		Assert.Equal(0.1f, data.GetObjectiveProgress(ObjectiveId.THE_SECOND_DAY), 3);
-		Assert.Contains("#0: Gun Tower.  Total: ", output.ToString());
-		Assert.DoesNotContain("#0: Gun Tower.  Total: 0 ", output.ToString());
+		Assert.Contains("#0: Gun Tower.  Total: ", output);
+		Assert.DoesNotContain("#0: Gun Tower.  Total: 0 ", output);
 	}
 
 	[Fact]

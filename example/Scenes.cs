@@ -345,6 +345,8 @@ public static class Scenes
 
 		var uiCamera = Make("UI Camera", null, new Vector3(2000, 0, 0)).AddComponent<Camera>();
 		uiCamera.orthographicSize = 5;
+		// EZ GUI's manager, its drag threshold scaled to the screen's density.
+		Make("UIManager", null).AddComponent<UIManager>().gameObject.AddComponent<DPIScaleUIManager>();
 
 		var ground = Make("Ground", null, new Vector3(-1, -0.5f, -1));
 		ground.layer = GroundLayer;

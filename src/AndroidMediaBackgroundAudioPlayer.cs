@@ -28,6 +28,7 @@ public class AndroidMediaBackgroundAudioPlayer : BackgroundAudioPlayer
         
         // use the AssetFileDescriptor to play the music asset
         m_mediaPlayer.Call("setDataSource", backgroundMusicFileDescriptor, backgroundMusicAsset.Call<long>("getStartOffset"), backgroundMusicAsset.Call<long>("getLength"));
+        backgroundMusicAsset.Call("close");
         // A synchronous prepare that blocks until the player is ready, so Play can start at once.
         m_mediaPlayer.Call("prepare");
         m_mediaPlayer.Call("setLooping", true);

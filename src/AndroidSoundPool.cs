@@ -44,6 +44,7 @@ public class AndroidSoundPool : MonoBehaviour
             // Dictionary.Add throws on a duplicate path, so each path can be loaded only once
             // until the sounds are unloaded.
             m_soundIndices.Add(filePath, m_soundPool.Call<int>("load", sound, 1));
+            sound.Call("close");
 
             Debug.Log("Added sound: " + filePath + " (soundId=" + m_soundIndices[filePath] + ")");
         }

@@ -174,8 +174,7 @@ public class CreepPathing : MonoBehaviour
 	// Request a new path from the pathfinding system to the dynamic spawn destinations.
 	public virtual void RequestNewPath()
 	{
-		// Only one request may be in flight; further calls are ignored until a successful path
-		// arrives.
+		// Only one request may be in flight; further calls are ignored until its answer arrives.
 		if (m_newPathRequested)
 			return;
 	
@@ -201,16 +200,15 @@ public class CreepPathing : MonoBehaviour
 				
 			// A path with one point is followed to index 0, since index 1 would be out of range.
 			SetWaypoint(m_waypoints.Length <= 1 ? 0 : 1, false);
-			
-			// On error this flag stays set, so no new path can be requested afterwards.
-			m_newPathRequested = false;
 		}
 		else 
 		{
 			Debug.Log("Path error: " + p.errorLog);
-			// With waypoints cleared, PathIntersectsGridSquare returns false for this creep.
+			// With waypoints cleared, PathIntersectsGridSquare returns false for this creep, and
+			// the next waypoint it reaches asks for a new path.
 			m_waypoints = null;
 		}
+		m_newPathRequested = false;
 	}
 	
 	// Called every physics step
@@ -280,7 +278,7 @@ public class CreepPathing : MonoBehaviour
 			{
 				// Move towards current waypoint, assume the creep is already slightly pushed
 				// in the direction of this waypoint
-				m_creepTransform.Translate((m_turning ? m_towardsWaypoint : Vector3.forward) * amountToMove);
+				m_creepTransform.Translate((m_turning ? m_towardsWaypoint : Vector3.forward) * amountToMove, m_turning ? Space.World : Space.Self);
 				
 				m_waypointDistance -= amountToMove;
 				if (m_waypointDistance <= 0)

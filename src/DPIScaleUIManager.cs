@@ -8,8 +8,9 @@ public class DPIScaleUIManager : MonoBehaviour
 	public virtual void Start ()
 	{
 		UIManager uiManager = (UIManager)GetComponent(typeof(UIManager));
-		// Dividing by the DPI scale changes the pixel drag threshold with screen density.
-		uiManager.dragThreshold /= DisplayMetrics.DpiScale;
+		// Multiplying by the DPI scale keeps the drag threshold the same physical distance on any
+		// screen density.
+		uiManager.dragThreshold *= DisplayMetrics.DpiScale;
 	}
 	
 	// Main function for UnityScript conversion, do not use directly!

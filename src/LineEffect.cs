@@ -74,7 +74,8 @@ public class LineEffect : MonoBehaviour {
 			// Raises damage by bonus × extra count: with a 0.1 bonus and 2 extras, 10 becomes 12.
 			damage += damage * Tower.s_flameTechTierThreeFireDamageBonus * creepCount;
 			dotDamage += dotDamage * Tower.s_flameTechTierThreeTickDamageBonus * creepCount;
-			StartCoroutine(tower.ShowMultiHitFlames());
+			// Runs on the tower, since this shot is deactivated by Despawn below.
+			tower.StartCoroutine(tower.ShowMultiHitFlames());
 		}
 		foreach (RaycastHit hitInfo in enemies) {
 			// Expects each hit collider to sit on a child of the creep object.

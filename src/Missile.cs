@@ -300,7 +300,6 @@ public class Missile : MonoBehaviour {
         if (null != m_trailRenderer) {
             yield return new WaitForSeconds(m_trailRenderer.time);
             m_trailRenderer.gameObject.active = false;
-            despawnDelay = m_trailRenderer.time;
         }
 
         if (null != m_audio && m_audio.isPlaying)

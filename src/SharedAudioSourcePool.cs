@@ -110,8 +110,7 @@ public class SharedAudioSourcePool
     }
     
     /// <summary>
-    /// m_inUse is not cleared here, so the source is not handed out again through
-    /// AcquireAudioSource.
+    /// SharedAudioSource.Stop clears m_inUse, so AcquireAudioSource can hand the source out again.
     /// </summary>
     public virtual void FreeAudioSource(SharedAudioSource audioSource)
     {

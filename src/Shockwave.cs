@@ -120,7 +120,7 @@ public class Shockwave : MonoBehaviour
         if (size >= m_radiusOffset) HitCreeps();
 
 		//used for early FadeOut -- the pop works better for this type of attack
-		float fadePoint = m_radius * 0.5f;
+		float fadePoint = m_fadeOutDistance;
 		
 		while (size < m_radiusOffset)
         {

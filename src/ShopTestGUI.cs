@@ -348,7 +348,7 @@ public class ShopTestGUI : TechShopGUI
 		// call.
 		for (int i = 0; i < m_iapShopItems.Length; i++)
 		{
-			if (GUI.Button(new Rect( xPos, yPos, labelWidth, 40 ), m_iapShopItems[i].m_productName + " (" + m_iapShopItems[i].m_price + ")")) 
+			if (GUI.Button(new Rect( xPos, yPos, labelWidth, buttonHeight ), m_iapShopItems[i].m_productName + " (" + m_iapShopItems[i].m_price + ")")) 
 			{
 				m_shopManager.PurchaseIAPProduct(m_iapShopItems[i].m_productId);
 			}
@@ -362,7 +362,7 @@ public class ShopTestGUI : TechShopGUI
 		// The social bonus buttons appear only while the matching bonus is still available.
 		if (m_facebookBonusAvailable)
 		{
-			if (GUI.Button(new Rect( xPos, yPos, labelWidth, 40 ), "Like Four Days on Facebook!")) 
+			if (GUI.Button(new Rect( xPos, yPos, labelWidth, buttonHeight ), "Like Four Days on Facebook!")) 
 			{
 				m_shopManager.LikeOnFacebook();
 			}
@@ -371,14 +371,14 @@ public class ShopTestGUI : TechShopGUI
 		
 		if (m_twitterBonusAvailable)
 		{
-			if (GUI.Button(new Rect( xPos, yPos, labelWidth, 40 ), "Tweet About Us!"))
+			if (GUI.Button(new Rect( xPos, yPos, labelWidth, buttonHeight ), "Tweet About Us!"))
 			{
 				m_shopManager.TweetPromoMessage();
 			}
 			yPos += buttonInterval;
 		}
 		
-		if (GUI.Button(new Rect( xPos, yPos, labelWidth, 40 ), "Close IAP Shop")) 
+		if (GUI.Button(new Rect( xPos, yPos, labelWidth, buttonHeight ), "Close IAP Shop")) 
 		{
 			m_displayState = ShopTestGUIDisplayState.TechShop;
 		}

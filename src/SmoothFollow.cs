@@ -21,6 +21,14 @@ public class SmoothFollow : MonoBehaviour
 	private Transform m_cameraHolder;
 
 	/// <summary>
+	/// A target set in the inspector is followed without Initialize, so the holder is taken here.
+	/// </summary>
+	public virtual void Awake()
+	{
+		m_cameraHolder = transform.parent;
+	}
+
+	/// <summary>
 	/// Snaps into place at once with no damping, adding initialHeightOffset to the height only for
 	/// this first placement. Needs a parent transform.
 	/// </summary>

@@ -22,7 +22,7 @@ public class SpawnPath : MonoBehaviour
     [HideInInspector] public UnityScript.Lang.Array m_gridSquares;
     [HideInInspector] public Vector3[] m_waypoints;
     /// <summary>
-    /// Lifts spline waypoints above the spline surface; the fixed-path markers subtract it again.
+    /// Lifts spline waypoints above the spline surface; the spline path's markers subtract it again.
     /// </summary>
     [System.NonSerialized] private static float s_waypointOffset = 0.25f;
     private GameObject audioSource;
@@ -232,7 +232,7 @@ public class SpawnPath : MonoBehaviour
             eulerAngles.x = 0;
             marker.localEulerAngles = eulerAngles;
             
-            if (SpawnPathingMode.FixedPath == m_pathingMode)
+            if (SpawnPathingMode.FixedPath == m_pathingMode && m_splinePath != null)
             {
                 Vector3 markerPosition = marker.transform.position;
                 markerPosition.y -= s_waypointOffset;
@@ -261,13 +261,13 @@ public class SpawnPath : MonoBehaviour
         curMarker.SetOpacity(Mathf.Lerp(0, m_maxIndicatorOpacity, m_visualMarkersLerpT));        
         
         // Before the first wrap, negative indices have no marker to fade; after wrapping, they
-        // count back from the end of the list.
+        // count back from the end of the list, wrapping more than once when it holds fewer than three.
         int prevMarkerIndex = m_centerVisualMarker - 3;       
         PathIndicator prevMarker = null;
         
         if (m_markersHaveLooped || prevMarkerIndex >= 0)
         {                                       
-            if (prevMarkerIndex < 0)
+            while (prevMarkerIndex < 0)
                 prevMarkerIndex = m_visualMarkers.length + prevMarkerIndex;
             
             prevMarker = (m_visualMarkers[prevMarkerIndex] as Transform).GetComponent<PathIndicator>();

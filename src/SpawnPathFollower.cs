@@ -228,7 +228,7 @@ public class SpawnPathFollower : MonoBehaviour
 		// the same tick.
 		while (speed > 0 && move > 0)
 		{
-			m_transform.Translate((m_turning ? m_towardsWaypoint : Vector3.forward) * move);
+			m_transform.Translate((m_turning ? m_towardsWaypoint : Vector3.forward) * move, m_turning ? Space.World : Space.Self);
 
 			m_waypointDistance -= move;
 

@@ -583,12 +583,11 @@ public class Tower : MonoBehaviour
 		if (m_isFlameTower)
 		{
 			m_canShowMultiHitFlames = true;
+			m_particleAnimator = (ParticleAnimator)GetComponentInChildren(typeof(ParticleAnimator));
 			
-			// Tier one recolors the flame particles. m_particleAnimator is fetched only inside
-			// this branch.
+			// Tier one recolors the flame particles.
 			if (m_tierOneTechPoints != 0)
 			{
-				m_particleAnimator = (ParticleAnimator)GetComponentInChildren(typeof(ParticleAnimator));
 				Color[] colorLevels = m_particleAnimator.colorAnimation;
 				
 				colorLevels[1] = new Color(0f, 0.149f, 1.0f, 0.706f);
@@ -597,8 +596,7 @@ public class Tower : MonoBehaviour
 				m_particleAnimator.colorAnimation = colorLevels;
 			}
 			
-			// Reads m_particleAnimator, which is assigned only when tier one points are nonzero.
-			// The colors captured here already include the tier one recolor.
+			// The colors captured here already include any tier one recolor.
 			if (m_tierThreeTechPoints != 0)
 			{
 				m_normalFlameColors = m_particleAnimator.colorAnimation;
@@ -766,9 +764,8 @@ public class Tower : MonoBehaviour
 		m_tierTwoTechFactor = m_tierTwoTechPoints * s_commTechResourceBonusPerPoint;
 		m_tierThreeTechFactor = s_commTechDamageBonus;
 		
-		// The bonus is scaled by its own inspector value, so a tower that starts at 0 stays at 0
-		// whatever the tech points. Example: 0.5 with two points (factor 0.4) becomes 0.7.
-		m_resourceGainBonus += m_resourceGainBonus * m_tierTwoTechFactor;
+		// Tier two adds to the inspector value. Example: 0 with two points (factor 0.4) becomes 0.4.
+		m_resourceGainBonus += m_tierTwoTechFactor;
 	}
 	
 	public virtual void InitializeDisruptionTechUpgrades()
@@ -1510,6 +1507,7 @@ public class Tower : MonoBehaviour
 					if (targetInformation.m_isBoss && !foundTargetInformation.m_isBoss)
 					{
 						foundTargetInformation = targetInformation;
+						lowestHoldingTargetingCount = m_gameControl.GetNumHoldingTowersTargetingCreep(targetTransform);
 						continue;
 					}
 					

@@ -23,6 +23,8 @@ public class TowerBuildButton : MonoBehaviour {
 	private static Vector3 s_enabledScale				= new Vector3(60, 60, 60);
 	[System.NonSerialized]
 	private static Vector3 s_disabledScale				= new Vector3(30, 30, 30);
+	[System.NonSerialized]
+	private bool		m_sizeAdjusted					= false;
 	
 	private Tower		m_previewTower;
 	
@@ -33,11 +35,10 @@ public class TowerBuildButton : MonoBehaviour {
 	
 	// called when the object is enabled
 	void OnEnable() {
+		// Screen pixels per UI camera unit; dividing by it turns the pixel-sized scales into
+		// camera units.
+		float scale = Screen.height / ( 2 * m_hud.m_uiCamera.orthographicSize );
 		if( !s_viewAdjustScaleSet ) { 
-			// Screen pixels per UI camera unit; dividing by it turns the pixel-sized scales into
-			// camera units.
-			float scale = Screen.height / ( 2 * m_hud.m_uiCamera.orthographicSize );
-			
 			ResolutionState resState = UIRouter.GetInstance().GetResolutionState();
 			// Resolutions other than these three keep the base 60 and 30 scales before the camera
 			// division.
@@ -54,11 +55,12 @@ public class TowerBuildButton : MonoBehaviour {
 			s_enabledScale /= scale;
 			s_disabledScale /= scale;
 			
-			// Only the first button to be enabled is resized, because the flag below blocks the
-			// rest.
-			m_button.SetSize(m_button.width / scale, m_button.height / scale);
-			
 			s_viewAdjustScaleSet = true;
+		}
+		// Each button is resized once, on its first enable.
+		if( !m_sizeAdjusted ) {
+			m_button.SetSize(m_button.width / scale, m_button.height / scale);
+			m_sizeAdjusted = true;
 		}
 			
 		m_nameLabel.Text = m_tower.m_towerName.ToUpper();

@@ -375,8 +375,8 @@ public class TutorialHandler2 : MonoBehaviour {
 		m_hud.m_disableFastForwardButton = false;
 		m_hud.m_tutorialPauseOverride = false;
 		
-		// Index 1 is never turned back on here; only indices 0 and 2 are set.
 		m_hud.m_commanderAbilityStatus[0] = true;
+		m_hud.m_commanderAbilityStatus[1] = true;
 		m_hud.m_commanderAbilityStatus[2] = true;
 		// The build callback stays registered through the whole tutorial, so builds after the
 		// fourth keep landing in the default branch until this point.
@@ -627,12 +627,11 @@ public class UVAnimator : MonoBehaviour {
         float oneRow = 1.0f / m_tileRows;
         float oneCol = 1.0f / m_tileCols;
  
-        for (int i=0; i < m_tileCols; i++) {
-            for (int j=0; j < m_tileRows; j++) {
-                // i runs over columns and j over rows, but the x offset uses the row step and the
-                // y offset uses the column step. A 2x2 sheet gives (0,1), (0.5,1), (0,0.5),
-                // (0.5,0.5).
-                m_offsets[(i*m_tileRows)+j] = new Vector2(j*oneRow, 1-(i*oneCol));
+        for (int i=0; i < m_tileRows; i++) {
+            for (int j=0; j < m_tileCols; j++) {
+                // i runs over rows and j over columns, row by row from the top. A 2x2 sheet gives
+                // (0,1), (0.5,1), (0,0.5), (0.5,0.5).
+                m_offsets[(i*m_tileCols)+j] = new Vector2(j*oneCol, 1-(i*oneRow));
             }
         }
  

@@ -29,30 +29,28 @@ public class WaveIndicator : MonoBehaviour {
 		m_label.Text = creepName;
 		while (lerpT2 < 3) {
 			lerpT2 += Time.deltaTime;
-			// Alpha takes the elapsed seconds directly, so it saturates at 1 after the first
-			// second and holds there.
-			btn.SetColor(new Color(color.r, color.g, color.b, lerpT2));
-			m_label.SetColor(new Color(color.r, color.g, color.b, lerpT2));
+			// Alpha follows the elapsed fraction of the three seconds.
+			btn.SetColor(new Color(color.r, color.g, color.b, lerpT2 / 3));
+			m_label.SetColor(new Color(color.r, color.g, color.b, lerpT2 / 3));
 			if (isBoss) {
-				m_titanIcon.SetColor(new Color(1, 1, 1, lerpT2));
+				m_titanIcon.SetColor(new Color(1, 1, 1, lerpT2 / 3));
 			}
 			if (isTrophyWave) {
-				m_researchIcon.SetColor(new Color(1, 1, 1, lerpT2));
+				m_researchIcon.SetColor(new Color(1, 1, 1, lerpT2 / 3));
 			}
 			yield return null;
 		}
 		lerpT2 = 0;
 		while (lerpT2 < 3) {
 			lerpT2 += Time.deltaTime;
-			// Alpha of 1 minus elapsed seconds drops to 0 after one second and goes negative for
-			// the rest of the phase.
-			btn.SetColor(new Color(color.r, color.g, color.b, 1 - lerpT2));
-			m_label.SetColor(new Color(color.r, color.g, color.b, 1 - lerpT2));
+			// Alpha falls from 1 to 0 over the three seconds.
+			btn.SetColor(new Color(color.r, color.g, color.b, 1 - lerpT2 / 3));
+			m_label.SetColor(new Color(color.r, color.g, color.b, 1 - lerpT2 / 3));
 			if (isBoss) {
-				m_titanIcon.SetColor(new Color(1, 1, 1, 1 - lerpT2));
+				m_titanIcon.SetColor(new Color(1, 1, 1, 1 - lerpT2 / 3));
 			}
 			if (isTrophyWave) {
-				m_researchIcon.SetColor(new Color(1, 1, 1, 1 - lerpT2));
+				m_researchIcon.SetColor(new Color(1, 1, 1, 1 - lerpT2 / 3));
 			}
 			yield return null;
 		}

@@ -20,6 +20,20 @@ public class AbilityTests
 		return Host.ActiveObjects().Select(go => go.GetComponent<Creep>()).Where(c => c != null && !c.m_isDead).ToList();
 	}
 
+	/// <summary>How far the point lies from the path's segments, across the ground.</summary>
+	static float DistanceToPath(Vector3 point, Vector3[] path)
+	{
+		float best = float.MaxValue;
+		for (int i = 0; i + 1 < path.Length; i++)
+		{
+			Vector3 a = path[i], ab = path[i + 1] - a, ap = point - a;
+			ab.y = ap.y = 0;
+			float t = Mathf.Clamp01(Vector3.Dot(ap, ab) / Mathf.Max(ab.sqrMagnitude, 1e-6f));
+			best = Mathf.Min(best, (ap - ab * t).magnitude);
+		}
+		return best;
+	}
+
 	[Fact]
 	public void TheBombHitsCreepsWhereItIsDroppedAndRecharges()
 	{
@@ -57,9 +71,17 @@ public class AbilityTests
 		var level = StartWithCreeps(CommanderAbilityType.BombDrop, CommanderAbilityType.EnergyBall);
 		GameControl gc = level.GameControl;
 		List<Creep> onPath = Creeps();
+		Vector3[] path = level.GroundPath.m_waypoints;
 		Assert.True(Host.Press("CommanderButton3"));
 		Assert.Equal(AbilityState.Activated, gc.m_energyBallStatus);
-		Host.Run(6);
+		Transform ball = Host.ActiveObjects().First(go => go.GetComponent<EnergyBall>() != null).transform;
+		// The ball keeps to the path through its smooth turns.
+		for (int frame = 0; frame < 6 / Host.FrameTime; frame++)
+		{
+			Host.Step(Host.FrameTime);
+			if (ball.gameObject.activeInHierarchy)
+				Assert.True(DistanceToPath(ball.position, path) < 0.01f, "off the path at " + ball.position);
+		}
 		Assert.All(onPath, c => Assert.True(c.m_wasHitByEnergyBall));
 		Assert.Equal(AbilityState.Charging, gc.m_energyBallStatus);
 		Assert.False(gc.m_abilityCinematicInProgress);
@@ -191,5 +213,18 @@ public class AbilityRuleTests
 		Tower before = gc.m_grid[2, 1].m_tower, after = gc.m_grid[1, 2].m_tower;
 		Assert.True(after.m_bonusDamagePercentFromCommTower > 0);
 		Assert.Equal(after.m_bonusDamagePercentFromCommTower, before.m_bonusDamagePercentFromCommTower);
+	}
+
+	[Fact]
+	public void TierTwoTechGivesACommTowerThatStartsWithoutOneAResourceBonus()
+	{
+		var level = Level.Start(before: data => data.SetTowerTechLevel((int)TowerType.Comm, 1, 2));
+		level.CommTower.m_resourceGainBonus = 0;
+		Level.Build(1, 1, "CategoryUtility", "Comm");
+		Host.Run(0.2f);
+		var creep = new GameObject("probe").AddComponent<Creep>();
+		creep.m_resourceValue = 10;
+		creep.transform.position = Level.Square(2, 1);
+		Assert.Equal(4, level.GameControl.GetBonusResources(creep), 3);
 	}
 }

@@ -63,6 +63,20 @@ public class EffectsTests
     }
 
     [Fact]
+    public void ACameraGivenItsTargetInTheSceneFollowsItWithoutInitialize()
+    {
+        var target = new GameObject("target").transform;
+        target.position = new Vector3(20, 0, 20);
+        var holder = new GameObject("holder");
+        var camera = new GameObject("camera");
+        camera.transform.parent = holder.transform;
+        camera.AddComponent<SmoothFollow>().m_target = target;
+        Host.Run(5);
+        Assert.Empty(Host.Errors);
+        Assert.True(Vector3.Distance(holder.transform.position, target.position) < 12);
+    }
+
+    [Fact]
     public void OnlyOneScoreManagerSurvivesSceneLoads()
     {
         ScoreManager built = null;

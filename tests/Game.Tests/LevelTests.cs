@@ -44,6 +44,27 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void TheBuildButtonsAndTheDragThresholdFitTheScreen()
+	{
+		try
+		{
+			Level.Start(before: data => Screen.dpi = 320);
+			Assert.Equal(16, GameObject.Find("UIManager").GetComponent<UIManager>().dragThreshold);
+			// 64-pixel buttons under a UI camera of 48 pixels a unit, each one resized once.
+			foreach (int open in new[] { 1, 2 })
+			{
+				Level.Tap(3, 6);
+				Assert.True(Host.Press("CategoryGuns"));
+				var buttons = Host.ActiveObjects().Select(go => go.GetComponent<TowerBuildButton>()).Where(b => b != null).ToList();
+				Assert.True(buttons.Count > 1);
+				Assert.All(buttons, b => Assert.Equal(64f / 48, b.m_button.width, 3));
+				Assert.True(Host.Press("SelectorBackground"));
+			}
+		}
+		finally { Screen.dpi = 160; }
+	}
+
+	[Fact]
 	public void ATowerThatWouldCutEveryRouteIsRefused()
 	{
 		var level = Level.Start();
@@ -208,6 +229,33 @@ public class LevelRuleTests
 	}
 
 	[Fact]
+	public void ACreepWhosePathFailedAsksForANewOneAtItsNextWaypoint()
+	{
+		var level = Level.Start();
+		Host.Press("PlayButton");
+		Host.Run(1.5f);
+		Creep creep = Host.ActiveObjects().Select(go => go.GetComponent<Creep>()).First(c => c != null && !c.m_isDead);
+		Pathfinding.Node[] nodes = AstarPath.active.astarData.graphs[0].nodes;
+		bool[] walkable = nodes.Select(n => n.walkable).ToArray();
+		foreach (Pathfinding.Node n in nodes) n.walkable = false;
+		creep.m_creepPathing.RequestNewPath();
+		Host.Step(Host.FrameTime);
+		Assert.Null(creep.m_creepPathing.m_waypoints);
+		for (int i = 0; i < nodes.Length; i++) nodes[i].walkable = walkable[i];
+		Host.Run(2);
+		Assert.NotNull(creep.m_creepPathing.m_waypoints);
+	}
+
+	[Fact]
+	public void PathMarkersOfAShortPathKeepCyclingAfterTheirFirstLoop()
+	{
+		var level = Level.Start();
+		level.GroundPath.UpdateVisualMarkers(new[] { Level.Square(0, 4), Level.Square(1, 4), Level.Square(2, 4), Level.Square(3, 4) }, false, 0);
+		Host.Run(5);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void TowerLocationValidityFollowsTheRoutesLeft()
 	{
 		var level = Level.Start();
@@ -290,5 +338,22 @@ public class TowerWeaponTests
 			Assert.True(DamageBy(type.ToString()) > 0, type + " with " + points + " tech points dealt no damage");
 			Assert.Empty(Host.Errors);
 		}
+	}
+
+	[Fact]
+	public void AFlameTowerWithOnlyTierThreeTechFlaresOnAMultiHitAndCoolsBack()
+	{
+		Level.Start(before: data => data.SetTowerTechLevel((int)TowerType.Flame, 2, 1));
+		Assert.True(Level.Build(4, 7, "CategoryArtillery", "Flame"));
+		Host.Press("PlayButton");
+		Host.Run(0.2f);
+		Assert.Empty(Host.Errors);
+		ParticleAnimator flames = Scenes.Current.GameControl.m_grid[4, 7].m_tower.GetComponentInChildren(typeof(ParticleAnimator)) as ParticleAnimator;
+		Color[] normal = flames.colorAnimation;
+		for (float t = 0; t < 25 && flames.colorAnimation == normal; t += Host.FrameTime)
+			Host.Step(Host.FrameTime);
+		Assert.NotSame(normal, flames.colorAnimation);
+		Host.Run(0.6f);
+		Assert.Same(normal, flames.colorAnimation);
 	}
 }

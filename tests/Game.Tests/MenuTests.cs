@@ -106,7 +106,10 @@ public class MenuTests
 		Host.Press("PlayButton");
 		Host.Press("Level0Button");
 		Host.Press("DifficultyPlayButton");
+		Assert.True(Host.Press("MajorBoostButton"));
 		Assert.True(Host.Press("MinorBoostButton"));
+		Assert.False(data.GetMajorLifeBoostUsed());
+		Assert.True(data.GetMinorLifeBoostUsed());
 		Assert.True(Host.Press("MajorBoostButton"));
 		Assert.True(data.GetMajorLifeBoostUsed());
 		Assert.False(data.GetMinorLifeBoostUsed());

@@ -156,6 +156,9 @@ public class TutorialTests
 		Ok("It is up to you now, Commander.");
 		Assert.True(Host.Press("OkButton"));
 		Assert.False(Hud.m_tutorialMessage.gameObject.activeInHierarchy);
+		// Every commander ability slot is handed back, the big freeze's among them.
+		Host.Step(Host.FrameTime);
+		Assert.True(Hud.m_commanderButton2.controlIsEnabled);
 		Assert.Equal(1000, Scenes.Current.GameControl.m_tutorialWaveLimit);
 		Assert.Equal(new[] { 4 }, Scenes.Current.GameControl.m_trophyWaveIndices);
 		HandsOverWhileTheLevelRuns();

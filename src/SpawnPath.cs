@@ -261,7 +261,8 @@ public class SpawnPath : MonoBehaviour
         curMarker.SetOpacity(Mathf.Lerp(0, m_maxIndicatorOpacity, m_visualMarkersLerpT));        
         
         // Before the first wrap, negative indices have no marker to fade; after wrapping, they
-        // count back from the end of the list, wrapping more than once when it holds fewer than three.
+        // count back from the end of the list, wrapping more than once when it holds fewer than
+        // three.
         int prevMarkerIndex = m_centerVisualMarker - 3;       
         PathIndicator prevMarker = null;
         

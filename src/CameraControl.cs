@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 [Serializable]
@@ -50,34 +49,34 @@ public class CameraControl : MonoBehaviour
 	{
 		// Horizontal distance from the camera to the point it looks at on y = 0, tan(90 - pitch) *
 		// height; at pitch 45 and height 5 that is 5.
-		float num = Mathf.Tan(0.01745329f * (float)(90 - this.m_thisTransform.eulerAngles.x)) * this.m_thisTransform.position.y;
-		Vector3 vector = new Vector3(this.m_thisTransform.position.x, 0f, this.m_thisTransform.position.z + num);
-		bool flag = false;
-		if (!((double)vector.x >= (double)this.m_horizontalLimit.x))
+		float lookAtDistance = Mathf.Tan(Mathf.Deg2Rad * (90 - this.m_thisTransform.eulerAngles.x)) * this.m_thisTransform.position.y;
+		Vector3 lookAtPoint = new Vector3(this.m_thisTransform.position.x, 0f, this.m_thisTransform.position.z + lookAtDistance);
+		bool clamped = false;
+		if (lookAtPoint.x < this.m_horizontalLimit.x)
 		{
-			vector.x = this.m_horizontalLimit.x;
-			flag = true;
+			lookAtPoint.x = this.m_horizontalLimit.x;
+			clamped = true;
 		}
-		else if (!((double)vector.x <= (double)(this.m_horizontalLimit.x + this.m_horizontalLimit.width)))
+		else if (lookAtPoint.x > this.m_horizontalLimit.x + this.m_horizontalLimit.width)
 		{
-			vector.x = this.m_horizontalLimit.x + this.m_horizontalLimit.width;
-			flag = true;
+			lookAtPoint.x = this.m_horizontalLimit.x + this.m_horizontalLimit.width;
+			clamped = true;
 		}
-		if (!((double)vector.z >= (double)this.m_horizontalLimit.y))
+		if (lookAtPoint.z < this.m_horizontalLimit.y)
 		{
-			vector.z = this.m_horizontalLimit.y;
-			flag = true;
+			lookAtPoint.z = this.m_horizontalLimit.y;
+			clamped = true;
 		}
-		else if (!((double)vector.z <= (double)(this.m_horizontalLimit.y + this.m_horizontalLimit.height)))
+		else if (lookAtPoint.z > this.m_horizontalLimit.y + this.m_horizontalLimit.height)
 		{
-			vector.z = this.m_horizontalLimit.y + this.m_horizontalLimit.height;
-			flag = true;
+			lookAtPoint.z = this.m_horizontalLimit.y + this.m_horizontalLimit.height;
+			clamped = true;
 		}
-		if (flag)
+		if (clamped)
 		{
 			// Only writes back when clamped; the look-at offset is removed again so the camera
 			// keeps its height and pitch.
-			this.m_thisTransform.position = new Vector3(vector.x, this.m_thisTransform.position.y, vector.z - num);
+			this.m_thisTransform.position = new Vector3(lookAtPoint.x, this.m_thisTransform.position.y, lookAtPoint.z - lookAtDistance);
 		}
 	}
 
@@ -87,31 +86,27 @@ public class CameraControl : MonoBehaviour
 	/// </summary>
 	private void ZoomLimit()
 	{
-		if ((double)this.m_thisTransform.position.y <= (double)this.m_zoomCloseLimit || (double)this.m_thisTransform.position.y >= (double)this.m_zoomFarLimit)
+		if (this.m_thisTransform.position.y <= this.m_zoomCloseLimit || this.m_thisTransform.position.y >= this.m_zoomFarLimit)
 		{
-			float num = Mathf.Tan(0.01745329f * (float)(90 - this.m_thisTransform.eulerAngles.x)) * this.m_thisTransform.position.y;
-			Vector3 vector = new Vector3(this.m_thisTransform.position.x, 0f, this.m_thisTransform.position.z + num);
-			if (!((double)this.m_thisTransform.position.y >= (double)this.m_zoomCloseLimit))
+			float lookAtDistance = Mathf.Tan(Mathf.Deg2Rad * (90 - this.m_thisTransform.eulerAngles.x)) * this.m_thisTransform.position.y;
+			Vector3 lookAtPoint = new Vector3(this.m_thisTransform.position.x, 0f, this.m_thisTransform.position.z + lookAtDistance);
+			Vector3 position = this.m_thisTransform.position;
+			if (position.y < this.m_zoomCloseLimit)
 			{
-				float zoomCloseLimit = this.m_zoomCloseLimit;
-				Vector3 position = this.m_thisTransform.position;
-				float num2 = (position.y = zoomCloseLimit);
-				Vector3 vector3 = (this.m_thisTransform.position = position);
+				position.y = this.m_zoomCloseLimit;
+				this.m_thisTransform.position = position;
 			}
-			else if (!((double)this.m_thisTransform.position.y <= (double)this.m_zoomFarLimit))
+			else if (position.y > this.m_zoomFarLimit)
 			{
-				float zoomFarLimit = this.m_zoomFarLimit;
-				Vector3 position2 = this.m_thisTransform.position;
-				float num3 = (position2.y = zoomFarLimit);
-				Vector3 vector5 = (this.m_thisTransform.position = position2);
+				position.y = this.m_zoomFarLimit;
+				this.m_thisTransform.position = position;
 			}
 			// The offset is recomputed at the clamped height and z is shifted so the old look-at
 			// point stays centred.
-			num = Mathf.Tan(0.01745329f * (float)(90 - this.m_thisTransform.eulerAngles.x)) * this.m_thisTransform.position.y;
-			float num4 = vector.z - num;
-			Vector3 position3 = this.m_thisTransform.position;
-			float num5 = (position3.z = num4);
-			Vector3 vector7 = (this.m_thisTransform.position = position3);
+			lookAtDistance = Mathf.Tan(Mathf.Deg2Rad * (90 - this.m_thisTransform.eulerAngles.x)) * this.m_thisTransform.position.y;
+			position = this.m_thisTransform.position;
+			position.z = lookAtPoint.z - lookAtDistance;
+			this.m_thisTransform.position = position;
 		}
 	}
 
@@ -142,39 +137,38 @@ public class CameraControl : MonoBehaviour
 	public virtual void FingerGestures_onDragMove(Vector2 fingerPos, Vector2 delta)
 	{
 		// Gestures are ignored until the HUD exists, because its DPI scale sizes every move.
-		if (!(null == this.m_gameControl.GetGUIHUD()))
+		if (null != this.m_gameControl.GetGUIHUD())
 		{
 			// Screen drag is inverted so content follows the finger; the screen y axis maps to
 			// world z.
-			Vector3 vector = this.m_thisTransform.InverseTransformDirection(Quaternion.identity * new Vector3(0f - delta.x, 0f, 0f - delta.y));
-			this.m_thisTransform.Translate(vector * CameraControl.s_dragMultiplier * this.m_gameControl.GetGUIHUD().m_dpiScale * this.GetHeightScale());
+			Vector3 moveDirection = this.m_thisTransform.InverseTransformDirection(new Vector3(-delta.x, 0f, -delta.y));
+			this.m_thisTransform.Translate(moveDirection * CameraControl.s_dragMultiplier * this.m_gameControl.GetGUIHUD().m_dpiScale * this.GetHeightScale());
 			this.HorizontalLimit();
 		}
 	}
 
 	public virtual void FingerGestures_onPinchMove(Vector2 fingerPos1, Vector2 fingerPos2, float delta)
 	{
-		if (!(null == this.m_gameControl.GetGUIHUD()))
+		if (null != this.m_gameControl.GetGUIHUD())
 		{
 			// Pinch tilts until pitch reaches m_maxRotation; only after that does it zoom.
 			// Pinching out while fully zoomed in at the close limit tilts back toward
 			// m_minRotation instead.
-			if (0.0001f < this.m_maxRotation - this.m_thisTransform.eulerAngles.x || (!(0 >= delta) && GameControl.FloatsEqual(this.m_thisTransform.position.y, this.m_zoomCloseLimit)))
+			if (0.0001f < this.m_maxRotation - this.m_thisTransform.eulerAngles.x || (delta > 0 && GameControl.FloatsEqual(this.m_thisTransform.position.y, this.m_zoomCloseLimit)))
 			{
-				float num = Mathf.Tan(0.01745329f * (float)(90 - this.m_thisTransform.eulerAngles.x)) * this.m_thisTransform.position.y;
-				Vector3 vector = new Vector3(this.m_thisTransform.position.x, 0f, this.m_thisTransform.position.z + num);
+				float lookAtDistance = Mathf.Tan(Mathf.Deg2Rad * (90 - this.m_thisTransform.eulerAngles.x)) * this.m_thisTransform.position.y;
+				Vector3 lookAtPoint = new Vector3(this.m_thisTransform.position.x, 0f, this.m_thisTransform.position.z + lookAtDistance);
 				Vector3 eulerAngles = this.m_thisTransform.eulerAngles;
 				// Positive delta moves pitch toward m_minRotation, zero or negative toward
 				// m_maxRotation, by at most 0.4 * dpiScale * |delta| degrees per event.
-				float num2 = (eulerAngles.x = Mathf.MoveTowards(this.m_thisTransform.eulerAngles.x, (!(0 >= delta)) ? this.m_minRotation : this.m_maxRotation, this.m_gameControl.GetGUIHUD().m_dpiScale * CameraControl.s_basePinchRotateScale * Mathf.Abs(delta)));
-				Vector3 vector3 = (this.m_thisTransform.eulerAngles = eulerAngles);
-				num = Mathf.Tan(0.01745329f * (float)(90 - this.m_thisTransform.eulerAngles.x)) * this.m_thisTransform.position.y;
+				eulerAngles.x = Mathf.MoveTowards(this.m_thisTransform.eulerAngles.x, delta > 0 ? this.m_minRotation : this.m_maxRotation, this.m_gameControl.GetGUIHUD().m_dpiScale * CameraControl.s_basePinchRotateScale * Mathf.Abs(delta));
+				this.m_thisTransform.eulerAngles = eulerAngles;
+				lookAtDistance = Mathf.Tan(Mathf.Deg2Rad * (90 - this.m_thisTransform.eulerAngles.x)) * this.m_thisTransform.position.y;
 				// Keeps the ground look-at point fixed while the pitch changes, so tilting pivots
 				// around the view centre.
-				float num3 = vector.z - num;
 				Vector3 position = this.m_thisTransform.position;
-				float num4 = (position.z = num3);
-				Vector3 vector5 = (this.m_thisTransform.position = position);
+				position.z = lookAtPoint.z - lookAtDistance;
+				this.m_thisTransform.position = position;
 			}
 			else
 			{

@@ -63,22 +63,20 @@ public class DroppedBomb : MonoBehaviour
 		// Starts at the target, lifts by m_dropHeight and looks back down, so it falls straight
 		// along forward for exactly that distance.
 		this.m_transform.position = this.m_targetPoint;
-		float y = this.m_transform.position.y + this.m_dropHeight;
 		Vector3 position = this.m_transform.position;
-		float num = (position.y = y);
-		Vector3 vector = (this.m_transform.position = position);
+		position.y += this.m_dropHeight;
+		this.m_transform.position = position;
 		this.m_distanceToTarget = Vector3.Distance(this.m_transform.position, targetPoint);
 		this.m_transform.LookAt(targetPoint);
-		GameControl gameControlInstance = GameControl.GetGameControlInstance();
-		int currentWaveIndex = gameControlInstance.m_currentWaveIndex;
+		int currentWaveIndex = this.m_gameControl.m_currentWaveIndex;
 		this.m_adjustedDamage = this.m_baseDamage;
-		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(gameControlInstance.m_waveScalingNode, null))
+		if (null != this.m_gameControl.m_waveScalingNode)
 		{
 			// Damage grows linearly per wave: base 20, creep scale 0.1, wave 5 gives 20 + 20 * 0.1
 			// * 5 = 30, before the global HP factor.
-			this.m_adjustedDamage += this.m_baseDamage * gameControlInstance.m_waveScalingNode.m_creepHpScale * (float)currentWaveIndex;
+			this.m_adjustedDamage += this.m_baseDamage * this.m_gameControl.m_waveScalingNode.m_creepHpScale * currentWaveIndex;
 		}
-		this.m_adjustedDamage *= gameControlInstance.m_baseHpScaleFactor;
+		this.m_adjustedDamage *= this.m_gameControl.m_baseHpScaleFactor;
 	}
 
 	public virtual void StartCinematic(Camera mainCamera, Camera secondaryCamera)
@@ -104,12 +102,12 @@ public class DroppedBomb : MonoBehaviour
 		if (!this.m_exploded)
 		{
 			this.m_innerHolder.Rotate(0f, 0f, this.m_rotationDegreesPerSecond * Time.fixedDeltaTime);
-			float num = this.m_velocity * Time.fixedDeltaTime;
-			this.m_transform.Translate(Vector3.forward * num);
-			this.m_distanceToTarget -= num;
+			float step = this.m_velocity * Time.fixedDeltaTime;
+			this.m_transform.Translate(Vector3.forward * step);
+			this.m_distanceToTarget -= step;
 			// Once it reaches or passes the target, m_exploded is set at once inside Explode, so
 			// the explosion only starts once.
-			if (!(0f < this.m_distanceToTarget))
+			if (this.m_distanceToTarget <= 0f)
 			{
 				this.StartCoroutine(this.Explode());
 			}
@@ -159,14 +157,12 @@ public class DroppedBomb : MonoBehaviour
 
 	public virtual void ApplyDamage()
 	{
-		Collider[] array = Physics.OverlapSphere(this.m_targetPoint, this.m_damageRadius, GameControl._maskCreepCollidersBoth);
-		int i = 0;
-		Collider[] array2 = array;
-		for (int num = array2.Length; i < num; i++)
+		Collider[] colliders = Physics.OverlapSphere(this.m_targetPoint, this.m_damageRadius, GameControl._maskCreepCollidersBoth);
+		for (int i = 0; i < colliders.Length; i++)
 		{
 			// Colliders on the creep mask are expected to be children of a Creep; the component is
 			// read from the parent.
-			Creep creep = (Creep)array2[i].transform.parent.GetComponent(typeof(Creep));
+			Creep creep = (Creep)colliders[i].transform.parent.GetComponent(typeof(Creep));
 			creep.ApplyDamage(this.m_adjustedDamage, TowerType.Comm, 1);
 		}
 	}

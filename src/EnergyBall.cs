@@ -57,11 +57,11 @@ public class EnergyBall : MonoBehaviour
 		this.m_controllingCinematic = false;
 		int currentWaveIndex = this.m_gameControl.m_currentWaveIndex;
 		this.m_adjustedDamage = this.m_baseDamage;
-		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.m_gameControl.m_waveScalingNode, null))
+		if (null != this.m_gameControl.m_waveScalingNode)
 		{
 			// Same wave scaling as the bomb: base 15 at wave 4 with creep scale 0.25 gives 15 + 15
 			// * 0.25 * 4 = 30.
-			this.m_adjustedDamage += this.m_baseDamage * this.m_gameControl.m_waveScalingNode.m_creepHpScale * (float)currentWaveIndex;
+			this.m_adjustedDamage += this.m_baseDamage * this.m_gameControl.m_waveScalingNode.m_creepHpScale * currentWaveIndex;
 		}
 		this.m_adjustedDamage *= this.m_gameControl.m_baseHpScaleFactor;
 	}
@@ -96,13 +96,13 @@ public class EnergyBall : MonoBehaviour
 	{
 		// The camera is handed back once the time cap passes, even if the ball is still rolling;
 		// m_cinematicEnded stops a second hand-back.
-		if (this.m_controllingCinematic && !this.m_cinematicEnded && !(Time.time <= this.m_cinematicEndTime))
+		if (this.m_controllingCinematic && !this.m_cinematicEnded && Time.time > this.m_cinematicEndTime)
 		{
 			this.EndCinematic();
 		}
-		float num = this.m_rotationDegreesPerSecond * Time.fixedDeltaTime;
-		this.m_innerHolder.Rotate(num, 0f, 0f);
-		this.m_outerHolder.Rotate(0f, 0f, num);
+		float rotationStep = this.m_rotationDegreesPerSecond * Time.fixedDeltaTime;
+		this.m_innerHolder.Rotate(rotationStep, 0f, 0f);
+		this.m_outerHolder.Rotate(0f, 0f, rotationStep);
 	}
 
 	public virtual void OnTriggerEnter(Collider otherCollider)
@@ -124,37 +124,37 @@ public class EnergyBall : MonoBehaviour
 	{
 		if (null != this.m_smoothFollow)
 		{
-			float num;
-			float num2;
+			float rotationDamping;
+			float lookDamping;
 			// Longer straight runs give higher rotation and look damping values; runs of 5 or more
 			// share the last pair.
 			if (runLength <= 1)
 			{
-				num = 0.35f;
-				num2 = 0.75f;
+				rotationDamping = 0.35f;
+				lookDamping = 0.75f;
 			}
 			else if (2 == runLength)
 			{
-				num = 0.8f;
-				num2 = 1.5f;
+				rotationDamping = 0.8f;
+				lookDamping = 1.5f;
 			}
 			else if (3 == runLength)
 			{
-				num = 1f;
-				num2 = 2f;
+				rotationDamping = 1f;
+				lookDamping = 2f;
 			}
 			else if (4 == runLength)
 			{
-				num = 1.5f;
-				num2 = 3f;
+				rotationDamping = 1.5f;
+				lookDamping = 3f;
 			}
 			else
 			{
-				num = 2f;
-				num2 = 3.5f;
+				rotationDamping = 2f;
+				lookDamping = 3.5f;
 			}
-			this.m_smoothFollow.SetRotationDamping(num);
-			this.m_smoothFollow.SetLookDamping(num2);
+			this.m_smoothFollow.SetRotationDamping(rotationDamping);
+			this.m_smoothFollow.SetLookDamping(lookDamping);
 		}
 	}
 

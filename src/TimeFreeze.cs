@@ -59,16 +59,15 @@ public class TimeFreeze : MonoBehaviour
 	{
 		if (this.m_fallingIn)
 		{
-			if (!(0f >= this.m_fallRemaining))
+			if (this.m_fallRemaining > 0f)
 			{
-				float num = this.m_laserVelocityIn * Time.fixedDeltaTime;
-				this.m_fallRemaining -= num;
+				float fallStep = this.m_laserVelocityIn * Time.fixedDeltaTime;
+				this.m_fallRemaining -= fallStep;
 				// The beam never goes below the epicenter while coming in, even if a step
 				// overshoots.
-				float num2 = Mathf.Max(this.m_transform.position.y - num, this.m_epicenter.y);
 				Vector3 position = this.m_transform.position;
-				float num3 = (position.y = num2);
-				Vector3 vector = (this.m_transform.position = position);
+				position.y = Mathf.Max(position.y - fallStep, this.m_epicenter.y);
+				this.m_transform.position = position;
 			}
 			else
 			{
@@ -79,14 +78,13 @@ public class TimeFreeze : MonoBehaviour
 		}
 		else if (this.m_fallingOut)
 		{
-			if (!(0f >= this.m_fallRemaining))
+			if (this.m_fallRemaining > 0f)
 			{
-				float num4 = this.m_laserVelocityOut * Time.fixedDeltaTime;
-				this.m_fallRemaining -= num4;
-				float num5 = Mathf.Max(this.m_transform.position.y - num4, this.m_fallOutLimit);
-				Vector3 position2 = this.m_transform.position;
-				float num6 = (position2.y = num5);
-				Vector3 vector3 = (this.m_transform.position = position2);
+				float fallStep = this.m_laserVelocityOut * Time.fixedDeltaTime;
+				this.m_fallRemaining -= fallStep;
+				Vector3 position = this.m_transform.position;
+				position.y = Mathf.Max(position.y - fallStep, this.m_fallOutLimit);
+				this.m_transform.position = position;
 			}
 			else
 			{
@@ -136,40 +134,31 @@ public class TimeFreeze : MonoBehaviour
 		// renderer.material gives this ring its own material instance, so changing alpha leaves
 		// other users of the material untouched.
 		Material material = this.m_shockwaveTransform.renderer.material;
-		float a = 1f;
 		Color color = material.color;
-		color.a = a;
-		Color color2 = (material.color = color);
+		color.a = 1f;
+		material.color = color;
 		while (this.m_shockwaveTransform.localScale.x < this.m_shockwaveRadius)
 		{
 			this.m_shockwaveTransform.Rotate(0f, this.m_shockwaveRotationSpeed * Time.deltaTime, 0f);
-			float num = this.m_shockwaveTransform.localScale.x + Time.deltaTime * this.m_shockwaveExpansionRate;
 			Vector3 localScale = this.m_shockwaveTransform.localScale;
-			localScale.x = num;
+			localScale.x += Time.deltaTime * this.m_shockwaveExpansionRate;
+			localScale.z = localScale.x;
 			this.m_shockwaveTransform.localScale = localScale;
-			float num2 = this.m_shockwaveTransform.localScale.x;
-			Vector3 localScale2 = this.m_shockwaveTransform.localScale;
-			localScale2.z = num2;
-			this.m_shockwaveTransform.localScale = localScale2;
 			// Once past the radius the ring is collapsed to zero width rather than left at full
 			// size.
 			if (this.m_shockwaveTransform.localScale.x > this.m_shockwaveRadius)
 			{
-				Vector3 localScale3 = this.m_shockwaveTransform.localScale;
-				localScale3.x = 0f;
-				this.m_shockwaveTransform.localScale = localScale3;
-				Vector3 localScale4 = this.m_shockwaveTransform.localScale;
-				localScale4.z = 0f;
-				this.m_shockwaveTransform.localScale = localScale4;
+				localScale.x = 0f;
+				localScale.z = 0f;
+				this.m_shockwaveTransform.localScale = localScale;
 				yield break;
 			}
-			if (!(Time.time <= fadeTime))
+			if (Time.time > fadeTime)
 			{
 				// Alpha starts the fade at 0.5, not at the 1 set before the loop.
-				float a2 = Mathf.Lerp(0.5f, 0f, (Time.time - fadeTime) / fadeDuration);
-				Color color3 = material.color;
-				color3.a = a2;
-				Color color4 = (material.color = color3);
+				color = material.color;
+				color.a = Mathf.Lerp(0.5f, 0f, (Time.time - fadeTime) / fadeDuration);
+				material.color = color;
 			}
 			yield return null;
 		}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using Boo.Lang;
 
 /// <summary>
 /// Pooled tower shot drawn as a line from the tower's beam origin to the target, dealing damage

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 
 /// <summary>
 /// Holds a reference to the game controller so other objects can reach it through this component.

@@ -1,6 +1,5 @@
 using System;
 using UnityScript.Lang;
-using Boo.Lang.Runtime;
 
 /// <summary>
 /// One row of the damage ranking: a tower's damage split by level plus any damage over time.

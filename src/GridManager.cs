@@ -1,6 +1,5 @@
 using System;
 using UnityScript.Lang;
-using Boo.Lang.Runtime;
 
 /// <summary>
 /// Builds the placement-grid line mesh by raycasting down onto each grid square and marking which

@@ -27,13 +27,7 @@ public class GridSquare {
 		PathMarker marker = null;
 		PathMarker localPathMarker = null;
 		for (var i = 0; i < m_pathMarkers.length; i++) {
-			object item = m_pathMarkers[i];
-			if ((item is PathMarker) == false) {
-				// Entries are untyped; non-PathMarker items are coerced before the cast, and a
-				// failed coercion throws.
-				item = Boo.Lang.Runtime.RuntimeServices.Coerce(item, typeof(PathMarker));
-			}
-			localPathMarker = (PathMarker)(item);
+			localPathMarker = (PathMarker)m_pathMarkers[i];
 			if (localPathMarker.m_spawnPath == spawnPath) {
 				marker = localPathMarker;
 				break;
@@ -54,13 +48,9 @@ public class GridSquare {
 	/// Only clears the active flag; the marker keeps its waypoint index until the next WriteMarker.
 	/// </summary>
 	public virtual void EraseMarker (SpawnPath spawnPath) {
-		PathMarker localPathMarker = null as PathMarker;
+		PathMarker localPathMarker = null;
 		for (var i = 0; i < m_pathMarkers.length; i++) {
-			object item = m_pathMarkers[i];
-			if ((item is PathMarker) == false) {
-				item = Boo.Lang.Runtime.RuntimeServices.Coerce(item, typeof(PathMarker));
-			}
-			localPathMarker = (PathMarker)(item);
+			localPathMarker = (PathMarker)m_pathMarkers[i];
 			if (localPathMarker.m_spawnPath == spawnPath) {
 				localPathMarker.m_isActive = false;
 				break;
@@ -69,13 +59,9 @@ public class GridSquare {
 	}
 	
 	public virtual void EraseAllMarkers () {
-		PathMarker localPathMarker = null as PathMarker;
+		PathMarker localPathMarker = null;
 		for (var i = 0; i < m_pathMarkers.length; i++) {
-			object item = m_pathMarkers[i];
-			if ((item is PathMarker) == false) {
-				item = Boo.Lang.Runtime.RuntimeServices.Coerce(item, typeof(PathMarker));
-			}
-			localPathMarker = (PathMarker)(item);
+			localPathMarker = (PathMarker)m_pathMarkers[i];
 			localPathMarker.m_isActive = false;
 		}
 	}
@@ -85,13 +71,9 @@ public class GridSquare {
 	/// active.
 	/// </summary>
 	public virtual PathMarker GetMarker () {
-		PathMarker localPathMarker = null as PathMarker;
+		PathMarker localPathMarker = null;
 		for (var i = 0; i < m_pathMarkers.length; i++) {
-			object item = m_pathMarkers[i];
-			if ((item is PathMarker) == false) {
-				item = Boo.Lang.Runtime.RuntimeServices.Coerce(item, typeof(PathMarker));
-			}
-			localPathMarker = (PathMarker)(item);
+			localPathMarker = (PathMarker)m_pathMarkers[i];
 			if (localPathMarker.m_isActive == true)
 			{
 				return localPathMarker;
@@ -104,13 +86,9 @@ public class GridSquare {
 	/// An inactive marker for this path yields null, same as no marker.
 	/// </summary>
 	public virtual PathMarker GetMarker (SpawnPath spawnPath) {
-		PathMarker localPathMarker = null as PathMarker;
+		PathMarker localPathMarker = null;
 		for (var i = 0; i < m_pathMarkers.length; i++) {
-			object item = m_pathMarkers[i];
-			if ((item is PathMarker) == false) {
-				item = Boo.Lang.Runtime.RuntimeServices.Coerce(item, typeof(PathMarker));
-			}
-			localPathMarker = (PathMarker)(item);
+			localPathMarker = (PathMarker)m_pathMarkers[i];
 			if (localPathMarker.m_isActive == true && localPathMarker.m_spawnPath == spawnPath)
 			{
 				return localPathMarker;

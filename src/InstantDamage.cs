@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Boo.Lang;
 
 /// <summary>
 /// Pooled tower shot that hits its target immediately, applies slow and damage over time, then

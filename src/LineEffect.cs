@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using Boo.Lang;
 
 /// <summary>
 /// Pooled tower shot that sweeps a sphere from this object towards the target and hits every creep

@@ -1,9 +1,7 @@
-using Boo.Lang.Runtime;
 using Pathfinding;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 [Serializable]
 public class PointBuildControl : MonoBehaviour
@@ -50,14 +48,14 @@ public class PointBuildControl : MonoBehaviour
 			}
 			nearest = (Node)AstarPath.active.GetNearest(spawnPaths[i].m_dynamicPathSource.position, null, null);
 			// Several spawn paths may share a nearest node; each node is stored once.
-			if (!RuntimeServices.EqualityOperator(null, nearest) && !m_spawnNodes.Contains(nearest))
+			if (null != nearest && !m_spawnNodes.Contains(nearest))
 			{
 				m_spawnNodes.Add(nearest);
 			}
 			foreach (Vector3 v in spawnPaths[i].m_destinationVectors)
 			{
 				nearest = (Node)AstarPath.active.GetNearest(v, null, null);
-				if (!RuntimeServices.EqualityOperator(null, nearest) && !m_exitNodes.Contains(nearest))
+				if (null != nearest && !m_exitNodes.Contains(nearest))
 				{
 					m_exitNodes.Add(nearest);
 				}
@@ -105,7 +103,7 @@ public class PointBuildControl : MonoBehaviour
 		GridSquare gridSquare = m_gameControl.GetGridSquare(point.x, point.z);
 		// Disabled squares are rejected only for building and selection; while aiming a bomb or
 		// freeze, any square that exists is accepted.
-		if (RuntimeServices.EqualityOperator(null, gridSquare) || (!m_hud.m_selectingMiniFreezeTarget && !m_hud.m_selectingBombTarget && !gridSquare.m_enabled))
+		if (null == gridSquare || (!m_hud.m_selectingMiniFreezeTarget && !m_hud.m_selectingBombTarget && !gridSquare.m_enabled))
 		{
 			return;
 		}
@@ -126,7 +124,7 @@ public class PointBuildControl : MonoBehaviour
 			return;
 		}
 		// Tapping an occupied square never opens building; an inactive tower there is ignored.
-		if (null != (Object)gridSquare.m_tower)
+		if (null != gridSquare.m_tower)
 		{
 			if (gridSquare.m_tower.m_isTowerActive)
 			{
@@ -152,12 +150,12 @@ public class PointBuildControl : MonoBehaviour
 		GridSquare gridSquare = m_gameControl.GetGridSquare(position.x, position.z);
 		// A square with no marker skips the route check and counts as valid; otherwise the A*
 		// check must still leave spawn nodes able to reach exit nodes.
-		if (RuntimeServices.EqualityOperator(null, gridSquare.GetMarker()))
+		if (null == gridSquare.GetMarker())
 		{
 			return true;
 		}
 		NNInfo nearest = AstarPath.active.astarData.graphs[0].GetNearest(position);
-		if (!RuntimeServices.EqualityOperator(null, nearest.node))
+		if (null != nearest.node)
 		{
 			// Only the first graph is consulted, so the spawn and exit node lists must come from
 			// that same graph.
@@ -169,15 +167,15 @@ public class PointBuildControl : MonoBehaviour
     public virtual void RequestMultiTargetPath(Vector3 v)
 	{
 		Seeker seeker = (Seeker)GetComponent(typeof(Seeker));
-		Vector3 vector = new Vector3(v.x, -1f, v.z);
-		seeker.StartMultiTargetPath(vector, tempDestination, true, OnMultiTargetPathReceived, -1);
+		Vector3 start = new Vector3(v.x, -1f, v.z);
+		seeker.StartMultiTargetPath(start, tempDestination, true, OnMultiTargetPathReceived, -1);
 	}
 	
 	public virtual void RequestSingleTargetPath(Vector3 v)
 	{
 		Seeker seeker = (Seeker)GetComponent(typeof(Seeker));
-		Vector3 vector = new Vector3(v.x, -1f, v.z);
-		seeker.StartPath(vector, tempDestination[0], OnPathReceived, -1);
+		Vector3 start = new Vector3(v.x, -1f, v.z);
+		seeker.StartPath(start, tempDestination[0], OnPathReceived, -1);
 	}
 
     public virtual void OnMultiTargetPathReceived(Path p)
@@ -186,8 +184,8 @@ public class PointBuildControl : MonoBehaviour
 		for (int i = 0; i < multiTargetPath.vectorPaths.Length; i++)
 		{
 			Debug.Log("Plotting path: " + i);
-			Vector3[] array = multiTargetPath.vectorPaths[i];
-			if (RuntimeServices.op_Equality(array, null))
+			Vector3[] vectorPath = multiTargetPath.vectorPaths[i];
+			if (null == vectorPath)
 			{
 				Debug.Log("Path number " + i + " could not be found");
 				continue;
@@ -203,9 +201,9 @@ public class PointBuildControl : MonoBehaviour
 				color = Color.yellow;
 			}
 			// Each segment is drawn for four seconds; the first path is red and the rest yellow.
-			for (int j = 0; j < array.Length - 1; j++)
+			for (int j = 0; j < vectorPath.Length - 1; j++)
 			{
-				Debug.DrawLine(array[j], array[j + 1], color, 4f);
+				Debug.DrawLine(vectorPath[j], vectorPath[j + 1], color, 4f);
 			}
 		}
 	}

@@ -135,21 +135,21 @@ public class Beam : MonoBehaviour {
 		}
 		else {
 			var overlappedColliders = Physics.OverlapSphere(this.transform.position, m_splashRadius, m_altitudeMask);
-			Creep blah;
-			foreach (Collider i in overlappedColliders) {
+			Creep creep;
+			foreach (Collider overlappedCollider in overlappedColliders) {
 				// Expects each overlapped collider to sit on a child of the creep object.
-				blah = i.transform.parent.GetComponent<Creep>();
+				creep = overlappedCollider.transform.parent.GetComponent<Creep>();
 				if (m_continuousDamage) {
-					ApplyDamage(blah, m_damage * Time.fixedDeltaTime / m_beamDuration);
+					ApplyDamage(creep, m_damage * Time.fixedDeltaTime / m_beamDuration);
 				}
 				else {
-					ApplyDamage(blah, m_damage);
+					ApplyDamage(creep, m_damage);
 				}
 				if (!(m_slowDuration <= 0)) {
-					blah.ApplySlow((int)m_slowType, m_slowFactor, m_slowDuration);
+					creep.ApplySlow((int)m_slowType, m_slowFactor, m_slowDuration);
 				}
 				if (m_damageOverTimeTicks > 0) {
-					blah.ApplyDamageOverTime((int)m_damageOverTimeType, m_damageOverTimeTicks, m_damageOverTimeTickDamage, m_damageOverTimeTickInterval);
+					creep.ApplyDamageOverTime((int)m_damageOverTimeType, m_damageOverTimeTicks, m_damageOverTimeTickDamage, m_damageOverTimeTickInterval);
 				}
 			}
 		}

@@ -1,5 +1,4 @@
 using System;
-using UnityScript.Lang;
 
 /// <summary>
 /// One row of the damage ranking: a tower's damage split by level plus any damage over time.
@@ -14,16 +13,16 @@ public class DamageReportNode
     public DamageOverTimeEffectType m_dotType;
     public float m_dotDamage;
 
-    public DamageReportNode(string towerName, float d1, float d2, float d3, TowerType towerType, DamageOverTimeEffectType dotType, float dotDamage)
+    public DamageReportNode(string towerName, float level1Damage, float level2Damage, float level3Damage, TowerType towerType, DamageOverTimeEffectType dotType, float dotDamage)
     {
         m_towerName = towerName;
         // The total includes damage over time, so a tower's rank counts its burn damage as well as
         // its direct hits.
-        m_totalDamage = ((d1 + d2) + d3) + dotDamage;
+        m_totalDamage = level1Damage + level2Damage + level3Damage + dotDamage;
         m_levelDamage = new float[3];
-        m_levelDamage[0] = d1;
-        m_levelDamage[1] = d2;
-        m_levelDamage[2] = d3;
+        m_levelDamage[0] = level1Damage;
+        m_levelDamage[1] = level2Damage;
+        m_levelDamage[2] = level3Damage;
         m_towerType = towerType;
         m_dotType = dotType;
         m_dotDamage = dotDamage;
@@ -71,17 +70,17 @@ public class GameStats : UnityEngine.MonoBehaviour
         reportNodes.Push(new DamageReportNode("Reaping Tower", s_damageTotals[18], s_damageTotals[19], s_damageTotals[20], TowerType.Reaping, DamageOverTimeEffectType.None, 0));
         reportNodes.Push(new DamageReportNode("Rocket Tower", s_damageTotals[21], s_damageTotals[22], s_damageTotals[23], TowerType.Rocket, DamageOverTimeEffectType.None, 0));
         reportNodes.Push(new DamageReportNode("Skywatch Tower", s_damageTotals[24], s_damageTotals[25], s_damageTotals[26], TowerType.Skywatch, DamageOverTimeEffectType.None, 0));
-        DamageReportNode obj = null;
+        DamageReportNode node = null;
         // The count is taken before the loop because every pass removes one node from the array.
-        int num = reportNodes.length;
-        for (int i = 0; i < num; i++)
+        int nodeCount = reportNodes.length;
+        for (int i = 0; i < nodeCount; i++)
         {
-            obj = RemoveHighestDamageNode(reportNodes);
-            UnityEngine.Debug.Log("#" + i + ": " + obj.m_towerName + ".  Total: " + obj.m_totalDamage
-                + " | Level1: " + obj.m_levelDamage[0]
-                + " | Level2: " + obj.m_levelDamage[1]
-                + " | Level3: " + obj.m_levelDamage[2]
-                + " | DoT: " + obj.m_dotDamage);
+            node = RemoveHighestDamageNode(reportNodes);
+            UnityEngine.Debug.Log("#" + i + ": " + node.m_towerName + ".  Total: " + node.m_totalDamage
+                + " | Level1: " + node.m_levelDamage[0]
+                + " | Level2: " + node.m_levelDamage[1]
+                + " | Level3: " + node.m_levelDamage[2]
+                + " | DoT: " + node.m_dotDamage);
         }
     }
 

@@ -19,21 +19,18 @@ public class TowerStat
     public float slow;
     public TowerAttackAltitude antiTargetType;
 
-    /// <summary>
-    /// Arguments map in order: a to splash radius and s to slow.
-    /// </summary>
-    public TowerStat(Transform obj, string n, UIButton icon, float c, int i, float dmg, float r, float cd, float a, float s, TowerAttackAltitude targetType)
+    public TowerStat(Transform towerObject, string towerName, UIButton towerIcon, float resourceCost, int id, float damage, float range, float cooldown, float splashRadius, float slow, TowerAttackAltitude targetType)
     {
-        towerObject = obj;
-        towerName = n;
-        m_towerIcon = icon;
-        m_resourceCost = c;
-        ID = i;
-        m_damage = dmg;
-        m_range = r;
-        m_cooldown = cd;
-        m_splashRadius = a;
-        slow = s;
+        this.towerObject = towerObject;
+        this.towerName = towerName;
+        m_towerIcon = towerIcon;
+        m_resourceCost = resourceCost;
+        ID = id;
+        m_damage = damage;
+        m_range = range;
+        m_cooldown = cooldown;
+        m_splashRadius = splashRadius;
+        this.slow = slow;
         antiTargetType = targetType;
     }
 }

@@ -12,8 +12,8 @@ public class Utility : MonoBehaviour {
 	public static Bounds GetBounds(GameObject obj) {
 		var bounds = ((Collider)obj.GetComponentInChildren(typeof(Collider))).bounds;
 		var colliders = obj.GetComponentsInChildren<Collider>();
-		foreach (Collider b in colliders) {
-			bounds.Encapsulate(b.bounds);
+		foreach (Collider childCollider in colliders) {
+			bounds.Encapsulate(childCollider.bounds);
 		}
 		return bounds;
 	}

@@ -1,5 +1,4 @@
 using System;
-using UnityScript.Lang;
 
 /// <summary>
 /// Builds the placement-grid line mesh by raycasting down onto each grid square and marking which
@@ -11,7 +10,7 @@ public class GridManager : UnityEngine.MonoBehaviour
     [NonSerialized]
     private static int s_gridColliderLayer = 18;
     [NonSerialized]
-    private static int s_gridColliderMask = ((int)1) << s_gridColliderLayer;
+    private static int s_gridColliderMask = 1 << s_gridColliderLayer;
     [NonSerialized]
     private static int s_pathObstacleMask = 1024;
     public GameControl m_gameControl;
@@ -91,16 +90,16 @@ public class GridManager : UnityEngine.MonoBehaviour
         }
         // Every vertex is used once in order, so the index list is just 0 to n-1 and each triple
         // of pushed points forms one triangle.
-        int[] triangles = new int[((UnityScript.Lang.Array)m_gridPts).length];
-        var normals = new UnityEngine.Vector3[((UnityScript.Lang.Array)m_gridPts).length];
+        int[] triangles = new int[m_gridPts.length];
+        var normals = new UnityEngine.Vector3[m_gridPts.length];
         for (int i = 0; i < triangles.Length; i++)
         {
             triangles[i] = i;
             normals[i] = UnityEngine.Vector3.up;
         }
         var mesh = new UnityEngine.Mesh();
-        mesh.vertices = (UnityEngine.Vector3[])((UnityScript.Lang.Array)m_gridPts).ToBuiltin(typeof(UnityEngine.Vector3));
-        mesh.uv = (UnityEngine.Vector2[])((UnityScript.Lang.Array)m_gridParams).ToBuiltin(typeof(UnityEngine.Vector2));
+        mesh.vertices = (UnityEngine.Vector3[])m_gridPts.ToBuiltin(typeof(UnityEngine.Vector3));
+        mesh.uv = (UnityEngine.Vector2[])m_gridParams.ToBuiltin(typeof(UnityEngine.Vector2));
         mesh.normals = normals;
         mesh.triangles = triangles;
         var meshFilter = (UnityEngine.MeshFilter)gameObject.GetComponent(typeof(UnityEngine.MeshFilter));

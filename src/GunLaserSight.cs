@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class GunLaserSight : UnityEngine.MonoBehaviour
@@ -39,7 +38,7 @@ public class GunLaserSight : UnityEngine.MonoBehaviour
     {
         // Unity object comparison treats destroyed objects as null, so the beam stops updating
         // once either end is destroyed.
-        if ((UnityEngine.Object)null == (UnityEngine.Object)m_target || (UnityEngine.Object)null == (UnityEngine.Object)m_origin) return;
+        if (null == m_target || null == m_origin) return;
         float distance = UnityEngine.Vector3.Distance(m_target.position, m_origin.position);
         float middle = distance / 2f;
         m_transform.localPosition = new UnityEngine.Vector3(m_transform.localPosition.x, m_transform.localPosition.y, middle);

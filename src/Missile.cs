@@ -51,8 +51,6 @@ public class Missile : MonoBehaviour {
     Quaternion m_dir;
     float m_triggerPoint = 0.5f;
 
-    float m_pi = 3.14159274f;
-
     bool m_isNewObject = true;
 
     TowerType m_sourceTowerType;
@@ -199,7 +197,7 @@ public class Missile : MonoBehaviour {
                 // and the sine term starts at sin(pi/2) = 1. With m_coeffX = 1 the pitch is offset
                 // by 90 - m_curveAngleX at launch and by 90 + m_curveAngleX at the target, so the
                 // arc bows upward and then straightens down onto it.
-                euler.x = euler.x - (-90 + m_curveAngleX * Mathf.Sin(m_coeffX * m_pi * ((m_initialTargetDist - m_targetDist)/m_initialTargetDist) + (m_pi / 2)));
+                euler.x = euler.x - (-90 + m_curveAngleX * Mathf.Sin(m_coeffX * Mathf.PI * ((m_initialTargetDist - m_targetDist)/m_initialTargetDist) + (Mathf.PI / 2)));
                 rotation.eulerAngles = euler;
                 m_transform.rotation = rotation;
 
@@ -208,7 +206,7 @@ public class Missile : MonoBehaviour {
                 // Yaw swing is sin(m_coeffY * pi * p), so with m_coeffY = 1 it is zero at launch
                 // and at impact and largest halfway, where it equals m_curveAngleY. Its sign comes
                 // from the random range in Initialize.
-                euler.y = euler.y - (m_curveAngleY * Mathf.Sin(m_coeffY * m_pi * ((m_initialTargetDist - m_targetDist)/m_initialTargetDist)));
+                euler.y = euler.y - (m_curveAngleY * Mathf.Sin(m_coeffY * Mathf.PI * ((m_initialTargetDist - m_targetDist)/m_initialTargetDist)));
                 rotation.eulerAngles = euler;
                 m_transform.rotation = rotation;
                 
@@ -259,19 +257,19 @@ public class Missile : MonoBehaviour {
         } else {
             var hits = Physics.OverlapSphere(m_transform.position, m_splashRadius, m_altitudeMask);
 
-            Creep c;
+            Creep creep;
             foreach (var hit in hits) {
                 // This assumes every collider on the altitude mask sits on a child of a Creep, and
                 // a parent without a Creep gives a null here. Splash damage ignores m_target, so a
                 // target that dies mid-flight is still splashed.
-                c = hit.transform.parent.GetComponent<Creep>();
-                ApplyDamage(c, m_damage);
+                creep = hit.transform.parent.GetComponent<Creep>();
+                ApplyDamage(creep, m_damage);
                 
                 if (m_slowDuration > 0)
-                    c.ApplySlow((int)m_slowType, m_slowFactor, m_slowDuration);
+                    creep.ApplySlow((int)m_slowType, m_slowFactor, m_slowDuration);
 
                 if (m_damageOverTimeTicks > 0)
-                    c.ApplyDamageOverTime((int)m_damageOverTimeType, m_damageOverTimeTicks, m_damageOverTimeTickDamage, m_damageOverTimeTickInterval);
+                    creep.ApplyDamageOverTime((int)m_damageOverTimeType, m_damageOverTimeTicks, m_damageOverTimeTickDamage, m_damageOverTimeTickInterval);
             }
         }
 

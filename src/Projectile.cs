@@ -325,7 +325,7 @@ public class Projectile : MonoBehaviour
 		// Setting this first stops the SeekTarget loop from calling Hit again.
 		m_hitTarget = true;
 
-        Transform tempHitEffect = m_hitEffect;
+        Transform hitEffect = m_hitEffect;
 
         //these effects occur on touch, so they don't need to wait for a collider check
 		if(m_target != null)
@@ -353,24 +353,24 @@ public class Projectile : MonoBehaviour
 			
 			if(m_applyMortarBonus)
 			{
-			    // Despite its name, this flag is set when any boss is inside the splash; that
-			    // raises splash damage and switches to the second hit effect.
-			    bool alreadyKilledBoss = false;
+			    // Any boss inside the splash raises splash damage and switches to the second hit
+			    // effect.
+			    bool bossInSplash = false;
 			    foreach (Collider col in cols)
 			    {
 			        // Every collider on the mask is expected to sit under a Creep parent.
 			        Creep creep = col.transform.parent.GetComponent<Creep>();
 			        if (creep.m_isBoss)
 			        {
-			            alreadyKilledBoss = true;
+			            bossInSplash = true;
 			            break;
 			        }
 			    }
 
-			    if (alreadyKilledBoss)
+			    if (bossInSplash)
 			    {
                     damage += damage * m_mortarBossDamageBonus;
-                    tempHitEffect = m_hitEffectTwo;
+                    hitEffect = m_hitEffectTwo;
 			    }
 			}
 			
@@ -400,8 +400,8 @@ public class Projectile : MonoBehaviour
 		}
 		
 		//play hit effect
-		if(tempHitEffect != null)
-            Instantiate(tempHitEffect, m_transform.position, Quaternion.identity);
+		if(hitEffect != null)
+            Instantiate(hitEffect, m_transform.position, Quaternion.identity);
 		
 		//play sound effect
 		if(m_soundEffect != null)

@@ -562,21 +562,20 @@ public class GameControl : MonoBehaviour
 	/// </summary>
 	public virtual void RecordResults(bool won)
 	{
-		PersistentData pd = m_persistentData;
-		int levelId = PersistentData.LevelListIndexToLevelId(pd.GetMostRecentLevelIndex());
+		int levelId = PersistentData.LevelListIndexToLevelId(m_persistentData.GetMostRecentLevelIndex());
 		int day = GetRecordDayIndex();
 		int score = (int)m_score;
-		if (score > pd.GetHighScore(levelId, day))
-			pd.SetHighScore(levelId, day, score);
-		if (won && day < 5 && m_lives > pd.GetBestLifeTotal(levelId, day))
-			pd.SetBestLifeTotal(levelId, day, m_lives);
-		if (m_bossesKilled > pd.GetNumBossesKilled(levelId, day))
-			pd.SetNumBossesKilled(levelId, day, m_bossesKilled);
+		if (score > m_persistentData.GetHighScore(levelId, day))
+			m_persistentData.SetHighScore(levelId, day, score);
+		if (won && day < 5 && m_lives > m_persistentData.GetBestLifeTotal(levelId, day))
+			m_persistentData.SetBestLifeTotal(levelId, day, m_lives);
+		if (m_bossesKilled > m_persistentData.GetNumBossesKilled(levelId, day))
+			m_persistentData.SetNumBossesKilled(levelId, day, m_bossesKilled);
 		if (won)
-			pd.SetNumWins(levelId, day, pd.GetNumWins(levelId, day) + 1);
+			m_persistentData.SetNumWins(levelId, day, m_persistentData.GetNumWins(levelId, day) + 1);
 		else
-			pd.SetNumLosses(levelId, day, pd.GetNumLosses(levelId, day) + 1);
-		pd.SetTechPoints(pd.GetTechPoints() + (int)m_techPointsEarned);
+			m_persistentData.SetNumLosses(levelId, day, m_persistentData.GetNumLosses(levelId, day) + 1);
+		m_persistentData.SetTechPoints(m_persistentData.GetTechPoints() + (int)m_techPointsEarned);
 		EvaluateObjectives(won);
 	}
 

@@ -16,9 +16,9 @@ public class VectorLineObject : MonoBehaviour {
 		// Two points on the local Y axis, from m_lineStart up to m_lineEnd, give a single vertical
 		// segment.
 		var vectorPoints = new Vector3[]{new Vector3(0, m_lineStart, 0), new Vector3(0, m_lineEnd, 0)};
-		var vectorLineObject = new VectorLine(m_lineName, vectorPoints, m_lineColor, m_lineMaterial, m_lineWidth);
+		var line = new VectorLine(m_lineName, vectorPoints, m_lineColor, m_lineMaterial, m_lineWidth);
 		// Dynamic visibility ties the line to this object's transform.
-		VectorManager.ObjectSetup(gameObject, vectorLineObject, Visibility.Dynamic, Brightness.None);
+		VectorManager.ObjectSetup(gameObject, line, Visibility.Dynamic, Brightness.None);
 	}
 	public virtual void Main() {
 	}

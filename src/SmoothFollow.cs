@@ -50,9 +50,9 @@ public class SmoothFollow : MonoBehaviour
 		m_cameraHolder.position -= initialRotation * Vector3.forward * m_distance;
 		
 		var wantedHeight = m_target.position.y + m_height + initialHeightOffset;
-var cameraHolderPosition = m_cameraHolder.position;
-cameraHolderPosition.y = wantedHeight;
-m_cameraHolder.position = cameraHolderPosition;
+		var cameraHolderPosition = m_cameraHolder.position;
+		cameraHolderPosition.y = wantedHeight;
+		m_cameraHolder.position = cameraHolderPosition;
 		
 		m_cameraHolder.LookAt(target);
 		transform.LookAt(target);
@@ -81,7 +81,7 @@ m_cameraHolder.position = cameraHolderPosition;
 		if(!m_target)
 			return;
 		
-var wantedRotationAngle = m_target.eulerAngles.y;
+		var wantedRotationAngle = m_target.eulerAngles.y;
 		var wantedHeight = m_target.position.y + m_height;
 		
 		var currentRotationAngle = m_cameraHolder.eulerAngles.y;
@@ -101,9 +101,9 @@ var wantedRotationAngle = m_target.eulerAngles.y;
 		m_cameraHolder.position -= currentRotation * Vector3.forward * m_distance;
 		
 		// Set the height of the camera
-var wantedPosition = m_cameraHolder.position;
-wantedPosition.y = currentHeight;
-m_cameraHolder.position = wantedPosition;
+		var wantedPosition = m_cameraHolder.position;
+		wantedPosition.y = currentHeight;
+		m_cameraHolder.position = wantedPosition;
 
 		// Always look at the target
 		var originalRotation = transform.rotation;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class TutorialHandler1 : MonoBehaviour
@@ -88,28 +87,28 @@ public class TutorialHandler1 : MonoBehaviour
 	{
 		m_hud.m_tutorialMessage.SetText("The invaders will always march along the indicated path to the exit.\n\nPress the play button, then watch the invader...");
 		m_hud.m_tutorialMessage.m_okButton.gameObject.SetActiveRecursively(false);
-		Vector3 vector = m_hud.m_playButton.transform.position;
-		vector = m_hud.m_uiCamera.WorldToScreenPoint(vector);
+		Vector3 arrowPosition = m_hud.m_playButton.transform.position;
+		arrowPosition = m_hud.m_uiCamera.WorldToScreenPoint(arrowPosition);
 		// The arrow sits 40 pixels above the play button, scaled per resolution: Height320 gives
 		// 24, Height640 gives 48, Height1100 gives 96, and any other state keeps 40.
-		float num = 40f;
+		float arrowOffset = 40f;
 		ResolutionState resolutionState = UIRouter.GetInstance().GetResolutionState();
 		if (resolutionState == ResolutionState.Height320)
 		{
-			num *= 0.6f;
+			arrowOffset *= 0.6f;
 		}
 		else if (resolutionState == ResolutionState.Height640)
 		{
-			num *= 1.2f;
+			arrowOffset *= 1.2f;
 		}
 		else if (resolutionState == ResolutionState.Height1100)
 		{
-			num *= 2.4f;
+			arrowOffset *= 2.4f;
 		}
 		// The offset is added in screen space, after WorldToScreenPoint and before converting back
 		// to UI world space.
-		vector.y = vector.y + num;
-		m_hud.PointEmphasisArrowAt((Vector2)m_hud.m_uiCamera.ScreenToWorldPoint(vector), false);
+		arrowPosition.y = arrowPosition.y + arrowOffset;
+		m_hud.PointEmphasisArrowAt(m_hud.m_uiCamera.ScreenToWorldPoint(arrowPosition), false);
 		m_hud.m_playButton.scriptWithMethodToInvoke = this;
 		m_hud.m_playButton.methodToInvoke = "PlayButton0";
 		m_hud.m_disablePlayButton = false;
@@ -136,7 +135,7 @@ public class TutorialHandler1 : MonoBehaviour
 
 	public virtual void LifeLostCallback0()
 	{
-		m_hud.PointEmphasisArrowAt((Vector2)m_hud.m_lifeText.transform.position, true);
+		m_hud.PointEmphasisArrowAt(m_hud.m_lifeText.transform.position, true);
 		m_hud.m_tutorialMessage.gameObject.SetActiveRecursively(true);
 		m_hud.m_tutorialMessage.SetText("When invaders reach the exit, you will lose life.\n\nIf your life total reaches zero, you will fail the mission.");
 		m_hud.m_tutorialMessage.m_okButton.methodToInvoke = "OkButton3";
@@ -150,7 +149,7 @@ public class TutorialHandler1 : MonoBehaviour
 		m_hud.m_tutorialMessage.CenterOnScreenRight();
 		m_hud.m_tutorialMessage.SetText("You need to build a tower to bolster our defenses.  Building a tower costs resources.");
 		m_hud.m_tutorialMessage.m_okButton.gameObject.SetActiveRecursively(true);
-		m_hud.PointEmphasisArrowAt((Vector2)m_hud.m_resourceText.transform.position, true);
+		m_hud.PointEmphasisArrowAt(m_hud.m_resourceText.transform.position, true);
 		m_hud.m_tutorialMessage.m_okButton.methodToInvoke = "OkButton4";
 	}
 
@@ -174,28 +173,28 @@ public class TutorialHandler1 : MonoBehaviour
 		if (buildEnabled)
 		{
 			m_hud.m_tutorialMessage.SetText("You can tap outside the circle or the back button to cancel the build process.\n\nTap the Gun category to select it.");
-			Vector3 vector = m_hud.m_tutorialTowerSelectorTweenPos;
+			Vector3 arrowPosition = m_hud.m_tutorialTowerSelectorTweenPos;
 			// Arrow offset in pixels from the selector's tween position, scaled like the
 			// play-button arrow. For example, Height640 gives (108, 6).
-			Vector2 vector2 = new Vector2(90f, 5f);
+			Vector2 arrowOffset = new Vector2(90f, 5f);
 			ResolutionState resolutionState = UIRouter.GetInstance().GetResolutionState();
 			if (resolutionState == ResolutionState.Height320)
 			{
-				vector2 *= 0.6f;
+				arrowOffset *= 0.6f;
 			}
 			else if (resolutionState == ResolutionState.Height640)
 			{
-				vector2 *= 1.2f;
+				arrowOffset *= 1.2f;
 			}
 			else if (resolutionState == ResolutionState.Height1100)
 			{
-				vector2 *= 2.4f;
+				arrowOffset *= 2.4f;
 			}
 			// Dividing by m_uiWorldToPixelScale converts the pixel offset into UI world units
 			// before subtracting it from a world position.
-			vector.x = vector.x - vector2.x / m_hud.m_uiWorldToPixelScale;
-			vector.y = vector.y - vector2.y / m_hud.m_uiWorldToPixelScale;
-			m_hud.PointEmphasisArrowAt((Vector2)vector, true);
+			arrowPosition.x = arrowPosition.x - arrowOffset.x / m_hud.m_uiWorldToPixelScale;
+			arrowPosition.y = arrowPosition.y - arrowOffset.y / m_hud.m_uiWorldToPixelScale;
+			m_hud.PointEmphasisArrowAt(arrowPosition, true);
 			// Category index 1 is taken to be the Gun category. GunCategoryCallback0 reads the
 			// same index.
 			m_hud.m_towerSelector.m_towerCategories[1].m_tutorialCallback = GunCategoryCallback0;
@@ -221,18 +220,16 @@ public class TutorialHandler1 : MonoBehaviour
 		m_hud.m_tutorialMessage.m_okButton.gameObject.SetActiveRecursively(false);
 		// Category 1 must contain a Gun entry. Otherwise m_emphasizedButton is not set by this
 		// loop.
-		int num = 0;
 		TowerButtonType[] towerButtonTypes = m_hud.m_towerSelector.m_towerCategories[1].m_towerButtonTypes;
-		int length = towerButtonTypes.Length;
-		for (; num < length; num++)
+		for (int i = 0; i < towerButtonTypes.Length; i++)
 		{
-			if (towerButtonTypes[num].m_type == TowerType.Gun)
+			if (towerButtonTypes[i].m_type == TowerType.Gun)
 			{
-				m_emphasizedButton = (TowerBuildButton)towerButtonTypes[num].m_button.GetComponent(typeof(TowerBuildButton));
+				m_emphasizedButton = (TowerBuildButton)towerButtonTypes[i].m_button.GetComponent(typeof(TowerBuildButton));
 				break;
 			}
 		}
-		m_hud.PointEmphasisArrowAt((Vector2)m_emphasizedButton.m_nameLabel.transform.position, true);
+		m_hud.PointEmphasisArrowAt(m_emphasizedButton.m_nameLabel.transform.position, true);
 		// Taps are ignored until the info dialog has been viewed once, which forces the
 		// press-and-hold step before building is allowed.
 		if (m_towerInfoDialogShown)
@@ -447,7 +444,7 @@ public class TutorialHandler1 : MonoBehaviour
 		m_gameControl.RemoveLifeLostCallback(LifeLostCallback1);
 		m_hud.m_tutorialMessage.SetText("You can see where flying invaders will go by turning on the flight path indicator.");
 		m_hud.m_tutorialMessage.m_okButton.gameObject.SetActiveRecursively(false);
-		m_hud.PointEmphasisArrowAt((Vector2)m_hud.m_flightPathButton.transform.position, false);
+		m_hud.PointEmphasisArrowAt(m_hud.m_flightPathButton.transform.position, false);
 		m_hud.m_disableFlightPathButton = false;
 		// Refreshes the HUD so that clearing the disable flag takes effect on the button right
 		// away.
@@ -521,17 +518,16 @@ public class TutorialHandler1 : MonoBehaviour
 	/// </summary>
 	public virtual void TowerSelectedCallback0()
 	{
-		int num = m_towerSelect0Actions;
-		if (num == 0)
+		if (m_towerSelect0Actions == 0)
 		{
 			m_hud.m_tutorialMessage.SetText("If you decide you no longer need a tower, you can sell it for part of what you have spent on it.");
 			m_hud.m_tutorialMessage.m_okButton.gameObject.SetActiveRecursively(true);
 			m_hud.m_tutorialMessage.m_okButton.methodToInvoke = "OkButton16a";
 		}
-		else if (num == 1)
+		else if (m_towerSelect0Actions == 1)
 		{
 			m_hud.m_tutorialMessage.SetText("To view the range of a tower without the info dialog obscuring it, press and hold your finger on the tower.");
-			m_hud.PointEmphasisArrowAt((Vector2)m_hud.m_towerSelectedDialog.transform.position, true);
+			m_hud.PointEmphasisArrowAt(m_hud.m_towerSelectedDialog.transform.position, true);
 			m_hud.m_towerSelectedDialog.m_rangeIndicatorHeldCallback = RangeIndicatorHeldCallback0;
 			m_hud.m_towerSelectedDialog.m_rangeIndicatorClearedCallback = RangeIndicatorClearedCallback0;
 			m_hud.m_tutorialMessage.m_okButton.gameObject.SetActiveRecursively(false);
@@ -544,7 +540,7 @@ public class TutorialHandler1 : MonoBehaviour
 			m_hud.m_towerSelectedDialog.m_rangeIndicatorClearedCallback = null;
 			m_hud.m_towerSelectedDialog.m_disableUpgrade = false;
 			m_hud.m_tutorialMessage.SetText("Tap to upgrade this tower for the listed cost.");
-			m_hud.PointEmphasisArrowAt((Vector2)m_hud.m_towerSelectedDialog.m_upgradeLabelHolder.transform.position, true);
+			m_hud.PointEmphasisArrowAt(m_hud.m_towerSelectedDialog.m_upgradeLabelHolder.transform.position, true);
 			// If the tower is unselected, TowerUnselectedCallback0 removes this callback, and the
 			// next selection at step 2 or later adds it again.
 			m_gameControl.AddTowerUpgradeCompletedCallback(TowerUpgradeCallback0);
@@ -617,7 +613,7 @@ public class TutorialHandler1 : MonoBehaviour
 		m_hud.m_tutorialMessage.SetText("Invaders will continue spawning from the portal until all waves are finished.");
 		m_hud.m_tutorialMessage.m_okButton.gameObject.SetActiveRecursively(true);
 		m_hud.m_tutorialMessage.m_okButton.methodToInvoke = "OkButton18";
-		m_hud.PointEmphasisArrowAt((Vector2)m_hud.m_waveText.transform.position, true);
+		m_hud.PointEmphasisArrowAt(m_hud.m_waveText.transform.position, true);
 	}
 
 	public virtual void OkButton18()

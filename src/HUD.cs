@@ -379,7 +379,7 @@ public class HUD : MonoBehaviour
 		if (pointArrow && onBoard && null != m_uiCamera && null != Camera.main)
 		{
 			Vector3 screen = Camera.main.WorldToScreenPoint(gc.m_grid[x, z].m_position);
-			PointEmphasisArrowAt((Vector2)m_uiCamera.ScreenToWorldPoint(new Vector3(screen.x, screen.y, 0)), true);
+			PointEmphasisArrowAt(m_uiCamera.ScreenToWorldPoint(new Vector3(screen.x, screen.y, 0)), true);
 		}
 	}
 

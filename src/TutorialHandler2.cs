@@ -151,7 +151,7 @@ public class TutorialHandler2 : MonoBehaviour {
 				}
 				
 				playButtonPosition.y += off;
-				m_hud.PointEmphasisArrowAt((Vector2) m_hud.m_uiCamera.ScreenToWorldPoint(playButtonPosition), false);
+				m_hud.PointEmphasisArrowAt( m_hud.m_uiCamera.ScreenToWorldPoint(playButtonPosition), false);
 				m_hud.m_disablePlayButton = false;
 				m_hud.m_playButton.scriptWithMethodToInvoke = this;
 				m_hud.m_playButton.methodToInvoke = "PlayButton0";

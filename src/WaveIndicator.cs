@@ -15,8 +15,8 @@ public class WaveIndicator : MonoBehaviour {
 	/// hierarchy.
 	/// </summary>
 	public virtual IEnumerator AnnounceWave(string creepName, bool isBoss, bool isTrophyWave) {
-		var btn = (UIButton)GetComponent(typeof(UIButton));
-		float lerpT2 = 0;
+		var button = (UIButton)GetComponent(typeof(UIButton));
+		float elapsed = 0;
 		var color = HUD.s_enabledColor;
 		// Icons that do not apply are hidden up front and never recoloured.
 		if (!isBoss) {
@@ -26,30 +26,30 @@ public class WaveIndicator : MonoBehaviour {
 			m_researchIcon.gameObject.active = false;
 		}
 		m_label.Text = creepName;
-		while (lerpT2 < 3) {
-			lerpT2 += Time.deltaTime;
+		while (elapsed < 3) {
+			elapsed += Time.deltaTime;
 			// Alpha follows the elapsed fraction of the three seconds.
-			btn.SetColor(new Color(color.r, color.g, color.b, lerpT2 / 3));
-			m_label.SetColor(new Color(color.r, color.g, color.b, lerpT2 / 3));
+			button.SetColor(new Color(color.r, color.g, color.b, elapsed / 3));
+			m_label.SetColor(new Color(color.r, color.g, color.b, elapsed / 3));
 			if (isBoss) {
-				m_titanIcon.SetColor(new Color(1, 1, 1, lerpT2 / 3));
+				m_titanIcon.SetColor(new Color(1, 1, 1, elapsed / 3));
 			}
 			if (isTrophyWave) {
-				m_researchIcon.SetColor(new Color(1, 1, 1, lerpT2 / 3));
+				m_researchIcon.SetColor(new Color(1, 1, 1, elapsed / 3));
 			}
 			yield return null;
 		}
-		lerpT2 = 0;
-		while (lerpT2 < 3) {
-			lerpT2 += Time.deltaTime;
+		elapsed = 0;
+		while (elapsed < 3) {
+			elapsed += Time.deltaTime;
 			// Alpha falls from 1 to 0 over the three seconds.
-			btn.SetColor(new Color(color.r, color.g, color.b, 1 - lerpT2 / 3));
-			m_label.SetColor(new Color(color.r, color.g, color.b, 1 - lerpT2 / 3));
+			button.SetColor(new Color(color.r, color.g, color.b, 1 - elapsed / 3));
+			m_label.SetColor(new Color(color.r, color.g, color.b, 1 - elapsed / 3));
 			if (isBoss) {
-				m_titanIcon.SetColor(new Color(1, 1, 1, 1 - lerpT2 / 3));
+				m_titanIcon.SetColor(new Color(1, 1, 1, 1 - elapsed / 3));
 			}
 			if (isTrophyWave) {
-				m_researchIcon.SetColor(new Color(1, 1, 1, 1 - lerpT2 / 3));
+				m_researchIcon.SetColor(new Color(1, 1, 1, 1 - elapsed / 3));
 			}
 			yield return null;
 		}

@@ -38,23 +38,23 @@ public class DifficultyField : MonoBehaviour
 
 	public virtual void CommitDelegate( IKeyFocusable field )
 	{
-		int waveOffset = 0;
-		float scaling = 0;
+		int intValue = 0;
+		float floatValue = 0;
 		
 		switch (m_valueToAdjust)
 		{
 			case DifficultyValues.WaveOffset:
 				// Input that does not parse is ignored and the stored value is kept.
-				if (int.TryParse(field.Content, out waveOffset))
-					m_persistentData.SetWaveScalingOffset(waveOffset);
+				if (int.TryParse(field.Content, out intValue))
+					m_persistentData.SetWaveScalingOffset(intValue);
 				break;
 			case DifficultyValues.WaveScaling:
-				if (float.TryParse(field.Content, out scaling))
-					m_persistentData.SetDifficultyLevel(scaling);
+				if (float.TryParse(field.Content, out floatValue))
+					m_persistentData.SetDifficultyLevel(floatValue);
 				break;
 			case DifficultyValues.PlayerLife:
-				if (int.TryParse(field.Content, out waveOffset))
-					m_persistentData.SetPlayerStartingLife(waveOffset);
+				if (int.TryParse(field.Content, out intValue))
+					m_persistentData.SetPlayerStartingLife(intValue);
 				break;				
 		}
 	}

@@ -206,7 +206,7 @@ public class AbilitySelectMenu : MonoBehaviour
 
         // True only when both slots are filled. In that case any ability not already chosen is
         // greyed out, which caps the choice at two.
-        bool abilityBeingUsed = ((CommanderAbilityType.None != m_abilityOne) && (CommanderAbilityType.None != m_abilityTwo));
+        bool bothSlotsFilled = ((CommanderAbilityType.None != m_abilityOne) && (CommanderAbilityType.None != m_abilityTwo));
 
         //set up the bomb drop button
         if (CommanderAbilityType.BombDrop == m_abilityOne
@@ -216,7 +216,7 @@ public class AbilitySelectMenu : MonoBehaviour
             m_bombInnerButton.SetColor(HUD.s_activatedColor);
             m_bombButton.controlIsEnabled = true;
         }
-        else if(!abilityBeingUsed)
+        else if(!bothSlotsFilled)
         {
             m_bombButton.SetColor(HUD.s_enabledColor);
             m_bombInnerButton.SetColor(HUD.s_enabledColor);
@@ -237,7 +237,7 @@ public class AbilitySelectMenu : MonoBehaviour
             m_energyBallInnerButton.SetColor(HUD.s_activatedColor);
             m_energyBallButton.controlIsEnabled = true;
         }
-        else if(!abilityBeingUsed 
+        else if(!bothSlotsFilled 
         && PersistentData.GetInstance().GetCommanderEnergyBallUnlocked())
         {
             m_energyBallButton.SetColor(HUD.s_enabledColor);
@@ -260,7 +260,7 @@ public class AbilitySelectMenu : MonoBehaviour
             m_resourceBonusInnerButton.SetColor(HUD.s_activatedColor);
             m_resourceBonusButton.controlIsEnabled = true;
         }
-        else if(!abilityBeingUsed && PersistentData.GetInstance().GetCommanderResourceBonusUnlocked())
+        else if(!bothSlotsFilled && PersistentData.GetInstance().GetCommanderResourceBonusUnlocked())
         {
             m_resourceBonusButton.SetColor(HUD.s_enabledColor);
             m_resourceBonusInnerButton.SetColor(HUD.s_enabledColor);
@@ -282,7 +282,7 @@ public class AbilitySelectMenu : MonoBehaviour
             m_miniFreezeInnerButton.SetColor(HUD.s_activatedColor);
             m_miniFreezeButton.controlIsEnabled = true;
         }
-        else if(!abilityBeingUsed 
+        else if(!bothSlotsFilled 
         && PersistentData.GetInstance().GetCommanderMiniFreezeUnlocked())
         {
             m_miniFreezeButton.SetColor(HUD.s_enabledColor);

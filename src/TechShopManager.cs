@@ -118,7 +118,7 @@ public class TechShopManager : MonoBehaviour
 	/// </summary>
 	private void InitializeTowerTechLevels(int numTowerTypes, int numUpgradeTiers)
 	{
-		m_towerTechLevels = (int[,])Array.CreateInstance(typeof(int), numTowerTypes, numUpgradeTiers);
+		m_towerTechLevels = new int[numTowerTypes, numUpgradeTiers];
 
 		//// Copy upgrade tiers from persistent data.
 		for (var towerType = 0; towerType < numTowerTypes; towerType++)

@@ -397,7 +397,7 @@ public class AudioManager : MonoBehaviour
     	if(m_isKindleFire)
     	{
     		ret = obj.AddComponent(typeof(AndroidMediaBackgroundAudioPlayer)) as AndroidMediaBackgroundAudioPlayer;
-    		(ret as AndroidMediaBackgroundAudioPlayer).Initialize(m_kindleFireBackgroundTracks[UnityEngine.Random.Range(0, m_kindleFireBackgroundTracks.Length)], m_kindleFireVolumeLevel);
+    		ret.Initialize(m_kindleFireBackgroundTracks[UnityEngine.Random.Range(0, m_kindleFireBackgroundTracks.Length)], m_kindleFireVolumeLevel);
     	}
     	else
     	{
@@ -556,8 +556,7 @@ public class AudioManager : MonoBehaviour
 			m_oneShotSource.PlayOneShot(audioClip);
 	}
 	
-	public virtual void PlayDroppedBombLaunchSound
-	()
+	public virtual void PlayDroppedBombLaunchSound()
 	{
 		PlayOneShot(m_droppedBombLaunchSound);
 	}

@@ -62,8 +62,8 @@ public class SocialManager : MonoBehaviour
 
 		//// Let's see if we can launch it using a chooser.
 
-		var UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		var currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		var currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
 		var packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
 		var queryIntentActivities = packageManager.Call<AndroidJavaObject>("queryIntentActivities", intentRoot, 0);
@@ -76,11 +76,11 @@ public class SocialManager : MonoBehaviour
 			var resolveInfo = queryIntentActivities.Call<AndroidJavaObject>("get", 0);
 			var activityInfo = resolveInfo.Get<AndroidJavaObject>("activityInfo");
 			var applicationInfo = activityInfo.Get<AndroidJavaObject>("applicationInfo");
-			var packageName = applicationInfo.Call<AndroidJavaObject>("loadLabel", packageManager);
-			string executable = packageName.Call<string>("toString");
-			executable = executable.ToLower().Trim();
+			var applicationLabel = applicationInfo.Call<AndroidJavaObject>("loadLabel", packageManager);
+			string label = applicationLabel.Call<string>("toString");
+			label = label.ToLower().Trim();
 
-			if (executable.Equals("facebook"))
+			if (label.Equals("facebook"))
 				sizeOfPossibleActivities = 0;
 		}
 

@@ -73,7 +73,7 @@ public class Beam : MonoBehaviour {
 		var stopTime = Time.fixedTime + m_beamDuration;
 		while (Time.fixedTime < stopTime) {
 			// Stops early once the target is gone, dead, escaped or at zero hit points.
-			if (null == m_target || m_target.m_isDead || m_target.m_escaped || !(m_target.GetCurrentHitPoints() > 0)) {
+			if (null == m_target || m_target.m_isDead || m_target.m_escaped || m_target.GetCurrentHitPoints() <= 0) {
 				break;
 			}
 			if (null == m_beamOrigin) {
@@ -115,7 +115,7 @@ public class Beam : MonoBehaviour {
 	public virtual void Hit() {
 		// Without a splash radius only the locked target is affected; otherwise every collider in
 		// the sphere on the altitude layers is.
-		if (!(m_splashRadius > 0)) {
+		if (m_splashRadius <= 0) {
 			if (m_target != null) {
 				if (m_continuousDamage) {
 					// Spreads the full damage across the beam: with a 0.02 fixed step and 0.35
@@ -125,7 +125,7 @@ public class Beam : MonoBehaviour {
 				else {
 					ApplyDamage(m_target, m_damage);
 				}
-				if (!(m_slowDuration <= 0)) {
+				if (m_slowDuration > 0) {
 					m_target.ApplySlow((int)m_slowType, m_slowFactor, m_slowDuration);
 				}
 				if (m_damageOverTimeTicks > 0) {
@@ -145,7 +145,7 @@ public class Beam : MonoBehaviour {
 				else {
 					ApplyDamage(creep, m_damage);
 				}
-				if (!(m_slowDuration <= 0)) {
+				if (m_slowDuration > 0) {
 					creep.ApplySlow((int)m_slowType, m_slowFactor, m_slowDuration);
 				}
 				if (m_damageOverTimeTicks > 0) {

@@ -59,7 +59,7 @@ public class InstantDamage : MonoBehaviour {
 		var damage = tower.m_adjustedDamage;
 		// Damage is applied before the slow and damage-over-time effects.
 		ApplyDamage(creep, damage, tower);
-		if (!(tower.m_adjustedSlowDuration <= 0)) {
+		if (tower.m_adjustedSlowDuration > 0) {
 			creep.ApplySlow((int)tower.m_slowType, tower.m_adjustedSlowFactor, tower.m_adjustedSlowDuration);
 		}
 		if (tower.m_adjustedDamageOverTimeTicks > 0) {

@@ -80,7 +80,7 @@ public class LineEffect : MonoBehaviour {
 			// Expects each hit collider to sit on a child of the creep object.
 			enemy = hitInfo.transform.parent.GetComponent<Creep>();
 			ApplyDamage(enemy, damage, tower);
-			if (!(tower.m_adjustedSlowDuration <= 0)) {
+			if (tower.m_adjustedSlowDuration > 0) {
 				enemy.ApplySlow((int)tower.m_slowType, tower.m_adjustedSlowFactor, tower.m_adjustedSlowDuration);
 			}
 			if (tower.m_adjustedDamageOverTimeTicks > 0) {
